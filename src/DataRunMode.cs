@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds all the run-mode setups.
+/// </summary>
+public class DataRunMode : MonoBehaviour
+{
+	public InfoRunMode[] infos;
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace LORVINEX
+{
+	/// <summary>
+	/// Declares no members beyond those of ALTBehaviour.
+	/// </summary>
+	public class EnemyJumpTrigger : ALTBehaviour
+	{
+	}
+}

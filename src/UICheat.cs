@@ -1,0 +1,598 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace LORVINEX
+{
+	/// <summary>
+	/// Developer menu that builds one button per action at Start by cloning buttonSource into the
+	/// grid.
+	/// </summary>
+	public class UICheat : UIBase
+	{
+		
+		public GameObject buttonSource;
+
+		
+		public UIGrid grid;
+
+		
+		public UIScrollView scrollView;
+
+		private GameObject goGrid;
+
+		private List<GameObject> listPlayRun = new List<GameObject>();
+
+		private List<GameObject> listShowUI = new List<GameObject>();
+
+		private List<GameObject> listRobotFight = new List<GameObject>();
+
+		private UserDataMgr userDataMgr;
+
+		
+		public UICheat()
+		{
+		}
+
+		
+		public override void Start()
+		{
+			base.Start();
+			Util.Log("CheatStart");
+			if (this.grid != null)
+			{
+				this.goGrid = this.grid.gameObject;
+			}
+			// goGrid is set only from grid, so this only checks that a grid was assigned; without
+			// it no buttons are added.
+			if (this.goGrid != null && this.grid != null)
+			{
+				UIWidget component = this.buttonSource.GetComponent<UIWidget>();
+				if (component != null)
+				{
+					// Two pixels of spacing on each axis, so a 100x30 button gives 102x32 cells.
+					this.grid.cellWidth = (float)(component.width + 2);
+					this.grid.cellHeight = (float)(component.height + 2);
+				}
+				this.AddButton("Use Red Star", new UIEventListener.VoidDelegate(this.OnRedStar));
+				this.AddButton("Use Blue Spade", new UIEventListener.VoidDelegate(this.OnBlueSpade));
+				this.AddButton("Use Pink Heart", new UIEventListener.VoidDelegate(this.OnPinkHeart));
+				this.AddButton("Use Yellow Diamond", new UIEventListener.VoidDelegate(this.OnYellowDiamond));
+				this.AddButton("Use Green Clover", new UIEventListener.VoidDelegate(this.OnGreenClover));
+				this.AddButton("Use Default Skin", new UIEventListener.VoidDelegate(this.OnDefaultSkin));
+				this.AddButton("Use Cowboy Skin", new UIEventListener.VoidDelegate(this.OnCowboySkin));
+				this.AddButton("Use RedDefaultTrail", new UIEventListener.VoidDelegate(this.OnRedDefaultTrail));
+				this.AddButton("Use RedRainbowTrail", new UIEventListener.VoidDelegate(this.OnRedRainbowTrail));
+				this.AddButton("Use RedSymbolTrail", new UIEventListener.VoidDelegate(this.OnRedSymbolTrail));
+				this.AddButton("Use Default Red Skin", new UIEventListener.VoidDelegate(this.OnRedDefaultSkin));
+				this.AddButton("Use Default Blue Skin", new UIEventListener.VoidDelegate(this.OnBlueDefaultSkin));
+				this.AddButton("Use Default Pink Skin", new UIEventListener.VoidDelegate(this.OnPinkDefaultSkin));
+				this.AddButton("Unlock Red_V2 Skin", new UIEventListener.VoidDelegate(this.OnRedV2Skin));
+				this.AddButton("Unlock Blue_V2 Skin", new UIEventListener.VoidDelegate(this.OnBlueV2Skin));
+				this.AddButton("Unlock Pink_V2 Skin", new UIEventListener.VoidDelegate(this.OnPinkV2Skin));
+				this.AddButton("Use Jet", new UIEventListener.VoidDelegate(this.OnJet));
+				this.AddButton("Use Lion", new UIEventListener.VoidDelegate(this.OnLion));
+				this.AddButton("Use Eagle", new UIEventListener.VoidDelegate(this.OnEagle));
+				this.AddButton("Use Bike", new UIEventListener.VoidDelegate(this.OnBike));
+				this.AddButton("Use Tank", new UIEventListener.VoidDelegate(this.OnTank));
+				this.AddButton("Robo-V Instant Win", new UIEventListener.VoidDelegate(this.OnRobotPlayerWin));
+				this.AddButton("Robo-V Instant Lose", new UIEventListener.VoidDelegate(this.OnRobotPlayerLose));
+				this.AddButton("Toggle Goals Debug", new UIEventListener.VoidDelegate(this.OnGoalsDebug));
+				this.AddButton("Add Gems 10", new UIEventListener.VoidDelegate(this.OnAddGems10));
+				this.AddButton("Add Gems 100", new UIEventListener.VoidDelegate(this.OnAddGems100));
+				this.AddButton("Sub Gems 10", new UIEventListener.VoidDelegate(this.OnSubGems10));
+				this.AddButton("Sub Gems 100", new UIEventListener.VoidDelegate(this.OnSubGems100));
+				this.AddButton("Add Coins 100", new UIEventListener.VoidDelegate(this.OnAddCoins100));
+				this.AddButton("Add Coins 1000", new UIEventListener.VoidDelegate(this.OnAddCoins1000));
+				this.AddButton("Sub Coins 100", new UIEventListener.VoidDelegate(this.OnSubCoins100));
+				this.AddButton("Sub Coins 1000", new UIEventListener.VoidDelegate(this.OnSubCoins1000));
+				this.AddButton("Main Menu State", new UIEventListener.VoidDelegate(this.OnMainMenuState));
+				this.AddButton("Run State", new UIEventListener.VoidDelegate(this.OnRunState));
+				this.AddButton("Level Up", new UIEventListener.VoidDelegate(this.OnLevelUp));
+				this.AddButton("Level Down", new UIEventListener.VoidDelegate(this.OnLevelDown));
+				this.AddButton("Gain Exp", new UIEventListener.VoidDelegate(this.OnGainExtraXP));
+				this.AddButton("Toggle Debug Display", new UIEventListener.VoidDelegate(this.OnToggleDebugDisplay));
+
+				this.AddButton("Reset iOS Game Center Achievements", new UIEventListener.VoidDelegate(this.ResetGameCenterSandboxData));
+				// Fight buttons are stored in order so OnRobotFight can turn a clicked button back
+				// into its list position.
+				DataRobotFight[] fights = GSRobot.GetFights();
+				for (int i = 0; i < (int)fights.Length; i++)
+				{
+					DataRobotFight dataRobotFight = fights[i];
+					// Null fights get no button, so after a null entry the list position stops
+					// matching the index in the fights array.
+					if (!(dataRobotFight == null))
+					{
+						GameObject item = this.AddButton(string.Concat("Robot Fight ", dataRobotFight.kaijuName), new UIEventListener.VoidDelegate(this.OnRobotFight));
+						this.listRobotFight.Add(item);
+					}
+				}
+				DataRunMode dataRunMode = GameMgr.Instance.GetDataRunMode();
+				if (dataRunMode)
+				{
+					int length = (int)dataRunMode.infos.Length;
+					for (int j = 0; j < length; j++)
+					{
+						// One button per episode index, from 0 to infos.Length - 1; OnPlayRun
+						// saves the clicked position as CurrentEpisode.
+						GameObject gameObject = this.AddButton(string.Concat("Play Run Ep ", j), new UIEventListener.VoidDelegate(this.OnPlayRun));
+						this.listPlayRun.Add(gameObject);
+					}
+				}
+
+				UIMgr uIMgr = this.GetUIMgr();
+				if (uIMgr != null)
+				{
+					// The button text carries the UI name after "Show ", and OnShowUI takes the
+					// name back out of that label.
+					foreach (string name in uIMgr.uiSet.Keys)
+					{
+						GameObject gameObject1 = this.AddButton(string.Concat("Show ", name), new UIEventListener.VoidDelegate(this.OnShowUI));
+						this.listShowUI.Add(gameObject1);
+					}
+				}
+				this.AddButton("Clear Saved Inventory Strings", new UIEventListener.VoidDelegate(this.OnResetCharStorePurchases));
+				this.AddButton("Clear player offline high score", new UIEventListener.VoidDelegate(this.OnClearHighScore));
+
+				this.AddButton("Reset Save Data", new UIEventListener.VoidDelegate(this.OnResetSaveData));
+			}
+			// Reset and reposition after adding children so the grid lays out the new buttons and
+			// the scroll view starts at the top.
+			if (this.scrollView != null)
+			{
+				this.scrollView.ResetPosition();
+			}
+			if (this.grid)
+			{
+				this.grid.repositionNow = true;
+			}
+			// Read after the buttons are built; the currency handlers do nothing until this is
+			// set.
+			this.userDataMgr = GameMgr.GetUDM();
+		}
+
+		
+		private void Update()
+		{
+		}
+
+		
+		/// <summary>
+		/// Repeats the layout reset each time the menu finishes showing, because the scroll
+		/// position may have moved since the last show.
+		/// </summary>
+		public override void OnFinishedShow()
+		{
+			base.OnFinishedShow();
+			if (this.scrollView != null)
+			{
+				this.scrollView.ResetPosition();
+			}
+			if (this.grid)
+			{
+				this.grid.repositionNow = true;
+			}
+		}
+
+		/// <summary>
+		/// Returns the new button, or null when the grid or template is missing or the clone fails.
+		/// Callers add the result to their lists without checking for null.
+		/// </summary>
+		private GameObject AddButton(string text, UIEventListener.VoidDelegate onClick)
+		{
+			if (!this.goGrid || !this.buttonSource)
+			{
+				return null;
+			}
+			GameObject child = NGUITools.AddChild(this.goGrid, this.buttonSource);
+			if (!child)
+			{
+				return null;
+			}
+			NGUITools.SetActive(child, true);
+			UIEventListener uIEventListener = UIEventListener.Get(child);
+			uIEventListener.onClick += onClick;
+			// The label is found by the child name "Label"; without it the button still works but
+			// has no text.
+			Transform transforms = child.transform.Find("Label");
+			if (transforms && transforms.gameObject)
+			{
+				UILabel component = transforms.gameObject.GetComponent<UILabel>();
+				if (component)
+				{
+					component.text = text;
+				}
+			}
+			return child;
+		}
+
+
+
+		/// <summary>
+		/// Takes away 9999 HP from the player so the fight ends in a loss. This only works during a
+		/// GSRobot state with a player that has Hitpoints.
+		/// </summary>
+		public void OnRobotPlayerLose(GameObject go)
+		{
+			Debug.Log("trying to lose...");
+			GameStateMgr gameStateMgr = this.GetGameStateMgr();
+			if (gameStateMgr == null)
+			{
+				return;
+			}
+			Debug.Log("gsmgr present");
+			GSRobot currentState = gameStateMgr.GetCurrentState() as GSRobot;
+			if (currentState == null)
+			{
+				return;
+			}
+			Debug.Log("gs present");
+			GameObject playerGO = currentState.GetPlayerGO();
+			if (playerGO == null)
+			{
+				return;
+			}
+			Debug.Log("gsmgr player");
+			Hitpoints component = playerGO.GetComponent<Hitpoints>();
+			if (component != null)
+			{
+				component.AddHP(-9999);
+			}
+		}
+
+		/// <summary>
+		/// Same as the lose cheat, but the 9999 HP come off the kaiju.
+		/// </summary>
+		public void OnRobotPlayerWin(GameObject go)
+		{
+			GameStateMgr gameStateMgr = this.GetGameStateMgr();
+			if (gameStateMgr == null)
+			{
+				return;
+			}
+			GSRobot currentState = gameStateMgr.GetCurrentState() as GSRobot;
+			if (currentState == null)
+			{
+				return;
+			}
+			GameObject kaijuGO = currentState.GetKaijuGO();
+			if (kaijuGO == null)
+			{
+				return;
+			}
+			Hitpoints component = kaijuGO.GetComponent<Hitpoints>();
+			if (component != null)
+			{
+				component.AddHP(-9999);
+			}
+		}
+
+		public void OnAddGems10(GameObject go)
+		{
+			if (this.userDataMgr != null)
+			{
+				this.userDataMgr.BoughtGems(10, "Cheat", "cheat");
+			}
+		}
+
+		public void OnAddGems100(GameObject go)
+		{
+			if (this.userDataMgr != null)
+			{
+				this.userDataMgr.BoughtGems(100, "Cheat", "cheat");
+			}
+		}
+
+		/// <summary>
+		/// Subtracts by passing a negative amount to the purchase call, which goes through the same
+		/// "Cheat" path as a purchase.
+		/// </summary>
+		public void OnSubGems10(GameObject go)
+		{
+			if (this.userDataMgr != null)
+			{
+				this.userDataMgr.BoughtGems(-10, "Cheat", "cheat");
+			}
+		}
+
+		public void OnSubGems100(GameObject go)
+		{
+			if (this.userDataMgr != null)
+			{
+				this.userDataMgr.BoughtGems(-100, "Cheat", "cheat");
+			}
+		}
+
+		public void OnAddCoins100(GameObject go)
+		{
+			if (this.userDataMgr != null)
+			{
+				this.userDataMgr.BoughtCoins(100);
+			}
+		}
+
+		public void OnAddCoins1000(GameObject go)
+		{
+			if (this.userDataMgr != null)
+			{
+				this.userDataMgr.BoughtCoins(1000);
+			}
+		}
+
+		public void OnSubCoins100(GameObject go)
+		{
+			if (this.userDataMgr != null)
+			{
+				this.userDataMgr.BoughtCoins(-100);
+			}
+		}
+
+		public void OnSubCoins1000(GameObject go)
+		{
+			if (this.userDataMgr != null)
+			{
+				this.userDataMgr.BoughtCoins(-1000);
+			}
+		}
+
+		/// <summary>
+		/// The button's position in listPlayRun is the episode number. The state is not changed
+		/// here, so the episode takes effect on the next run.
+		/// </summary>
+		public void OnPlayRun(GameObject go)
+		{
+			for (int i = 0; i < this.listPlayRun.Count; i++)
+			{
+				if (this.listPlayRun[i] == go)
+				{
+					UIMgr uIMgr = this.GetUIMgr();
+					if (uIMgr != null)
+					{
+						uIMgr.HideActiveUI();
+					}
+					GameMgr.GetUDM().SetInt("CurrentEpisode", i);
+					break;
+				}
+			}
+		}
+
+		/// <summary>
+		/// The UI name comes from the label text, so renaming the "Show " prefix in Start without
+		/// changing it here would break the lookup.
+		/// </summary>
+		public void OnShowUI(GameObject go)
+		{
+			if (!go)
+			{
+				return;
+			}
+			Transform transforms = go.transform.Find("Label");
+			if (!transforms)
+			{
+				return;
+			}
+			if (!transforms.gameObject)
+			{
+				return;
+			}
+			UILabel component = transforms.gameObject.GetComponent<UILabel>();
+			if (!component)
+			{
+				return;
+			}
+			// Replace removes every "Show " in the text, not only the prefix.
+			string str = component.text.Replace("Show ", string.Empty);
+			UIMgr uIMgr = this.GetUIMgr();
+			if (uIMgr != null)
+			{
+				uIMgr.HideActiveUI();
+				uIMgr.ShowUI(str);
+			}
+		}
+
+		public void OnResetSaveData(GameObject go)
+		{
+			if (this.GetUserDataMgr() != null)
+			{
+				this.GetUserDataMgr().ResetSaveData();
+			}
+		}
+        public void OnRedStar(GameObject go)
+        {
+            GameMgr.GetUDM().SetString("CurrentRunnerGround", "RedStar");
+        }
+        public void OnBlueSpade(GameObject go)
+        {
+            GameMgr.GetUDM().SetString("CurrentRunnerGround", "BlueSpade");
+        }
+        public void OnPinkHeart(GameObject go)
+        {
+            GameMgr.GetUDM().SetString("CurrentRunnerGround", "PinkHeart");
+        }
+        public void OnYellowDiamond(GameObject go)
+        {
+            GameMgr.GetUDM().SetString("CurrentRunnerGround", "YellowDiamond");
+        }
+        public void OnGreenClover(GameObject go)
+        {
+            GameMgr.GetUDM().SetString("CurrentRunnerGround", "GreenClover");
+        }
+
+        public void OnJet(GameObject go)
+		{
+			GameMgr.GetUDM().SetString("CurrentRunnerSky", "Jet");
+		}
+
+		public void OnBike(GameObject go)
+		{
+			GameMgr.GetUDM().SetString("CurrentRunnerSky", "Bike");
+		}
+
+		public void OnLion(GameObject go)
+		{
+			GameMgr.GetUDM().SetString("CurrentRunnerSky", "Lion");
+		}
+
+		public void OnTank(GameObject go)
+		{
+			GameMgr.GetUDM().SetString("CurrentRunnerSky", "Tank");
+		}
+
+		public void OnEagle(GameObject go)
+		{
+			GameMgr.GetUDM().SetString("CurrentRunnerSky", "Eagle");
+		}
+
+		/// <summary>
+		/// Unlike most handlers, this calls the managers without a null check.
+		/// </summary>
+		public void OnMainMenuState(GameObject go)
+		{
+			this.GetUIMgr().HideActiveUI();
+			this.GetGameStateMgr().SetState("mainmenu");
+		}
+
+		public void OnRunState(GameObject go)
+		{
+			this.GetUIMgr().HideActiveUI();
+			this.GetGameStateMgr().SetState("prerun");
+		}
+
+		/// <summary>
+		/// The list position becomes RobotCurrentLevel, and then the state is set to "prerobot" to
+		/// start the fight.
+		/// </summary>
+		public void OnRobotFight(GameObject go)
+		{
+			for (int i = 0; i < this.listRobotFight.Count; i++)
+			{
+				if (this.listRobotFight[i] == go)
+				{
+					UIMgr uIMgr = this.GetUIMgr();
+					if (uIMgr != null)
+					{
+						uIMgr.HideActiveUI();
+					}
+					GameMgr.GetUDM().SetInt("RobotCurrentLevel", i);
+					this.GetGameStateMgr().SetState("prerobot");
+					break;
+				}
+			}
+		}
+
+		public void OnGoalsDebug(GameObject go)
+		{
+			if (this.GetAchievementMgr() != null)
+			{
+				this.GetAchievementMgr().ToggleGoalsDebug();
+			}
+		}
+
+		public void OnLevelUp(GameObject go)
+		{
+			this.GetUserDataMgr().LevelUp();
+		}
+
+		/// <summary>
+		/// Lowers PlayerLevel directly by 1; there is no lower bound here.
+		/// </summary>
+		public void OnLevelDown(GameObject go)
+		{
+			this.GetUserDataMgr().AddInt("PlayerLevel", -1, false);
+		}
+
+		public void OnGainExtraXP(GameObject go)
+		{
+			this.GetUserDataMgr().AddInt("BufferedExperience", 5000, false);
+		}
+
+		public void OnBackButton()
+		{
+			this.Hide();
+		}
+
+		public void OnToggleDebugDisplay(GameObject go)
+		{
+			GameMgr.GetUDM().ToggleBool("EnableDebugDisplay");
+		}
+
+		/// <summary>
+		/// Sets the stored distance to 1, not 0.
+		/// </summary>
+		public void OnClearHighScore(GameObject go)
+		{
+			GameMgr.GetUDM().SetInt("HighScoreDistance", 1);
+		}
+
+		public void OnResetCharStorePurchases(GameObject go)
+		{
+			GameMgr.Instance.GetInventoryMgr().ClearInventoryUDMStrings();
+		}
+
+		public void OnDefaultSkin(GameObject go)
+		{
+			GameMgr.Instance.GetSkinMgr().CurrentMinionSetName = "Default";
+		}
+
+		public void OnCowboySkin(GameObject go)
+		{
+			GameMgr.Instance.GetSkinMgr().CurrentMinionSetName = "Cowboy";
+		}
+
+		public void OnRedRainbowTrail(GameObject go)
+		{
+			GameMgr.Instance.GetSkinMgr().CurrentRunnerTrail = "Rainbow";
+		}
+		public void OnRedSymbolTrail(GameObject go)
+		{
+			GameMgr.Instance.GetSkinMgr().CurrentRunnerTrail = "Symbol";
+		}
+
+		public void OnRedDefaultTrail(GameObject go)
+		{
+			GameMgr.Instance.GetSkinMgr().CurrentRunnerTrail = "Default";
+		}
+
+		public void OnRedDefaultSkin(GameObject go)
+		{
+			GameMgr.Instance.GetInventoryMgr().SelectItem("lorvinex.sentaidefault01");
+		}
+
+		public void OnBlueDefaultSkin(GameObject go)
+		{
+			GameMgr.Instance.GetInventoryMgr().SelectItem("lorvinex.sentaidefault02");
+		}
+
+		public void OnPinkDefaultSkin(GameObject go)
+		{
+			GameMgr.Instance.GetInventoryMgr().SelectItem("lorvinex.sentaidefault03");
+		}
+
+		/// <summary>
+		/// The outfit is added to the inventory before it is selected, so that selecting an item
+		/// the player never owned can work.
+		/// </summary>
+		public void OnRedV2Skin(GameObject go)
+		{
+			GameMgr.Instance.GetInventoryMgr().AddItem("lorvinex.sentaioutfit01");
+			GameMgr.Instance.GetInventoryMgr().SelectItem("lorvinex.sentaioutfit01");
+		}
+
+		public void OnBlueV2Skin(GameObject go)
+		{
+			GameMgr.Instance.GetInventoryMgr().AddItem("lorvinex.sentaioutfit02");
+			GameMgr.Instance.GetInventoryMgr().SelectItem("lorvinex.sentaioutfit02");
+		}
+
+		public void OnPinkV2Skin(GameObject go)
+		{
+			GameMgr.Instance.GetInventoryMgr().AddItem("lorvinex.sentaioutfit03");
+			GameMgr.Instance.GetInventoryMgr().SelectItem("lorvinex.sentaioutfit03");
+		}
+
+		public void ResetGameCenterSandboxData(GameObject go)
+		{
+		}
+	}
+}

@@ -1,0 +1,18 @@
+namespace LORVINEX
+{
+using UnityEngine;
+
+public class UIEpSummary : UIBase
+{
+    /// <summary>
+    /// No behaviour yet.
+    /// </summary>
+    public void OnContinueButton()
+    {
+    }
+
+    public void OnFastUnlock()
+    {
+    }
+}
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+using RRCore;
+
+namespace LORVINEX {
+/// <summary>
+/// Quit confirmation that closes the application.
+/// </summary>
+public class UIQuitPrompt : UIBase
+{
+    public void OnYesBtn()
+    {
+        Application.Quit();
+    }
+} }

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace LORVINEX {
+	public class UISubscriptionFailed : UIBase {
+		public void OnYesBtn()
+		{
+			Application.Quit();
+		}
+	}
+}
