@@ -1,0 +1,6 @@
+namespace LORVINEX {
+	public enum PlatformBarMode {
+		Null,
+		LoggedIn
+	}
+}

@@ -1,0 +1,207 @@
+// Stands in for Unity's engine (UnityEngine): camera (orthographic conversions), audio, animator, renderers, textures
+// and text as value holders (no rendering, no sound; art is a blank 1x1 unit), immediate-mode drawing that draws
+// nothing, and the Inspector attributes.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine {
+	public sealed class Camera : Behaviour {
+		[SerializeField] internal float m_OrthographicSize = 5, m_Near = 0.3f;
+		[SerializeField] internal Rect m_Rect = new Rect(0, 0, 1, 1);
+		[SerializeField] internal RenderTexture m_Target;
+
+		public static Camera main {
+			get {
+				foreach (GameObject g in Engine.objects.ToArray())
+					if (!g.destroyed && g.CompareTag("MainCamera") && g.activeInHierarchy) {
+						Camera c = g.GetComponent<Camera>();
+						if (c != null && c.m_Enabled) return c;
+					}
+				return null;
+			}
+		}
+		public static Camera[] allCameras {
+			get {
+				List<Camera> l = new List<Camera>();
+				foreach (GameObject g in Engine.objects.ToArray())
+					if (!g.destroyed && g.activeInHierarchy) foreach (Camera c in g.GetComponents<Camera>()) if (c.m_Enabled) l.Add(c);
+				return l.ToArray();
+			}
+		}
+		public float orthographicSize { get { return m_OrthographicSize; } set { m_OrthographicSize = value; } }
+		public Rect rect { get { return m_Rect; } set { m_Rect = value; } }
+		public RenderTexture targetTexture { get { return m_Target; } set { m_Target = value; } }
+		public void Render() { }
+
+		float pixelWidth { get { return m_Rect.width * (m_Target != null ? m_Target.w : Screen.width); } }
+		float pixelHeight { get { return m_Rect.height * (m_Target != null ? m_Target.h : Screen.height); } }
+		internal float aspect { get { return pixelWidth / pixelHeight; } }
+		// Orthographic, looking along +z from the camera's position.
+		public Vector3 WorldToViewportPoint(Vector3 position) {
+			Vector3 p = transform.position;
+			return new Vector3((position.x - p.x) / (2 * m_OrthographicSize * aspect) + 0.5f, (position.y - p.y) / (2 * m_OrthographicSize) + 0.5f, position.z - p.z);
+		}
+		public Vector3 ViewportToWorldPoint(Vector3 position) {
+			Vector3 p = transform.position;
+			return new Vector3(p.x + (position.x - 0.5f) * 2 * m_OrthographicSize * aspect, p.y + (position.y - 0.5f) * 2 * m_OrthographicSize, p.z + position.z);
+		}
+		public Vector3 WorldToScreenPoint(Vector3 position) {
+			Vector3 v = WorldToViewportPoint(position);
+			float sw = m_Target != null ? m_Target.w : Screen.width, sh = m_Target != null ? m_Target.h : Screen.height;
+			return new Vector3(m_Rect.x * sw + v.x * pixelWidth, m_Rect.y * sh + v.y * pixelHeight, v.z);
+		}
+		public Vector3 ScreenToWorldPoint(Vector3 position) {
+			float sw = m_Target != null ? m_Target.w : Screen.width, sh = m_Target != null ? m_Target.h : Screen.height;
+			return ViewportToWorldPoint(new Vector3((position.x - m_Rect.x * sw) / pixelWidth, (position.y - m_Rect.y * sh) / pixelHeight, position.z));
+		}
+		public Ray ScreenPointToRay(Vector3 position) {
+			position.z = m_Near;
+			return new Ray(ScreenToWorldPoint(position), new Vector3(0, 0, 1));
+		}
+	}
+
+	public sealed class AudioClip : Object {
+		internal float m_Length;
+		public float length { get { return m_Length; } }
+	}
+
+	public sealed class AudioSource : Behaviour {
+		[SerializeField] internal AudioClip m_Clip;
+		[SerializeField] internal bool m_Loop, m_Mute;
+		[SerializeField] internal float m_Pitch = 1, m_Volume = 1;
+		internal bool isPlaying;
+		public AudioClip clip { get { return m_Clip; } set { m_Clip = value; } }
+		public bool loop { get { return m_Loop; } set { m_Loop = value; } }
+		public bool mute { get { return m_Mute; } set { m_Mute = value; } }
+		public float pitch { get { return m_Pitch; } set { m_Pitch = value; } }
+		public float volume { get { return m_Volume; } set { m_Volume = value; } }
+		public void Play() { isPlaying = true; }
+		public void Stop() { isPlaying = false; }
+		public void PlayOneShot(AudioClip clip) { }
+		public void PlayOneShot(AudioClip clip, float volumeScale) { }
+	}
+
+	public sealed class Animator : Behaviour {
+		[SerializeField] internal float m_Speed = 1;
+		internal string state = "";
+		internal readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+		public float speed { get { return m_Speed; } set { m_Speed = value; } }
+		public void Play(string stateName) { state = stateName.Substring(stateName.LastIndexOf('.') + 1); }
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { state = state }; }
+		public bool IsInTransition(int layerIndex) { return false; }
+		public void SetBool(string name, bool value) { parameters[name] = value; }
+	}
+
+	public struct AnimatorStateInfo {
+		internal string state;
+		public bool IsName(string name) { return name == state || name.EndsWith("." + state); }
+	}
+
+	public class Renderer : Component {
+		internal virtual Bounds localBounds { get { return new Bounds(Vector3.zero, Vector3.one); } }
+		public Bounds bounds {
+			get {
+				Bounds b = localBounds;
+				Vector3 s = transform.lossyScale;
+				return new Bounds(transform.TransformPoint(b.center), new Vector3(Math.Abs(b.size.x * s.x), Math.Abs(b.size.y * s.y), Math.Abs(b.size.z * s.z)));
+			}
+		}
+	}
+
+	public sealed class SpriteRenderer : Renderer {
+		[SerializeField] internal Sprite m_Sprite;
+		[SerializeField] internal Color m_Color = Color.white;
+		public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
+		public Color color { get { return m_Color; } set { m_Color = value; } }
+		internal override Bounds localBounds { get { return m_Sprite != null ? m_Sprite.bounds : base.localBounds; } }
+	}
+
+	public sealed class Sprite : Object {
+		internal Bounds m_Bounds = new Bounds(Vector3.zero, new Vector3(1, 1, 0));
+		public Bounds bounds { get { return m_Bounds; } }
+	}
+
+	public sealed class TextMesh : Component {
+		[SerializeField] internal string m_Text = "";
+		[SerializeField] internal Color m_Color = Color.white;
+		public string text { get { return m_Text; } set { m_Text = value; } }
+		public Color color { get { return m_Color; } set { m_Color = value; } }
+	}
+
+	public class Font : Object { }
+
+	public enum TextureFormat { RGB24 = 3 }
+
+	public class Texture : Object {
+		internal int w, h;
+	}
+
+	public sealed class Texture2D : Texture {
+		public Texture2D(int width, int height, TextureFormat format, bool mipmap) { w = width; h = height; }
+		public void ReadPixels(Rect source, int destX, int destY) { }
+		public void Apply() { }
+		// A blank (mid-grey) baseline JPEG of the texture's size: every 8x8 block is a zero DC difference and an end of block.
+		public byte[] EncodeToJPG(int quality) {
+			MemoryStream m = new MemoryStream();
+			byte[] q = new byte[64];
+			for (int i = 0; i < 64; i++) q[i] = 1;
+			m.Write(new byte[] { 0xFF, 0xD8, 0xFF, 0xDB, 0, 67, 0 }, 0, 7);
+			m.Write(q, 0, 64);
+			m.Write(new byte[] { 0xFF, 0xC0, 0, 11, 8, (byte)(h >> 8), (byte)h, (byte)(w >> 8), (byte)w, 1, 1, 0x11, 0 }, 0, 13);
+			for (int t = 0; t < 2; t++) {
+				m.Write(new byte[] { 0xFF, 0xC4, 0, 20, (byte)(t << 4), 1 }, 0, 6);
+				m.Write(new byte[16], 0, 16);
+			}
+			m.Write(new byte[] { 0xFF, 0xDA, 0, 8, 1, 1, 0, 0, 63, 0 }, 0, 10);
+			int bits = ((w + 7) / 8) * ((h + 7) / 8) * 2;
+			byte[] data = new byte[(bits + 7) / 8];
+			if (bits % 8 != 0) data[data.Length - 1] = (byte)((1 << (8 - bits % 8)) - 1);
+			m.Write(data, 0, data.Length);
+			m.Write(new byte[] { 0xFF, 0xD9 }, 0, 2);
+			return m.ToArray();
+		}
+	}
+
+	public sealed class RenderTexture : Texture {
+		public RenderTexture(int width, int height, int depth) { w = width; h = height; }
+		public static RenderTexture active { get; set; }
+		public bool Create() { return true; }
+	}
+
+	public class GUI {
+		public static Color contentColor { get; set; }
+		public static void Label(Rect position, string text) { }
+	}
+
+	public sealed class GL {
+		public const int LINES = 1;
+		public static void Begin(int mode) { }
+		public static void Color(Color c) { }
+		public static void Vertex(Vector3 v) { }
+		public static void End() { }
+	}
+
+	public sealed class Gizmos {
+		public static Color color { get; set; }
+		public static void DrawLine(Vector3 from, Vector3 to) { }
+	}
+
+	public abstract class PropertyAttribute : Attribute { }
+	public class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string header) { } }
+	public sealed class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string tooltip) { } }
+	public class SpaceAttribute : PropertyAttribute { public SpaceAttribute(float height) { } }
+	public sealed class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
+	public sealed class MultilineAttribute : PropertyAttribute { public MultilineAttribute(int lines) { } }
+	public sealed class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute() { } }
+	public class HideInInspector : Attribute { }
+	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+	public sealed class ExecuteInEditMode : Attribute { }
+	public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
+	public sealed class ContextMenu : Attribute { public ContextMenu(string name) { } }
+	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+	public sealed class RequireComponent : Attribute {
+		internal Type m_Type0;
+		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+	}
+}
