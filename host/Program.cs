@@ -1,10 +1,118 @@
 using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using LORVINEX;
 
 namespace Host {
+	// Does Unity's part: loads _Main, runs frames at 60 per second and feeds in the commands read, one a line.
 	public static class Program {
-		public static int Main(string[] args) {
-			while (Console.In.ReadLine() != null) { }
+		const float Frame = 1f / 60f;
+
+		public static int Main() {
+			Run(Console.In);
 			return 0;
+		}
+
+		// Boots the game and runs the commands until quit, end of input or Application.Quit; with no input at
+		// all it runs the boot (5 seconds) and exits.
+		public static void Run(TextReader input) {
+			Scenes.Register();
+			Application.LoadLevel("_Main");
+			string line = input.ReadLine();
+			if (line == null) Frames(300);
+			for (; line != null && line.Trim() != "quit" && !Engine.QuitRequested; line = input.ReadLine())
+				try {
+					if (line.Trim().Length > 0 && !Do(line.Trim())) Console.WriteLine("? " + line);
+				} catch (Exception e) { Console.WriteLine("Error: " + line + ": " + (e.InnerException ?? e)); }
+			Engine.ApplicationQuit();
+		}
+
+		static void Frames(int n) {
+			for (int i = 0; i < n && !Engine.QuitRequested; i++) Engine.Step(Frame);
+		}
+
+		static bool Do(string line) {
+			int sp = line.IndexOf(' ');
+			string cmd = sp < 0 ? line : line.Substring(0, sp), arg = sp < 0 ? "" : line.Substring(sp + 1).Trim();
+			switch (cmd) {
+				case "wait": Frames((int)Math.Round(float.Parse(arg, CultureInfo.InvariantCulture) * 60)); return true;
+				case "frames": Frames(int.Parse(arg)); return true;
+				case "tap": Engine.SetMouseButton(0, true); Frames(1); Engine.SetMouseButton(0, false); Frames(1); return true;
+				case "key":
+					KeyCode k = (KeyCode)Enum.Parse(typeof(KeyCode), arg, true);
+					Engine.SetKey(k, true); Frames(1); Engine.SetKey(k, false); Frames(1); return true;
+				case "pause": Engine.ApplicationPause(true); return true;
+				case "resume": Engine.ApplicationPause(false); return true;
+				case "state": State(); return true;
+				case "labels":
+					GameObject l = Find(arg);
+					if (l == null) return false;
+					foreach (UILabel label in l.GetComponentsInChildren<UILabel>()) Console.WriteLine(label.text);
+					return true;
+				case "click": return Click(arg);
+			}
+			return false;
+		}
+
+		// "click <object>": NGUI's camera sends OnClick to the object. "click <object>.<method> [arg]": a handler
+		// wired in the scene is called on the object's script; what it returns is printed.
+		static bool Click(string arg) {
+			GameObject go = Find(arg);
+			if (go != null) {
+				UICamera.hoveredObject = go;
+				go.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
+				return true;
+			}
+			int dot = arg.IndexOf('.', Math.Max(arg.LastIndexOf('/'), 0));
+			if (dot < 0 || (go = Find(arg.Substring(0, dot))) == null) return false;
+			string[] m = arg.Substring(dot + 1).Split(new[] { ' ' }, 2);
+			foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>()) {
+				MethodInfo mi = mb.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
+					.FirstOrDefault(x => x.Name == m[0] && x.GetParameters().Length <= 1);
+				if (mi == null) continue;
+				ParameterInfo[] ps = mi.GetParameters();
+				object[] args = ps.Length == 0 ? null : new[] { Arg(ps[0].ParameterType, m.Length > 1 ? m[1] : null, go) };
+				object r = mi.Invoke(mi.IsStatic ? null : mb, args);
+				if (r != null) Console.WriteLine(m[0] + " -> " + r);
+				return true;
+			}
+			return false;
+		}
+
+		static object Arg(Type t, string s, GameObject self) {
+			if (t == typeof(GameObject)) return s == null ? self : Find(s);
+			if (s == null) return t.IsValueType ? Activator.CreateInstance(t) : null;
+			if (t.IsEnum) return Enum.Parse(t, s, true);
+			return Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
+		}
+
+		// The game state, the FSM state of the current state where it has one, and the visible panels.
+		static void State() {
+			GameStateMgr gsm = GameMgr.Instance != null ? GameMgr.Instance.GetGameStateMgr() : null;
+			GameState gs = gsm != null ? gsm.GetCurrentState() : null;
+			FieldInfo f = gs == null ? null : gs.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).FirstOrDefault(x => x.FieldType == typeof(FSM));
+			FSM fsm = f != null ? (FSM)f.GetValue(gs) : null;
+			GameObject ui = GameObject.Find("UI Root");
+			string panels = ui == null ? "" : string.Join(" ", ui.transform.Cast<Transform>()
+				.Where(t => t.gameObject.activeSelf && t.GetComponent<UIBase>() != null).Select(t => t.name));
+			Console.WriteLine("state " + (gsm != null ? gsm.GetCurrentStateName() : "") + (fsm != null ? " fsm " + fsm.GetCurrentState() : "") + " ui " + panels);
+		}
+
+		// By name or path; active objects as GameObject.Find does, else under the scenes' objects, inactive too.
+		public static GameObject Find(string path) {
+			GameObject go = GameObject.Find(path);
+			if (go != null) return go;
+			string[] p = path.Split(new[] { '/' }, 2);
+			foreach (GameObject r in Scenes.roots) {
+				if (r == null) continue;
+				Transform t = r.name == p[0] ? (p.Length == 1 ? r.transform : r.transform.Find(p[1])) : null;
+				if (t != null) return t.gameObject;
+				if (p.Length == 1 && (go = Util.Find(r, path)) != null) return go;
+			}
+			return null;
 		}
 	}
 }

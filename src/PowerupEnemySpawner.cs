@@ -138,13 +138,13 @@ namespace LORVINEX
 		void OnPowerupCollect( Notify n )
 		{
 			// runState comes from Init, so a collect before any run start would throw here.
-			if( runState.GetCurrentRunnerPlane() == RUNNER_PLANE.GROUND )
+			if( runState.GetCurrentRunnerPlane() == RunnerPlane.Ground )
 				isActive = true;
 		}
 		
 		void OnPowerupExpired( Notify n )
 		{
-			if( runState.GetCurrentRunnerPlane() == RUNNER_PLANE.GROUND )
+			if( runState.GetCurrentRunnerPlane() == RunnerPlane.Ground )
 				isActive = false;
 		}
 		

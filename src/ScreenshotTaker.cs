@@ -120,10 +120,10 @@ namespace LORVINEX{
 				return;
 			}
 			
-			// Every configured notification except None can start a capture; OnDisable removes the
+			// Every configured notification except Null can start a capture; OnDisable removes the
 			// same list, so the array must not change while the component is enabled.
 			foreach(InfoScreenshotNotif i in notifs){
-				if(i.notif == NotifyType.None)
+				if(i.notif == NotifyType.Null)
 					continue;
 				notifyMgr.AddListener(i.notif, this.OnScreenshotEvent);
 			}
@@ -150,7 +150,7 @@ namespace LORVINEX{
 			}
 			
 			foreach(InfoScreenshotNotif i in notifs){
-				if(i.notif == NotifyType.None)
+				if(i.notif == NotifyType.Null)
 					continue;
 				notifyMgr.RemoveListener(i.notif, this.OnScreenshotEvent);
 			}

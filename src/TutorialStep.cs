@@ -116,7 +116,7 @@ namespace LORVINEX {
 
 			NotifyMgr nm = GetNotifyMgr();
 			if (nm != null) {
-				if (info.waitForNotify != NotifyType.NONE) {
+				if (info.waitForNotify != NotifyType.Null) {
 					nm.AddListener(
 						info.waitForNotify,
 						OnNotify

@@ -133,7 +133,7 @@ namespace LORVINEX
 			{
 				return;
 			}
-			DataComics.Info[] comicsInfo = inventoryMgr.GetComicsInfo();
+			DataComics.Info[] comicsInfo = inventoryMgr.GetComicsInfo().ToArray();
 			for (int i = 0; i < (int)comicsInfo.Length; i++)
 			{
 				DataComics.Info info = comicsInfo[i];

@@ -91,7 +91,7 @@ namespace LORVINEX
 				if(Util.StringCompare(i.idIAP, iapID) != 0)
 					continue;
 				
-				if (i.type == ResourcesStore.Type.IAP_Gem) {
+				if (i.type == ResourcesStore.Type.IAP_Gems) {
 					// Writes the Swrve values back into the loaded Store entry, so
 					// RefreshBuyButton, which reads that same entry later, sees the tuned numbers.
 					i.numGems = GetSwrveGemBundleAmount (i.idIAP, i.numGems);
@@ -125,7 +125,7 @@ namespace LORVINEX
 						lblDescription.text = iap.description;
 					// Gem bundles always show their gem count, replacing whichever description was
 					// set above.
-					if (info.type == ResourcesStore.Type.IAP_Gem)
+					if (info.type == ResourcesStore.Type.IAP_Gems)
 						lblDescription.text = info.numGems + " " + Util.GetLoc("UIStoreCharacter/Gems");
 				}
 				// An empty localized price leaves whatever text the label already had.

@@ -35,7 +35,7 @@ namespace LORVINEX {
 
 		void OnEnable() {
 			NotifyMgr n = GetNotifyMgr();
-			if (!n) {
+			if (n == null) {
 				return;
 			}
 
@@ -46,7 +46,7 @@ namespace LORVINEX {
 
 		void OnDisable() {
 			NotifyMgr n = GetNotifyMgr();
-			if (!n) {
+			if (n == null) {
 				return;
 			}
 
@@ -65,7 +65,7 @@ namespace LORVINEX {
 			base.Show(param);
 
 			GameStateMgr sm = GetGameStateMgr();
-			if (!sm) {
+			if (sm == null) {
 				return;
 			}
 			string state = sm.GetCurrentStateName();
@@ -142,7 +142,7 @@ namespace LORVINEX {
 
 		public override void OnCoinsStore() {
 			UIMgr uiMgr = GetUIMgr();
-			if (uiMgr) {
+			if (uiMgr != null) {
 				if (progbar) {
 					progbar.Pause();
 				}

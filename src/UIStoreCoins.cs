@@ -108,7 +108,7 @@ namespace LORVINEX
 
 			// The blocker is hidden by a cancel, a failure, failed verification, the doubler grant
 			// or the end of the gem tween.
-			if(info.type == ResourcesStore.Type.Gem || info.type == ResourcesStore.Type.IAP_Item) {
+			if(info.type == ResourcesStore.Type.IAP_Gems || info.type == ResourcesStore.Type.IAP_Item) {
 				Util.Log("Gems or doubler request purchase -- blocking input");
 				GameMgr.Instance.GetUIMgr().ShowUI("UIStoreBlocker");
 			}
@@ -138,7 +138,7 @@ namespace LORVINEX
 				if(GetNotifyMgr() != null)
 					GetNotifyMgr().PostNotify(NotifyType.StoreBuySuccess, this);
 
-				Analytics.Purchase(id, "gems", gems);
+				Analytics.Purchase(id, "gems", gems, 1);
 			}
 		}
 
@@ -218,7 +218,7 @@ namespace LORVINEX
 						TweenCoins(start, end, coinsCountUpTime);
 						found = true;
 					}
-					else if(info.type == ResourcesStore.Type.Gem) {
+					else if(info.type == ResourcesStore.Type.IAP_Gems) {
 						int start = udm.GetInt("TotalGems", 0);
 						int end = start + info.numGems;
 						TweenGems(start, end, coinsCountUpTime);

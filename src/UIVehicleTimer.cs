@@ -280,9 +280,9 @@ namespace LORVINEX
                 return;
             if(!n.data.ContainsKey("runnerplane"))
                 return;
-            // The value must be a boxed int. Planes other than None and Sky are ignored.
+            // The value must be a boxed int. Planes other than Ground and Sky are ignored.
             RunnerPlane rp = (RunnerPlane)((int)(n.data["runnerplane"]));
-            if(rp == RunnerPlane.None) {
+            if(rp == RunnerPlane.Ground) {
                 transform.position = OFF_SCREEN;
                 isInVehicleMode = false;
                 ResetValues();

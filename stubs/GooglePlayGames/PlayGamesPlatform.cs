@@ -13,6 +13,23 @@ namespace GooglePlayGames {
 			callback(false);
 		}
 
+		public bool IsAuthenticated() {
+			return false;
+		}
+
+		public void SignOut() {
+			Debug.Log("PlayGames: SignOut");
+		}
+
+		public void ShowLeaderboardUI() {
+			Debug.Log("PlayGames: ShowLeaderboardUI");
+		}
+
+		public void ReportScore(long score, string board, Action<bool> callback) {
+			Debug.Log("PlayGames: ReportScore refused, nobody is signed in");
+			callback(false);
+		}
+
 		public void ShowAchievementsUI() {
 			Debug.Log("PlayGames: ShowAchievementsUI");
 		}

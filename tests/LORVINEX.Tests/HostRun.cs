@@ -1,0 +1,33 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+namespace LORVINEX.Tests {
+	// Starts the game as it is started: the host (Host.dll beside the tests) as a child process, so no static of
+	// one boot leaks into the next. The user data lives in a folder the test owns (LORVINEX_DATA).
+	public static class HostRun {
+		public static string NewDataDir() {
+			string dir = Path.Combine(Path.GetTempPath(), "lorvinex-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			return dir;
+		}
+
+		// Feeds the commands (one a line), then closes the input; returns what the host printed.
+		public static string Run(string dataDir, params string[] commands) {
+			ProcessStartInfo si = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet") {
+				RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true,
+				UseShellExecute = false, WorkingDirectory = dataDir,
+			};
+			si.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Host.dll"));
+			si.Environment["LORVINEX_DATA"] = dataDir;
+			using (Process p = Process.Start(si)) {
+				var stdout = p.StandardOutput.ReadToEndAsync();
+				var stderr = p.StandardError.ReadToEndAsync();
+				foreach (string c in commands) p.StandardInput.WriteLine(c);
+				p.StandardInput.Close();
+				if (!p.WaitForExit(120000)) { p.Kill(true); throw new TimeoutException("host did not exit:\n" + stdout.Result); }
+				return stdout.Result + stderr.Result;
+			}
+		}
+	}
+}
