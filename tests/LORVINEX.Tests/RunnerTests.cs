@@ -10,7 +10,7 @@ namespace LORVINEX.Tests {
 	/// A run as GSRun joins it: GameMgr with a RunMode of one ground runner, its vehicle and a
 	/// ground generator with one section, a tracking main camera and a _DataCity00 object.
 	/// </summary>
-	[Collection("Engine")]
+	[Collection("Core engine")]
 	public class RunnerTests : IDisposable {
 		const float DT = 1 / 60f;
 		readonly List<NotifyType> posted = new List<NotifyType>();
