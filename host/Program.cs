@@ -1,31 +1,24 @@
 using System;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using LORVINEX;
 
 namespace Host {
-	// Does Unity's part: loads _Main, runs frames at 60 per second and feeds in the commands read, one a line.
+	// Does Unity's part: loads _Main, runs frames at 60 per second and feeds in the commands read, one a line, until
+	// quit, end of input or Application.Quit; with no input at all it runs the boot (5 seconds) and exits.
 	public static class Program {
 		const float Frame = 1f / 60f;
 
-		public static int Main() {
-			Run(Console.In);
-			return 0;
-		}
-
-		// Boots the game and runs the commands until quit, end of input or Application.Quit; with no input at
-		// all it runs the boot (5 seconds) and exits.
-		public static void Run(TextReader input) {
+		static void Main() {
 			Scenes.Register();
 			Application.LoadLevel("_Main");
-			string line = input.ReadLine();
+			string line = Console.ReadLine();
 			if (line == null) Frames(300);
-			for (; line != null && line.Trim() != "quit" && !Engine.QuitRequested; line = input.ReadLine())
+			for (; line != null && (line = line.Trim()) != "quit" && !Engine.QuitRequested; line = Console.ReadLine())
 				try {
-					if (line.Trim().Length > 0 && !Do(line.Trim())) Console.WriteLine("? " + line);
+					if (line.Length > 0 && !Do(line)) Console.WriteLine("? " + line);
 				} catch (Exception e) { Console.WriteLine("Error: " + line + ": " + (e.InnerException ?? e)); }
 			Engine.ApplicationQuit();
 		}
@@ -61,7 +54,7 @@ namespace Host {
 		// wired in the scene is called on the object's script; what it returns is printed.
 		static bool Click(string arg) {
 			GameObject go = Find(arg);
-			if (go != null) {
+			if (go != null && go.activeInHierarchy) {
 				UICamera.hoveredObject = go;
 				go.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
 				return true;
@@ -102,7 +95,7 @@ namespace Host {
 		}
 
 		// By name or path; active objects as GameObject.Find does, else under the scenes' objects, inactive too.
-		public static GameObject Find(string path) {
+		static GameObject Find(string path) {
 			GameObject go = GameObject.Find(path);
 			if (go != null) return go;
 			string[] p = path.Split(new[] { '/' }, 2);

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
+using System.Linq;
 using UnityEngine;
 using LORVINEX;
 
@@ -10,7 +10,7 @@ namespace Host {
 		// Objects the scenes made at the top of the hierarchy, for finding inactive ones by path.
 		internal static readonly List<GameObject> roots = new List<GameObject>();
 
-		// One panel per screen the code shows by name: "<panel> <child>..." with a child as "Parent/Name:Component+Component".
+		// One panel per screen the code shows by name: "<panel> <child>..." with a child as "Name:Component+Component".
 		// The panel gets the LORVINEX class named like it (else UIBase).
 		static readonly string[] panels = {
 			"UISplash Screen0:UITexture Screen1:UITexture",
@@ -21,8 +21,8 @@ namespace Host {
 			"UIStoreBlocker", "UIComics", "UIHQComics", "UIDailyReward", "UIDialog", "UIWebView", "UIQuitPrompt",
 			"UIRatingPrompt2", "UIRewardPrompt", "UIGateFB_Lantevia", "UIGateRegistration_Lantevia",
 			"UIGateSubscription_Lantevia", "UISubscriptionFailed", "UIVerificationFailed", "UITOCSent",
-			"UIRunLoadout", "UIFTUERunStart", "UITapToStart", "UIHUD", "UIPause", "UIRevive", "UIStageSummary",
-			"UIMysteryBox", "UILevelUp", "UILevelUpReward",
+			"UIRunLoadout", "UIRunLoadoutTEMP", "UIFTUERunStart", "UITapToStart", "UIHUD", "UIPause", "UIRevive",
+			"UIStageSummary", "UIMysteryBox", "UILevelUp", "UILevelUpReward",
 			"UIRobotLoadout", "UIRobotBoosts", "UIRobotTitleCard", "UIHUDRobot", "UIRobotSwipe",
 		};
 		// Panels the scene was saved with active; the code hides or shows the others.
@@ -35,8 +35,7 @@ namespace Host {
 		}
 
 		static void BuildMain() {
-			GameObject gm = Obj("GameMgr", null, "GameMgr", "SceneLoader", "AudioSource", "GameConfig", "SwrveComponent", "GoogleAnalyticsV3");
-			Set(gm.GetComponent<GameMgr>(), "googleAnalytics", gm.GetComponent<GoogleAnalyticsV3>());
+			GameObject gm = Obj("GameMgr", null, "GameMgr", "SceneLoader", "AudioSource", "GameConfig", "SwrveComponent");
 			gm.GetComponent<SceneLoader>().scenes = new[] { "Robot" };
 			Obj("BGMusicSource", null, "AudioSource");
 			Obj("StingSource", null, "AudioSource");
@@ -56,40 +55,25 @@ namespace Host {
 			Obj("DataManager", GameObject.Find("GameMgr"), "DataEnemy", "DataPowerUp", "DataRunMode", "DataVehicleMode");
 		}
 
-		public static GameObject Obj(string name, GameObject parent, params string[] components) {
+		static GameObject Obj(string name, GameObject parent, params string[] components) {
 			GameObject go = new GameObject(name);
 			if (parent != null) go.transform.parent = parent.transform; else roots.Add(go);
 			foreach (string c in components) go.AddComponent(c);
 			return go;
 		}
 
-		public static GameObject Panel(GameObject root, string panel) {
+		static void Panel(GameObject root, string panel) {
 			string[] spec = panel.Split(' ');
 			Type t = typeof(UIBase).Assembly.GetType("LORVINEX." + spec[0].Replace("_Lantevia", ""));
 			GameObject p = Obj(spec[0], root, "UIPanel");
 			p.AddComponent(t != null && t.IsSubclassOf(typeof(UIBase)) ? t : typeof(UIBase));
-			for (int i = 1; i < spec.Length; i++) {
-				string[] s = spec[i].Split(':');
-				int slash = s[0].LastIndexOf('/');
-				GameObject parent = slash < 0 ? p : p.transform.Find(s[0].Substring(0, slash)).gameObject;
-				Obj(s[0].Substring(slash + 1), parent, s.Length > 1 ? s[1].Split('+') : new string[0]);
-			}
+			foreach (string c in spec.Skip(1)) Obj(c.Split(':')[0], p, c.Split(':')[1].Split('+'));
 			p.SetActive(Array.IndexOf(activePanels, spec[0]) >= 0);
-			return p;
 		}
 
 		static void Tween(GameObject go, int group, float from, float to) {
 			TweenAlpha t = go.AddComponent<TweenAlpha>();
 			t.tweenGroup = group; t.from = from; t.to = to; t.duration = 0.25f;
-		}
-
-		// Sets an Inspector field, [SerializeField] privates too.
-		public static void Set(object target, string field, object value) {
-			for (Type t = target.GetType(); t != null; t = t.BaseType) {
-				FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (f != null) { f.SetValue(target, value); return; }
-			}
-			throw new MissingFieldException(target.GetType().Name, field);
 		}
 	}
 }

@@ -9,15 +9,14 @@ namespace LORVINEX {
 		private string currentAnim;
 
 		/// <summary>
-		/// Plays anim, or its power-up variant anim + powerup when powerup is not empty. False when
-		/// there is no Animator or no name.
+		/// False when there is no Animator or no name.
 		/// </summary>
 		public bool SetAnimation(string anim, string powerup) {
 			Animator animator = GetComponent<Animator>();
 			if (animator == null || string.IsNullOrEmpty(anim))
 				return false;
 			currentAnim = anim;
-			animator.Play(anim + powerup);
+			animator.Play(anim);
 			return true;
 		}
 

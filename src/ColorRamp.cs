@@ -16,8 +16,6 @@ namespace LORVINEX {
 		}
 
 		public Color GetColor(float t) {
-			if (colors.Count == 0)
-				return Color.white;
 			if (t <= times[0])
 				return colors[0];
 			for (int i = 1; i < times.Count; i++) {

@@ -64,8 +64,6 @@ namespace LORVINEX {
 		public void SetDataObject(GameObject runData) {
 			data = null;
 			DataProcHolder holder = runData.GetComponent<DataProcHolder>();
-			if (holder == null)
-				return;
 			for (int i = 0; i < holder.dataSet.Length; ++i) {
 				DataProcSections d = holder.GetData(i);
 				if (d == null || d.plane != plane)
@@ -82,7 +80,7 @@ namespace LORVINEX {
 		/// camera's right edge.
 		/// </summary>
 		public void StartGenerate() {
-			if (data == null || Camera.main == null)
+			if (data == null)
 				return;
 			float camX = Camera.main.transform.position.x;
 			float halfWidth = Camera.main.orthographicSize * Screen.width / Screen.height;
@@ -98,8 +96,6 @@ namespace LORVINEX {
 		}
 
 		void Generate() {
-			if (Camera.main == null)
-				return;
 			float camRight = Camera.main.transform.position.x + Camera.main.orthographicSize * Screen.width / Screen.height;
 			while (isGenerating && nextX < camRight + lookAhead) {
 				if (!PlaceNext())
@@ -122,7 +118,7 @@ namespace LORVINEX {
 				diffMax = part.diffMinMax.max + inc;
 			}
 
-			GSRun gs = GetGameStateMgr() != null ? GetGameStateMgr().GetCurrentState() as GSRun : null;
+			GSRun gs = GetGameStateMgr().GetCurrentState() as GSRun;
 			string theme = gs != null ? gs.GetThemeName() : string.Empty;
 			// Once the target distance is reached, the level's end section comes next.
 			DataSection section = gs != null && gs.DistanceReached() ? Choose(GetTerminalSet(theme)) : null;

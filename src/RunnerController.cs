@@ -88,6 +88,7 @@ public class RunnerController : ALTBehaviour
             nm.AddListener(NotifyType.UISummaryContinue, OnUISummaryQuit);
             nm.AddListener(NotifyType.WarnPlayer, OnWarnPlayer);
             nm.AddListener(NotifyType.RunShieldKillEnemy, OnShieldKillEnemy);
+            nm.AddListener(NotifyType.PowerUpCollect, OnPowerUpCollect);
         }
     }
     public virtual void OnDisable()
@@ -108,6 +109,7 @@ public class RunnerController : ALTBehaviour
             nm.RemoveListener(NotifyType.UISummaryContinue, OnUISummaryQuit);
             nm.RemoveListener(NotifyType.WarnPlayer, OnWarnPlayer);
             nm.RemoveListener(NotifyType.RunShieldKillEnemy, OnShieldKillEnemy);
+            nm.RemoveListener(NotifyType.PowerUpCollect, OnPowerUpCollect);
         }
     }
 
@@ -391,6 +393,7 @@ public class RunnerController : ALTBehaviour
     protected virtual void NotifyRunOneMeter()
     {	
         ++totalTravelDistance;
+        UserDataMgr.AddToPrefsInt(PrefsTypes.RunPlayerDistance);
     }
     protected virtual void UpdateBoosts()
     {
@@ -755,6 +758,29 @@ public class RunnerController : ALTBehaviour
 	    {
             nm.PostNotify(NotifyType.PowerUpChanged, this, hashtable);
 	    }
+    }
+    /// <summary>
+    /// Counts the power-up down, with its fade and end sounds, and clears it at 0.
+    /// </summary>
+    protected void UpdatePowerUp()
+    {
+        if (powerUpName == string.Empty)
+            return;
+        float prev = powerUpTime;
+        powerUpTime -= Time.deltaTime;
+        PowerUpController puc = powerUpGo.GetComponent<PowerUpController>();
+        if (puc != null)
+            puc.UpdateTime(powerUpTime);
+        if (prev > powerupFadeStart && powerUpTime <= powerupFadeStart)
+            GetAudioMgr().PlaySFX(clipPowerUpFade);
+        if (powerUpTime > 0)
+            return;
+        GetAudioMgr().PlaySFX(clipPowerUpEnd);
+        ResetPowerUp();
+    }
+    void OnPowerUpCollect(Notify n)
+    {
+        SetPowerUp((string)n.data["name"], (float)n.data["duration"]);
     }
     public virtual void AddBoost(DataRunBoosts.Info info)
     {

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 namespace LORVINEX {
 	/// <summary>
 	/// The sentai on the ground: runs right, jumps and double-jumps on its own arc and lands back
-	/// on the height it started from (the plain physics has no gravity, so the arc is done here).
+	/// on the height it started from.
 	/// </summary>
 	public class RunnerGround : RunnerController {
 		public List<DistanceSpeed> speedSet = new List<DistanceSpeed>();
@@ -40,7 +40,6 @@ namespace LORVINEX {
 			if (nm != null) {
 				nm.AddListener(NotifyType.RunPlayerStartRun, OnRunPlayerStartRun);
 				nm.AddListener(NotifyType.RunPitKillPlayer, OnHazardKillPlayer);
-				nm.AddListener(NotifyType.PowerUpCollect, OnPowerUpCollect);
 			}
 		}
 
@@ -50,7 +49,6 @@ namespace LORVINEX {
 			if (nm != null) {
 				nm.RemoveListener(NotifyType.RunPlayerStartRun, OnRunPlayerStartRun);
 				nm.RemoveListener(NotifyType.RunPitKillPlayer, OnHazardKillPlayer);
-				nm.RemoveListener(NotifyType.PowerUpCollect, OnPowerUpCollect);
 			}
 		}
 
@@ -69,7 +67,6 @@ namespace LORVINEX {
 				return;
 			else {
 				UpdateInput();
-				UpdateTimeInUse();
 				UpdateDistance();
 				UpdateSection();
 				UpdateBoosts();
@@ -127,8 +124,7 @@ namespace LORVINEX {
 			isStopped = false;
 			isDying = false;
 			isDead = false;
-			if (rigidbody2D != null)
-				rigidbody2D.velocity = Vector2.zero;
+			rigidbody2D.velocity = Vector2.zero;
 			SetAnim("Idle");
 		}
 
@@ -164,28 +160,21 @@ namespace LORVINEX {
 
 		public override void JumpButtonPressed() {
 			base.JumpButtonPressed();
-			if (jumpBtn != ButtonState.Pressed || !isStarted || isStopped || isDying || isDead)
+			if (jumpBtn != ButtonState.Pressed)
 				return;
 
-			GSRun gs = GetGSRun();
 			if (jumpCount == 0) {
 				velY = jumpSpeed;
 				jumpCount = 1;
 				SetAnim("Jump");
-				if (gs != null)
-					gs.IncrementJump();
+				GetGSRun().IncrementJump();
 			}
 			else if (jumpCount == 1) {
 				velY = doubleJumpSpeed;
 				jumpCount = 2;
 				SetAnim("DoubleJump");
-				if (gs != null)
-					gs.IncrementDoubleJump();
+				GetGSRun().IncrementDoubleJump();
 			}
-		}
-
-		public override bool IsRunStarted() {
-			return isStarted;
 		}
 
 		public override bool IsShielded() {
@@ -198,10 +187,6 @@ namespace LORVINEX {
 
 		public override bool IsDying() {
 			return isDying;
-		}
-
-		public override bool IsStop() {
-			return isStopped;
 		}
 
 		protected override void SetStop() {
@@ -218,14 +203,11 @@ namespace LORVINEX {
 		/// Posts RunPlayerDying now and RunPlayerDead after dyingTime, once per death.
 		/// </summary>
 		public override void SetDying() {
-			if (isDying || isDead)
-				return;
 			isDying = true;
 			rigidbody2D.velocity = new Vector2(0, velY);
 			EndHeadStart();
 			SetAnim("Death");
-			if (GetAudioMgr() != null)
-				GetAudioMgr().PlaySFX(clipDeath);
+			GetAudioMgr().PlaySFX(clipDeath);
 
 			Hashtable data = new Hashtable();
 			data.Add("runnerplane", plane.ToString());
@@ -241,35 +223,6 @@ namespace LORVINEX {
 			Hashtable data = new Hashtable();
 			data.Add("runnerplane", plane);
 			GetNotifyMgr().PostNotify(NotifyType.RunPlayerDead, this, data);
-		}
-
-		protected override void NotifyRunOneMeter() {
-			base.NotifyRunOneMeter();
-			UserDataMgr.AddToPrefsInt("RunPlayerDistance");
-		}
-
-		void UpdatePowerUp() {
-			if (powerUpName == string.Empty)
-				return;
-
-			float prev = powerUpTime;
-			powerUpTime -= Time.deltaTime;
-			PowerUpController puc = powerUpGo != null ? powerUpGo.GetComponent<PowerUpController>() : null;
-			if (puc != null)
-				puc.UpdateTime(powerUpTime);
-
-			if (GetAudioMgr() != null && prev > powerupFadeStart && powerUpTime <= powerupFadeStart)
-				GetAudioMgr().PlaySFX(clipPowerUpFade);
-			if (powerUpTime > 0)
-				return;
-			if (GetAudioMgr() != null)
-				GetAudioMgr().PlaySFX(clipPowerUpEnd);
-			ResetPowerUp();
-		}
-
-		void OnPowerUpCollect(Notify n) {
-			if (n.data.ContainsKey("name") && n.data.ContainsKey("duration"))
-				SetPowerUp((string)n.data["name"], (float)n.data["duration"]);
 		}
 
 		void OnRunPlayerStartRun(Notify n) {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections;
 
 namespace LORVINEX {
 	/// <summary>
@@ -15,9 +14,7 @@ namespace LORVINEX {
 		public float timeLimit = 10f;
 
 		float baseY;
-		bool isStarted;
-		bool isStopped;
-		bool isDead;
+		bool isFlying;
 
 		public override void OnEnable() {
 			base.OnEnable();
@@ -26,7 +23,6 @@ namespace LORVINEX {
 			if (nm != null) {
 				nm.AddListener(NotifyType.VehicleEndReached, OnVehicleEndReached);
 				nm.AddListener(NotifyType.RunCollectCoin, OnCollectCoin);
-				nm.AddListener(NotifyType.PowerUpCollect, OnPowerUpCollect);
 			}
 		}
 
@@ -36,12 +32,11 @@ namespace LORVINEX {
 			if (nm != null) {
 				nm.RemoveListener(NotifyType.VehicleEndReached, OnVehicleEndReached);
 				nm.RemoveListener(NotifyType.RunCollectCoin, OnCollectCoin);
-				nm.RemoveListener(NotifyType.PowerUpCollect, OnPowerUpCollect);
 			}
 		}
 
 		void Update() {
-			if (!isStarted || isStopped || isDead)
+			if (!isFlying)
 				return;
 
 			UpdateInput();
@@ -64,9 +59,7 @@ namespace LORVINEX {
 		public override void Init() {
 			base.Init();
 			baseY = transform.position.y;
-			isStarted = false;
-			isStopped = false;
-			isDead = false;
+			isFlying = false;
 		}
 
 		/// <summary>
@@ -75,70 +68,23 @@ namespace LORVINEX {
 		public override void StartRun() {
 			base.StartRun();
 			timeInUse = 0;
-			isStarted = true;
-			isStopped = false;
-			isDead = false;
-		}
-
-		public override bool IsRunStarted() {
-			return isStarted;
-		}
-
-		public override bool IsDead() {
-			return isDead;
-		}
-
-		public override bool IsDying() {
-			return isDead;
-		}
-
-		public override bool IsStop() {
-			return isStopped;
+			isFlying = true;
 		}
 
 		protected override void SetStop() {
-			isStopped = true;
+			isFlying = false;
 			rigidbody2D.velocity = Vector2.zero;
 		}
 
 		public override void SetDying() {
-			if (isDead)
+			if (!isFlying)
 				return;
-			isDead = true;
-			rigidbody2D.velocity = Vector2.zero;
-
-			Hashtable data = new Hashtable();
-			data.Add("runnerplane", plane);
-			GetNotifyMgr().PostNotify(NotifyType.VehiclePlayerDead, this, data);
-		}
-
-		protected override void NotifyRunOneMeter() {
-			base.NotifyRunOneMeter();
-			UserDataMgr.AddToPrefsInt("RunPlayerDistance");
-		}
-
-		void UpdatePowerUp() {
-			if (powerUpName == string.Empty)
-				return;
-
-			float prev = powerUpTime;
-			powerUpTime -= Time.deltaTime;
-			PowerUpController puc = powerUpGo != null ? powerUpGo.GetComponent<PowerUpController>() : null;
-			if (puc != null)
-				puc.UpdateTime(powerUpTime);
-
-			if (GetAudioMgr() != null && prev > powerupFadeStart && powerUpTime <= powerupFadeStart)
-				GetAudioMgr().PlaySFX(clipPowerUpFade);
-			if (powerUpTime > 0)
-				return;
-			if (GetAudioMgr() != null)
-				GetAudioMgr().PlaySFX(clipPowerUpEnd);
-			ResetPowerUp();
+			SetStop();
+			GetNotifyMgr().PostNotify(NotifyType.VehiclePlayerDead, this);
 		}
 
 		void OnVehicleEndReached(Notify n) {
-			if (isStarted)
-				SetDying();
+			SetDying();
 		}
 
 		/// <summary>
@@ -146,14 +92,8 @@ namespace LORVINEX {
 		/// CoinCollect pays.
 		/// </summary>
 		void OnCollectCoin(Notify n) {
-			GSRun gs = GetGSRun();
-			if (gs != null && isStarted && !isDead)
-				gs.AddCoinsFromSky(int.Parse(LiveOpsUtil.Instance.GetSwrveGameConfigAttribute("GoldPerCoin", "1")));
-		}
-
-		void OnPowerUpCollect(Notify n) {
-			if (n.data.ContainsKey("name") && n.data.ContainsKey("duration"))
-				SetPowerUp((string)n.data["name"], (float)n.data["duration"]);
+			if (isFlying)
+				GetGSRun().AddCoinsFromSky(int.Parse(LiveOpsUtil.Instance.GetSwrveGameConfigAttribute("GoldPerCoin", "1")));
 		}
 	}
 }

@@ -5,6 +5,5 @@ namespace LORVINEX {
 	/// Marks a run section that carries tutorial text; a section without one hides the text shown.
 	/// </summary>
 	public class SectionTutorialText : MonoBehaviour {
-		public string text;
 	}
 }

@@ -73,7 +73,8 @@ namespace LORVINEX {
 						}
 						else {
 							writer.Write((byte)2);
-							writer.Write((string)entry.Value);
+							// A null string is saved as "", as BinaryWriter cannot write null.
+							writer.Write((string)entry.Value ?? string.Empty);
 						}
 					}
 				}

@@ -6,7 +6,6 @@ public delegate void FacebookDelegate(FBResult result);
 
 public class FBResult {
 	public string Error;
-	public string Text;
 }
 
 public sealed class FB {
@@ -16,7 +15,7 @@ public sealed class FB {
 	public static void Login(string scope, FacebookDelegate callback = null) {
 		Debug.Log("FB: login failed (" + scope + ")");
 		if (callback != null)
-			callback(new FBResult { Error = "Login failed", Text = string.Empty });
+			callback(new FBResult { Error = "Login failed" });
 	}
 
 	public static void Logout() {

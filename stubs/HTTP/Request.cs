@@ -9,12 +9,11 @@ namespace HTTP {
 	public class Request {
 		static readonly HttpClient client = new HttpClient();
 		public Response response;
-		public string method;
-		public string uri;
-		public byte[] bytes;
+		readonly string method, uri;
+		readonly byte[] bytes;
 		volatile bool done;
 
-		public Request() {
+		internal Request() {
 		}
 
 		public Request(string method, string uri, byte[] bytes) {
@@ -25,15 +24,14 @@ namespace HTTP {
 
 		public bool isDone { get { return done; } }
 
-		/// <summary>Sends in the background; a refused or failed request ends done with no response.</summary>
+		// Sends in the background; a refused or failed request ends done with no response.
 		public void Send() {
 			Task.Run(async () => {
 				try {
 					HttpRequestMessage msg = new HttpRequestMessage(new HttpMethod(method), uri);
 					if (bytes != null)
 						msg.Content = new ByteArrayContent(bytes);
-					HttpResponseMessage r = await client.SendAsync(msg);
-					response = new Response { status = (int)r.StatusCode, Text = await r.Content.ReadAsStringAsync() };
+					response = new Response { status = (int)(await client.SendAsync(msg)).StatusCode };
 				}
 				catch (System.Exception e) {
 					Debug.Log("HTTP: " + method + " " + uri + " failed: " + e.Message);
@@ -45,7 +43,6 @@ namespace HTTP {
 
 	public class Response {
 		public int status;
-		public string Text;
 	}
 
 	public class Cookie {

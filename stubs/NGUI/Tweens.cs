@@ -99,15 +99,13 @@ public class TweenPosition : UITweener {
 	protected override void OnUpdate(float factor, bool isFinished) { transform.localPosition = from * (1f - factor) + to * factor; }
 }
 
-// Plays the tweens of tweenGroup on tweenTarget (default: its own object) when that object is active.
+// Plays the tweens of tweenGroup on its target, its own object (NGUI's default), when that object is active.
 public class UIPlayTween : MonoBehaviour {
-	public GameObject tweenTarget;
 	public int tweenGroup;
 
 	public void Play(bool forward) {
-		GameObject go = tweenTarget == null ? gameObject : tweenTarget;
-		if (!go.activeInHierarchy) return;
-		foreach (UITweener t in go.GetComponents<UITweener>()) if (t.tweenGroup == tweenGroup) t.Play(forward);
+		if (!gameObject.activeInHierarchy) return;
+		foreach (UITweener t in GetComponents<UITweener>()) if (t.tweenGroup == tweenGroup) t.Play(forward);
 	}
 }
 

@@ -35,17 +35,14 @@ namespace UnityEngine {
 	}
 
 	public sealed class Time {
-		static float t, dt, udt, scale = 1, real;
-		internal static float levelStart;
+		static float t, dt, udt, scale = 1;
 		internal static int frameCount;
 		public static float time { get { return t; } }
 		public static float deltaTime { get { return dt; } }
 		public static float unscaledDeltaTime { get { return udt; } }
 		public static float timeScale { get { return scale; } set { scale = value; } }
-		internal static float realtimeSinceStartup { get { return real; } }
-		internal static float timeSinceLevelLoad { get { return t - levelStart; } }
-		internal static void Advance(float d) { frameCount++; udt = d; dt = d * scale; t += dt; real += d; }
-		internal static void Reset() { t = dt = udt = real = levelStart = 0; scale = 1; frameCount = 0; }
+		internal static void Advance(float d) { frameCount++; udt = d; dt = d * scale; t += dt; }
+		internal static void Reset() { t = dt = udt = 0; scale = 1; frameCount = 0; }
 	}
 
 	public enum KeyCode { Space = 32, Escape = 27, F = 102, L = 108, Q = 113, R = 114, V = 118, W = 119, RightArrow = 275, LeftArrow = 276, RightShift = 303, LeftShift = 304 }
@@ -110,9 +107,8 @@ namespace UnityEngine {
 	}
 
 	public sealed class Screen {
-		internal static int w = 1280, h = 720;
-		public static int width { get { return w; } }
-		public static int height { get { return h; } }
+		public static int width { get { return 1280; } }
+		public static int height { get { return 720; } }
 	}
 
 	public sealed class SystemInfo {
@@ -127,9 +123,8 @@ namespace UnityEngine {
 	}
 
 	public sealed class QualitySettings {
-		internal static int level;
 		public static int masterTextureLimit { get; set; }
-		public static void SetQualityLevel(int index) { level = index; }
+		public static void SetQualityLevel(int index) { }
 	}
 
 	public sealed class PlayerPrefs {

@@ -25,7 +25,7 @@ using System.Text.Json;
 
 namespace UnityEngine {
 	public static class Engine {
-		internal class Invocation { internal MonoBehaviour mb; internal string method; internal float due, repeat; }
+		internal class Invocation { internal MonoBehaviour mb; internal string method; internal float due; }
 
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
@@ -70,9 +70,7 @@ namespace UnityEngine {
 			Each("Update");
 			RunCoroutines(false);
 			foreach (Invocation i in invokes.ToArray()) {
-				if (!invokes.Contains(i) || i.due > Time.time) continue;
-				if (!Object.Alive(i.mb)) { invokes.Remove(i); continue; }
-				if (i.repeat >= 0) i.due += Math.Max(i.repeat, 0.0001f); else invokes.Remove(i);
+				if (i.due > Time.time || !invokes.Remove(i) || !Object.Alive(i.mb)) continue;
 				if (Call(i.mb, i.method, null, true) == NotFound) Debug.LogError("Trying to Invoke method: " + i.mb.GetType().Name + "." + i.method + " couldn't be called.");
 			}
 			Each("LateUpdate");
@@ -288,7 +286,6 @@ namespace UnityEngine {
 			if (!scenes.TryGetValue(name, out build)) { Debug.LogError("Level '" + name + "' (-1) couldn't be loaded because it has not been added to the build settings."); return; }
 			if (!additive) {
 				foreach (GameObject g in objects.ToArray()) if (!g.destroyed && g.tr.m_Parent == null && !g.keep) DestroyNow(g);
-				Time.levelStart = Time.time;
 			}
 			deferDepth++;
 			try { build(); } finally { EndDefer(); }

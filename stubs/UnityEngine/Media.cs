@@ -34,9 +34,9 @@ namespace UnityEngine {
 		public RenderTexture targetTexture { get { return m_Target; } set { m_Target = value; } }
 		public void Render() { }
 
-		float pixelWidth { get { return m_Rect.width * (m_Target != null ? m_Target.w : Screen.width); } }
-		float pixelHeight { get { return m_Rect.height * (m_Target != null ? m_Target.h : Screen.height); } }
-		internal float aspect { get { return pixelWidth / pixelHeight; } }
+		float sw { get { return m_Target != null ? m_Target.w : Screen.width; } }
+		float sh { get { return m_Target != null ? m_Target.h : Screen.height; } }
+		float aspect { get { return m_Rect.width * sw / (m_Rect.height * sh); } }
 		// Orthographic, looking along +z from the camera's position.
 		public Vector3 WorldToViewportPoint(Vector3 position) {
 			Vector3 p = transform.position;
@@ -48,12 +48,10 @@ namespace UnityEngine {
 		}
 		public Vector3 WorldToScreenPoint(Vector3 position) {
 			Vector3 v = WorldToViewportPoint(position);
-			float sw = m_Target != null ? m_Target.w : Screen.width, sh = m_Target != null ? m_Target.h : Screen.height;
-			return new Vector3(m_Rect.x * sw + v.x * pixelWidth, m_Rect.y * sh + v.y * pixelHeight, v.z);
+			return new Vector3((m_Rect.x + v.x * m_Rect.width) * sw, (m_Rect.y + v.y * m_Rect.height) * sh, v.z);
 		}
 		public Vector3 ScreenToWorldPoint(Vector3 position) {
-			float sw = m_Target != null ? m_Target.w : Screen.width, sh = m_Target != null ? m_Target.h : Screen.height;
-			return ViewportToWorldPoint(new Vector3((position.x - m_Rect.x * sw) / pixelWidth, (position.y - m_Rect.y * sh) / pixelHeight, position.z));
+			return ViewportToWorldPoint(new Vector3((position.x / sw - m_Rect.x) / m_Rect.width, (position.y / sh - m_Rect.y) / m_Rect.height, position.z));
 		}
 		public Ray ScreenPointToRay(Vector3 position) {
 			position.z = m_Near;
@@ -70,14 +68,13 @@ namespace UnityEngine {
 		[SerializeField] internal AudioClip m_Clip;
 		[SerializeField] internal bool m_Loop, m_Mute;
 		[SerializeField] internal float m_Pitch = 1, m_Volume = 1;
-		internal bool isPlaying;
 		public AudioClip clip { get { return m_Clip; } set { m_Clip = value; } }
 		public bool loop { get { return m_Loop; } set { m_Loop = value; } }
 		public bool mute { get { return m_Mute; } set { m_Mute = value; } }
 		public float pitch { get { return m_Pitch; } set { m_Pitch = value; } }
 		public float volume { get { return m_Volume; } set { m_Volume = value; } }
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
+		public void Play() { }
+		public void Stop() { }
 		public void PlayOneShot(AudioClip clip) { }
 		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 	}

@@ -7,13 +7,8 @@ namespace UnityEngine {
 	public class MonoBehaviour : Behaviour {
 		internal bool awoken, started, onEnabled, pendingAwake;
 
-		public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, -1); }
-		internal void InvokeRepeating(string methodName, float time, float repeatRate) {
-			Engine.invokes.Add(new Engine.Invocation { mb = this, method = methodName, due = Time.time + time, repeat = repeatRate });
-		}
+		public void Invoke(string methodName, float time) { Engine.invokes.Add(new Engine.Invocation { mb = this, method = methodName, due = Time.time + time }); }
 		internal void CancelInvoke() { Engine.invokes.RemoveAll(i => i.mb == (object)this); }
-		internal void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => i.mb == (object)this && i.method == methodName); }
-		internal bool IsInvoking(string methodName) { return Engine.invokes.Exists(i => i.mb == (object)this && i.method == methodName); }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartRoutine(this, routine, null); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }

@@ -16,7 +16,6 @@ namespace UnityEngine {
 			get { Component c = this as Component; return c != null ? c.gameObject.name : m_Name; }
 			set { Component c = this as Component; if (c != null) c.gameObject.name = value; else m_Name = value; }
 		}
-		internal int GetInstanceID() { return id; }
 		internal static bool Alive(Object o) { return (object)o != null && !o.destroyed; }
 
 		public static bool operator ==(Object x, Object y) {
@@ -32,7 +31,6 @@ namespace UnityEngine {
 
 		public static void Destroy(Object obj) { Destroy(obj, 0); }
 		public static void Destroy(Object obj, float t) { if (Alive(obj)) Engine.destroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + t)); }
-		internal static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object target) {
 			GameObject g = target is Component ? ((Component)target).gameObject : target as GameObject;
 			if (g != null) g.keep = true;
@@ -94,8 +92,6 @@ namespace UnityEngine {
 			get { return m_Parent == null ? m_LocalRotation : m_Parent.rotation * m_LocalRotation; }
 			set { m_LocalRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
 		}
-		internal Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		internal Vector3 localEulerAngles { get { return m_LocalRotation.eulerAngles; } set { m_LocalRotation = Quaternion.Euler(value); } }
 		internal Vector3 lossyScale { get { return m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); } }
 		internal Vector3 TransformPoint(Vector3 p) {
 			Vector3 v = m_LocalRotation.Rotate(Vector3.Scale(m_LocalScale, p)) + m_LocalPosition;
@@ -108,23 +104,24 @@ namespace UnityEngine {
 		}
 		static float Div(float a, float b) { return b == 0 ? 0 : a / b; }
 
-		public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
-		internal void SetParent(Transform p, bool worldPositionStays) {
-			if (p == m_Parent) return;
-			for (Transform t = p; t != null; t = t.m_Parent) if (t == this) return;
-			bool was = go.activeInHierarchy;
-			Vector3 pos = position, scale = lossyScale;
-			Quaternion rot = rotation;
-			if (m_Parent != null) m_Parent.children.Remove(this);
-			m_Parent = p;
-			if (p != null) p.children.Add(this);
-			if (worldPositionStays) {
+		// As Unity 4: the world position, rotation and scale stay.
+		public Transform parent {
+			get { return m_Parent; }
+			set {
+				if (value == m_Parent) return;
+				for (Transform t = value; t != null; t = t.m_Parent) if (t == this) return;
+				bool was = go.activeInHierarchy;
+				Vector3 pos = position, scale = lossyScale;
+				Quaternion rot = rotation;
+				if (m_Parent != null) m_Parent.children.Remove(this);
+				m_Parent = value;
+				if (value != null) value.children.Add(this);
 				position = pos;
 				rotation = rot;
-				Vector3 ps = p == null ? Vector3.one : p.lossyScale;
+				Vector3 ps = value == null ? Vector3.one : value.lossyScale;
 				m_LocalScale = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+				Engine.ActiveChanged(go, was);
 			}
-			Engine.ActiveChanged(go, was);
 		}
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }

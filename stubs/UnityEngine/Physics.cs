@@ -9,10 +9,9 @@ namespace UnityEngine {
 	public class Collider2D : Behaviour {
 		[SerializeField] internal bool m_IsTrigger;
 		[SerializeField] internal PhysicsMaterial2D m_Material;
-		[SerializeField] internal Vector2 m_Offset;
 		public bool isTrigger { get { return m_IsTrigger; } set { m_IsTrigger = value; } }
 		public PhysicsMaterial2D sharedMaterial { get { return m_Material; } set { m_Material = value; } }
-		internal Vector2 worldCenter { get { return transform.TransformPoint(m_Offset); } }
+		internal Vector2 worldCenter { get { return transform.position; } }
 		internal Vector2 scale { get { Vector3 s = transform.lossyScale; return new Vector2(Math.Abs(s.x), Math.Abs(s.y)); } }
 		// Distance along a unit ray to this shape grown by r (0 when the origin is inside), or -1.
 		internal virtual float Cast(Vector2 o, Vector2 d, float r) { return -1; }
@@ -172,9 +171,9 @@ namespace UnityEngine {
 
 	public class Collider : Component {
 		[SerializeField] internal bool m_Enabled = true;
-		[SerializeField] internal Vector3 m_Center, m_Size = Vector3.one;
+		[SerializeField] internal Vector3 m_Size = Vector3.one;
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-		public Bounds bounds { get { Vector3 s = transform.lossyScale; return new Bounds(transform.TransformPoint(m_Center), new Vector3(Math.Abs(m_Size.x * s.x), Math.Abs(m_Size.y * s.y), Math.Abs(m_Size.z * s.z))); } }
+		public Bounds bounds { get { Vector3 s = transform.lossyScale; return new Bounds(transform.position, new Vector3(Math.Abs(m_Size.x * s.x), Math.Abs(m_Size.y * s.y), Math.Abs(m_Size.z * s.z))); } }
 	}
 
 	public struct RaycastHit {

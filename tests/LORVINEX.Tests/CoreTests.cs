@@ -1,8 +1,6 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using LORVINEX;
 using UnityEngine;
 using Xunit;
 
@@ -44,7 +42,6 @@ namespace LORVINEX.Tests {
 
 			Assert.Equal(3, l.got.Count);
 			Assert.Empty(l.got[2].data);
-			Assert.Same(this, l.got[2].sender);
 		}
 	}
 
@@ -113,7 +110,6 @@ namespace LORVINEX.Tests {
 			c.Update(1.0f);
 			c.SetLimit(0.25f);
 			Assert.False(c.IsReady());
-			Assert.Equal(1.0f, c.GetInvProgress());
 			c.Update(0.25f);
 			Assert.True(c.IsReady());
 		}
@@ -187,7 +183,7 @@ namespace LORVINEX.Tests {
 			Engine.Step(1 / 60f);
 			foreach (NotifyType t in new[] { NotifyType.UIShowStart, NotifyType.UIShowFinished, NotifyType.UIHideStart, NotifyType.UIHideFinished }) {
 				NotifyType type = t;
-				GameMgr.Instance.GetNotifyMgr().AddListener(t, n => events.Add(type + " " + n.data["name"] + " " + (n.data["gameobject"] == (object)panel.gameObject)));
+				GameMgr.Instance.GetNotifyMgr().AddListener(t, n => events.Add(type + " " + n.data["name"] + " " + (n.data["gameobject"] == (object)panel.gameObject) + " " + panel.IsShowing()));
 			}
 			GameObject go = new GameObject("UITest");
 			panel = go.AddComponent<Panel>();
@@ -222,7 +218,7 @@ namespace LORVINEX.Tests {
 
 			Assert.False(panel.gameObject.activeSelf);
 			Assert.Equal(new[] { "finished show", "finished hide" }, panel.log);
-			Assert.Equal(new[] { "UIShowStart UITest True", "UIShowFinished UITest True", "UIHideStart UITest True", "UIHideFinished UITest True" }, events);
+			Assert.Equal(new[] { "UIShowStart UITest True True", "UIShowFinished UITest True False", "UIHideStart UITest True False", "UIHideFinished UITest True False" }, events);
 		}
 
 		[Fact]

@@ -158,6 +158,8 @@ namespace LORVINEX.Tests {
 		public void GeneratorKeepsSectionsAheadOfTheCamera() {
 			Transform cam = Camera.main.transform;
 			for (int i = 0; i < 600; i++) {
+				if (i == 300)
+					generator.GetComponent<GenerateSectionNew>().StartGenerate();
 				Engine.Step(DT);
 				float end = float.MinValue;
 				foreach (Transform t in generator.transform)
