@@ -121,10 +121,11 @@ namespace LORVINEX.Tests {
 	}
 
 	[Collection("Core engine")]
-	public class UserDataMgrTests {
-		public UserDataMgrTests() {
-			string dir = Path.Combine(Path.GetTempPath(), "lorvinex-core-" + Guid.NewGuid().ToString("N"));
-			Environment.SetEnvironmentVariable("LORVINEX_DATA", dir);
+	public class UserDataMgrTests : IDisposable {
+		readonly string data = HostRun.UseNewDataDir();
+
+		public void Dispose() {
+			Directory.Delete(data, true);
 		}
 
 		[Fact]

@@ -15,13 +15,15 @@ namespace LORVINEX.Tests {
 		const float DT = 1 / 60f;
 		List<string> log = new List<string>();
 
+		readonly string data = HostRun.UseNewDataDir();
+
 		public GameplayCoreTests() {
-			Environment.SetEnvironmentVariable("LORVINEX_DATA", Path.Combine(Path.GetTempPath(), "lorvinex-h5-" + Guid.NewGuid().ToString("N")));
 			Engine.Reset();
 		}
 
 		public void Dispose() {
 			Engine.Reset();
+			Directory.Delete(data, true);
 		}
 
 		GameObject BootGameMgr() {

@@ -12,6 +12,13 @@ namespace LORVINEX.Tests {
 			return dir;
 		}
 
+		// In-process tests: the stand-in's Application.persistentDataPath becomes a new folder of the test's own.
+		public static string UseNewDataDir() {
+			string dir = NewDataDir();
+			Environment.SetEnvironmentVariable("LORVINEX_DATA", dir);
+			return dir;
+		}
+
 		// Feeds the commands (one a line), then closes the input; returns what the host printed.
 		public static string Run(string dataDir, params string[] commands) {
 			ProcessStartInfo si = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet") {

@@ -16,9 +16,9 @@ namespace LORVINEX.Tests {
 		readonly List<NotifyType> posted = new List<NotifyType>();
 		GameObject runner, vehicle, generator;
 		GSRun gsRun;
+		readonly string data = HostRun.UseNewDataDir();
 
 		public RunnerTests() {
-			Environment.SetEnvironmentVariable("LORVINEX_DATA", Path.Combine(Path.GetTempPath(), "lorvinex-runner-" + Guid.NewGuid()));
 			Engine.Reset();
 			new GameObject("GameMgr").AddComponent<GameMgr>();
 			Engine.Step(DT);
@@ -38,6 +38,7 @@ namespace LORVINEX.Tests {
 
 		public void Dispose() {
 			Engine.Reset();
+			Directory.Delete(data, true);
 		}
 
 		void BuildScene() {
