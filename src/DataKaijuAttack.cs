@@ -39,4 +39,13 @@ namespace LORVINEX
             tellDelay = -1.0f;
         }
     }
+
+    /// <summary>
+    /// Component that carries one kaiju attack definition so it can be set up on an object in the
+    /// scene.
+    /// </summary>
+    public class DataKaijuAttack : UnityEngine.MonoBehaviour
+    {
+        public InfoKaijuAttack info;
+    }
 }
