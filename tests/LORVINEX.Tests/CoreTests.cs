@@ -178,10 +178,7 @@ namespace LORVINEX.Tests {
 
 		public UIBaseTests() {
 			Engine.Reset();
-			GameObject gm = new GameObject("GameMgr");
-			gm.AddComponent<SwrveComponent>();
-			gm.AddComponent<GameMgr>();
-			Engine.Step(1 / 60f);
+			InProcess.BootGameMgr();
 			foreach (NotifyType t in new[] { NotifyType.UIShowStart, NotifyType.UIShowFinished, NotifyType.UIHideStart, NotifyType.UIHideFinished }) {
 				NotifyType type = t;
 				GameMgr.Instance.GetNotifyMgr().AddListener(t, n => events.Add(type + " " + n.data["name"] + " " + (n.data["gameobject"] == (object)panel.gameObject) + " " + panel.IsShowing()));
@@ -195,11 +192,6 @@ namespace LORVINEX.Tests {
 			Engine.Reset();
 		}
 
-		void StepSeconds(float s) {
-			for (float t = 0; t < s; t += 1 / 60f)
-				Engine.Step(1 / 60f);
-		}
-
 		[Fact]
 		public void ShowAndHidePostTheirEventsAndFinishAfterTheTransition() {
 			TweenAlpha tween = panel.gameObject.AddComponent<TweenAlpha>();
@@ -210,12 +202,12 @@ namespace LORVINEX.Tests {
 			Assert.True(panel.IsShowing());
 			Engine.Step(1 / 60f);
 			Assert.Empty(panel.log);
-			StepSeconds(0.5f);
+			InProcess.Seconds(0.5f);
 			Assert.False(panel.IsShowing());
 
 			panel.Hide();
 			Assert.True(panel.IsHiding());
-			StepSeconds(0.6f);
+			InProcess.Seconds(0.6f);
 
 			Assert.False(panel.gameObject.activeSelf);
 			Assert.Equal(new[] { "finished show", "finished hide" }, panel.log);

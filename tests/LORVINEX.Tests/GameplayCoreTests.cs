@@ -12,7 +12,7 @@ namespace LORVINEX.Tests {
 	/// </summary>
 	[Collection("Core engine")]
 	public class GameplayCoreTests : IDisposable {
-		const float DT = 1 / 60f;
+		const float DT = InProcess.DT;
 		List<string> log = new List<string>();
 
 		readonly string data = HostRun.UseNewDataDir();
@@ -26,26 +26,13 @@ namespace LORVINEX.Tests {
 			Directory.Delete(data, true);
 		}
 
-		GameObject BootGameMgr() {
-			GameObject go = new GameObject("GameMgr");
-			go.AddComponent<SwrveComponent>();
-			go.AddComponent<GameMgr>();
-			Engine.Step(DT);
-			return go;
-		}
-
-		void Steps(int n) {
-			for (int i = 0; i < n; i++)
-				Engine.Step(DT);
-		}
-
 		void Listen(NotifyType type, string key) {
 			GameMgr.Instance.GetNotifyMgr().AddListener(type, n => log.Add(type + (key != null ? " " + n.data[key] : "")));
 		}
 
 		[Fact]
 		public void LoadFinishedIsPostedOnceAfterEveryScene() {
-			SceneLoader loader = BootGameMgr().AddComponent<SceneLoader>();
+			SceneLoader loader = InProcess.BootGameMgr().AddComponent<SceneLoader>();
 			loader.scenes = new[] { "A", "B" };
 			Engine.RegisterScene("A", () => log.Add("built A"));
 			Engine.RegisterScene("B", () => log.Add("built B"));
@@ -53,7 +40,7 @@ namespace LORVINEX.Tests {
 			Listen(NotifyType.LoadFinished, null);
 
 			loader.StartLoading();
-			Steps(10);
+			InProcess.Frames(10);
 
 			Assert.Equal(new[] { "built A", "LoadUpdateProgress 0.5", "built B", "LoadUpdateProgress 1", "LoadFinished" }, log);
 		}
@@ -79,7 +66,7 @@ namespace LORVINEX.Tests {
 
 		[Fact]
 		public void ExperienceLevelsUpExactlyWhenItReachesTheTarget() {
-			BootGameMgr();
+			InProcess.BootGameMgr();
 			UserDataMgr udm = GameMgr.GetUDM();
 			ExperienceBar bar = new GameObject("XPBar").AddComponent<ExperienceBar>();
 			Listen(NotifyType.PlayerLevelUp, null);
@@ -105,7 +92,7 @@ namespace LORVINEX.Tests {
 
 		[Fact]
 		public void AnAchievementCompletesOnceAndPostsItsEvents() {
-			BootGameMgr();
+			InProcess.BootGameMgr();
 			UserDataMgr udm = GameMgr.GetUDM();
 			udm.SetInt("EnemyKills", 2);
 			DataAchievementPrefs goal = new GameObject("Kill3").AddComponent<DataAchievementPrefs>();
@@ -115,17 +102,17 @@ namespace LORVINEX.Tests {
 			goal.locDesc = "Defeat 3 enemies";
 			Listen(NotifyType.AchievementComplete, "description");
 			Listen(NotifyType.UpdateGoals, null);
-			Steps(3);
+			InProcess.Frames(3);
 
 			udm.SetInt("EnemyKills", 4);
-			Steps(2);
+			InProcess.Frames(2);
 			Assert.False(goal.IsCompleted());
 			Assert.Empty(log);
 
 			udm.SetInt("EnemyKills", 5);
-			Steps(2);
+			InProcess.Frames(2);
 			udm.SetInt("EnemyKills", 9);
-			Steps(2);
+			InProcess.Frames(2);
 
 			Assert.True(goal.IsCompleted());
 			Assert.True(GameMgr.Instance.GetAchievementMgr().IsLevelComplete());

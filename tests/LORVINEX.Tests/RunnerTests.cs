@@ -12,7 +12,7 @@ namespace LORVINEX.Tests {
 	/// </summary>
 	[Collection("Core engine")]
 	public class RunnerTests : IDisposable {
-		const float DT = 1 / 60f;
+		const float DT = InProcess.DT;
 		readonly List<NotifyType> posted = new List<NotifyType>();
 		GameObject runner, vehicle, generator;
 		GSRun gsRun;
@@ -20,8 +20,7 @@ namespace LORVINEX.Tests {
 
 		public RunnerTests() {
 			Engine.Reset();
-			new GameObject("GameMgr").AddComponent<GameMgr>();
-			Engine.Step(DT);
+			InProcess.BootGameMgr();
 			Engine.RegisterScene("RunTest", BuildScene);
 			Application.LoadLevelAdditive("RunTest");
 
@@ -30,10 +29,10 @@ namespace LORVINEX.Tests {
 				nm.AddListener(t, n => posted.Add(n.type));
 
 			GameMgr.Instance.GetGameStateMgr().SetState("run");
-			Run(0.25f);
+			InProcess.Seconds(0.25f);
 			gsRun = (GSRun)GameMgr.Instance.GetGameStateMgr().GetCurrentState();
 			nm.PostNotify(NotifyType.UITapToStart, this);
-			Run(0.1f);
+			InProcess.Seconds(0.1f);
 		}
 
 		public void Dispose() {
@@ -93,11 +92,6 @@ namespace LORVINEX.Tests {
 			return go;
 		}
 
-		static void Run(float seconds) {
-			for (float t = 0; t < seconds; t += DT)
-				Engine.Step(DT);
-		}
-
 		static void Tap() {
 			Engine.SetMouseButton(0, true);
 			Engine.Step(DT);
@@ -110,7 +104,7 @@ namespace LORVINEX.Tests {
 			float startX = runner.transform.position.x;
 			float top = groundY;
 			Tap();
-			Run(0.15f);
+			InProcess.Seconds(0.15f);
 			Tap();
 			for (int i = 0; i < 120; i++) {
 				Engine.Step(DT);
@@ -131,9 +125,9 @@ namespace LORVINEX.Tests {
 			nm.PostNotify(NotifyType.RunEnemyKillPlayer, this, data);
 			nm.PostNotify(NotifyType.RunHazardKillPlayer, this, data);
 			float x = runner.transform.position.x;
-			Run(3);
+			InProcess.Seconds(3);
 			nm.PostNotify(NotifyType.RunEnemyKillPlayer, this, data);
-			Run(3);
+			InProcess.Seconds(3);
 
 			Assert.Equal(new[] { NotifyType.RunPlayerDying, NotifyType.RunPlayerDead }, posted.FindAll(t => t != NotifyType.RunGenerateFinished));
 			Assert.Equal(x, runner.transform.position.x, 3);
@@ -142,15 +136,15 @@ namespace LORVINEX.Tests {
 		[Fact]
 		public void VehicleEndsWhenItsTimeRunsOut() {
 			GameMgr.Instance.GetNotifyMgr().PostNotify(NotifyType.RunTogglePlane, this);
-			Run(1);
+			InProcess.Seconds(1);
 			Assert.Equal(RunnerPlane.Sky, gsRun.GetCurrentRunnerPlane());
 			Assert.True(vehicle.activeSelf);
-			Run(1.5f);
+			InProcess.Seconds(1.5f);
 
 			Assert.Equal(RunnerPlane.Ground, gsRun.GetCurrentRunnerPlane());
 			Assert.Single(posted, NotifyType.VehiclePlayerDead);
 			Assert.Same(runner, gsRun.GetPlayerGO());
-			Run(2);
+			InProcess.Seconds(2);
 			Assert.False(vehicle.activeSelf);
 			Assert.Single(posted, NotifyType.VehiclePlayerDead);
 		}
