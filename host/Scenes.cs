@@ -6,7 +6,8 @@ using LORVINEX;
 
 namespace Host {
 	// The scenes as the editor saved them: objects, their scripts and Inspector values (missing art is blank).
-	public static class Scenes {
+	// Each job's content stands in a file of its own (Scenes.<Job>.cs) and is built from the scene it belongs to.
+	public static partial class Scenes {
 		// Objects the scenes made at the top of the hierarchy, for finding inactive ones by path.
 		internal static readonly List<GameObject> roots = new List<GameObject>();
 
