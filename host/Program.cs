@@ -37,6 +37,7 @@ namespace Host {
 				case "key":
 					KeyCode k = (KeyCode)Enum.Parse(typeof(KeyCode), arg, true);
 					Engine.SetKey(k, true); Frames(1); Engine.SetKey(k, false); Frames(1); return true;
+				case "drag": Drag(arg.Split(' ').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray()); return true;
 				case "pause": Engine.ApplicationPause(true); return true;
 				case "resume": Engine.ApplicationPause(false); return true;
 				case "state": State(); return true;
@@ -48,6 +49,19 @@ namespace Host {
 				case "click": return Click(arg);
 			}
 			return false;
+		}
+
+		// "drag x1 y1 x2 y2": mouse button 0 pressed at the first screen point (over no widget), moved to the second
+		// over 10 frames, then released.
+		static void Drag(float[] p) {
+			UICamera.hoveredObject = null;
+			for (int i = 0; i <= 10; i++) {
+				Engine.SetMousePosition(new Vector3(p[0] + (p[2] - p[0]) * i / 10, p[1] + (p[3] - p[1]) * i / 10, 0));
+				Engine.SetMouseButton(0, true);
+				Frames(1);
+			}
+			Engine.SetMouseButton(0, false);
+			Frames(1);
 		}
 
 		// "click <object>": NGUI's camera sends OnClick to the object. "click <object>.<method> [arg]": a handler

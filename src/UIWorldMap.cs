@@ -1,0 +1,27 @@
+using UnityEngine;
+using System.Collections;
+
+namespace LORVINEX {
+	/// <summary>
+	/// The map that GSMainMenu shows. Choosing a kaiju makes its fight (and the run toward it) the
+	/// current one and opens UIKaijuSelect: locked while the player level is below the fight's,
+	/// else ready to fight.
+	/// </summary>
+	public class UIWorldMap : UIBase {
+		public void OnKaijuSelect(int fightIndex) {
+			GameObject go = GSRobot.GetFightDataObject(fightIndex);
+			DataRobotFight drf = go != null ? go.GetComponent<DataRobotFight>() : null;
+			if (drf == null)
+				return;
+
+			UserDataMgr udm = GetUserDataMgr();
+			udm.SetInt("RobotCurrentLevel", fightIndex);
+			udm.SetInt("RunCurrentLevel", drf.dataRunIndex);
+
+			Hashtable param = new Hashtable();
+			param.Add("mode", (int)(udm.GetPlayerLevel() < drf.playerLevel ? KaijuSelectMode.locked : KaijuSelectMode.fight));
+			param.Add("datarobotfight", drf);
+			GetUIMgr().ShowUI("UIKaijuSelect", param);
+		}
+	}
+}
