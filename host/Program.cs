@@ -95,7 +95,15 @@ namespace Host {
 		}
 
 		// By name or path; active objects as GameObject.Find does, else under the scenes' objects, inactive too.
+		// "<path>[n]": the n-th (from 0) of the children of one name there, such as a list's copies of one prefab.
 		static GameObject Find(string path) {
+			int b = path.EndsWith("]") ? path.LastIndexOf('[') : -1, slash = b < 0 ? -1 : path.LastIndexOf('/', b);
+			if (slash > 0) {
+				GameObject parent = Find(path.Substring(0, slash));
+				string name = path.Substring(slash + 1, b - slash - 1);
+				return parent == null ? null : parent.transform.Cast<Transform>().Where(t => t.name == name)
+					.Select(t => t.gameObject).ElementAtOrDefault(int.Parse(path.Substring(b + 1, path.Length - b - 2)));
+			}
 			GameObject go = GameObject.Find(path);
 			if (go != null) return go;
 			string[] p = path.Split(new[] { '/' }, 2);

@@ -18,7 +18,7 @@ namespace Host {
 			"UILoading ProgressBar:UIProgressBar+LoadingProgress",
 			"UIBlocker",
 			"UIMainMenu Coins:UILabel+TotalCoinsUpdater",
-			"UIWorldMap", "UISettings", "UICredits", "UIChecklist", "UIStoreCoins", "UIStoreChar", "UIStoreCharacter",
+			"UIWorldMap", "UIHQ", "UISettings", "UICredits", "UIChecklist", "UIStoreCoins", "UIStoreChar", "UIStoreCharacter",
 			"UIStoreBlocker", "UIComics", "UIHQComics", "UIDailyReward", "UIDialog", "UIWebView", "UIQuitPrompt",
 			"UIRatingPrompt2", "UIRewardPrompt", "UIGateFB_Lantevia", "UIGateRegistration_Lantevia",
 			"UIGateSubscription_Lantevia", "UISubscriptionFailed", "UIVerificationFailed", "UITOCSent",
@@ -49,6 +49,7 @@ namespace Host {
 			splash.screens = splash.GetComponentsInChildren<UIWidget>(true);
 			splash.interval = 0.5f;
 			foreach (UIWidget s in splash.screens) { Tween(s.gameObject, 0, 0f, 1f); Tween(s.gameObject, 1, 1f, 0f); }
+			BuildComics(ui);
 		}
 
 		// The data scene: its DataManager sits under GameMgr, where GameMgr looks the data components up.

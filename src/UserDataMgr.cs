@@ -78,6 +78,7 @@ namespace LORVINEX {
 						}
 					}
 				}
+				Util.Log("User data saved");
 			}
 			catch (Exception ex) {
 				Util.LogWarning("Failed to save user data. Reason: " + ex.Message);

@@ -27,9 +27,7 @@ namespace LORVINEX.Tests {
 
 		[Fact]
 		public void UserDataComesFromTheDataFolderAndASecondBootKeepsIt() {
-			using (BinaryWriter w = new BinaryWriter(File.Create(Path.Combine(data, "userdata.dat")))) {
-				w.Write(1); w.Write("TotalCoins"); w.Write((byte)0); w.Write(1234);
-			}
+			HostRun.WriteUserData(data, ("TotalCoins", 1234));
 
 			string first = HostRun.Run(data, "wait 4", "labels UI Root/UIMainMenu");
 			string second = HostRun.Run(data, "wait 4", "labels UI Root/UIMainMenu");

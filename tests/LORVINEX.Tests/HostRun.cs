@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 
@@ -17,6 +18,26 @@ namespace LORVINEX.Tests {
 			string dir = NewDataDir();
 			Environment.SetEnvironmentVariable("LORVINEX_DATA", dir);
 			return dir;
+		}
+
+		// userdata.dat as UserDataMgr writes it: an Int32 count, then per entry the key, a type byte (0 int, 1 float,
+		// 2 string) and the value.
+		public static void WriteUserData(string dataDir, params (string key, int value)[] ints) {
+			using (BinaryWriter w = new BinaryWriter(File.Create(Path.Combine(dataDir, "userdata.dat")))) {
+				w.Write(ints.Length);
+				foreach (var e in ints) { w.Write(e.key); w.Write((byte)0); w.Write(e.value); }
+			}
+		}
+
+		public static Dictionary<string, object> ReadUserData(string dataDir) {
+			Dictionary<string, object> data = new Dictionary<string, object>();
+			using (BinaryReader r = new BinaryReader(File.OpenRead(Path.Combine(dataDir, "userdata.dat"))))
+				for (int n = r.ReadInt32(); n > 0; n--) {
+					string key = r.ReadString();
+					byte type = r.ReadByte();
+					data[key] = type == 0 ? r.ReadInt32() : type == 1 ? r.ReadSingle() : (object)r.ReadString();
+				}
+			return data;
 		}
 
 		// Feeds the commands (one a line), then closes the input; returns what the host printed.
