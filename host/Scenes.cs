@@ -18,14 +18,14 @@ namespace Host {
 			"UILoading ProgressBar:UIProgressBar+LoadingProgress",
 			"UIBlocker",
 			"UIMainMenu Coins:UILabel+TotalCoinsUpdater",
-			"UIWorldMap", "UISettings", "UICredits", "UIChecklist", "UIStoreCoins", "UIStoreChar", "UIStoreCharacter",
+			"UIWorldMap", "UIHQ", "UISettings", "UICredits", "UIChecklist", "UIStoreCoins", "UIStoreChar", "UIStoreCharacter",
 			"UIStoreBlocker", "UIComics", "UIHQComics", "UIDailyReward", "UIDialog", "UIWebView", "UIQuitPrompt",
 			"UIRatingPrompt2", "UIRewardPrompt", "UIGateFB_Lantevia", "UIGateRegistration_Lantevia",
 			"UIGateSubscription_Lantevia", "UISubscriptionFailed", "UIVerificationFailed", "UITOCSent",
 			"UIRunLoadout", "UIRunLoadoutTEMP", "UIFTUERunStart", "UITapToStart", "UIHUD", "UIPause", "UIRevive",
 			"UIStageSummary", "UIMysteryBox", "UILevelUp", "UILevelUpReward",
 			"UIRobotLoadout", "UIRobotBoosts", "UIRobotTitleCard", "UIHUDRobot", "UIRobotSwipe",
-			"UIKaijuSelect", "UIEpSelect", "UIHQ",
+			"UIKaijuSelect", "UIEpSelect",
 		};
 		// Panels the scene was saved with active; the code hides or shows the others.
 		static readonly string[] activePanels = { "UISplash", "UILoading" };
@@ -51,6 +51,7 @@ namespace Host {
 			splash.interval = 0.5f;
 			foreach (UIWidget s in splash.screens) { Tween(s.gameObject, 0, 0f, 1f); Tween(s.gameObject, 1, 1f, 0f); }
 			BuildMenu(ui);
+			BuildComics(ui);
 		}
 
 		// The data scene: its DataManager sits under GameMgr, where GameMgr looks the data components up.
