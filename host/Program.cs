@@ -35,8 +35,11 @@ namespace Host {
 				case "frames": Frames(int.Parse(arg)); return true;
 				case "tap": Engine.SetMouseButton(0, true); Frames(1); Engine.SetMouseButton(0, false); Frames(1); return true;
 				case "key":
-					KeyCode k = (KeyCode)Enum.Parse(typeof(KeyCode), arg, true);
-					Engine.SetKey(k, true); Frames(1); Engine.SetKey(k, false); Frames(1); return true;
+					KeyCode[] ks = arg.Split('+').Select(k => (KeyCode)Enum.Parse(typeof(KeyCode), k, true)).ToArray();
+					foreach (KeyCode k in ks) Engine.SetKey(k, true);
+					Frames(1);
+					foreach (KeyCode k in ks) Engine.SetKey(k, false);
+					Frames(1); return true;
 				case "pause": Engine.ApplicationPause(true); return true;
 				case "resume": Engine.ApplicationPause(false); return true;
 				case "state": State(); return true;
@@ -94,7 +97,7 @@ namespace Host {
 			Console.WriteLine("state " + (gsm != null ? gsm.GetCurrentStateName() : "") + (fsm != null ? " fsm " + fsm.GetCurrentState() : "") + " ui " + panels);
 		}
 
-		// By name or path; active objects as GameObject.Find does, else under the scenes' objects, inactive too.
+		// By name or path; active objects as GameObject.Find does, else under the scenes' objects, inactive too; else by label.
 		static GameObject Find(string path) {
 			GameObject go = GameObject.Find(path);
 			if (go != null) return go;
@@ -105,7 +108,9 @@ namespace Host {
 				if (t != null) return t.gameObject;
 				if (p.Length == 1 && (go = Util.Find(r, path)) != null) return go;
 			}
-			return null;
+			// Else a button by the text the player sees on it: the parent of the active label with that text.
+			UILabel label = Scenes.roots.Where(r => r != null).SelectMany(r => r.GetComponentsInChildren<UILabel>()).FirstOrDefault(x => x.text == path);
+			return label != null ? label.transform.parent.gameObject : null;
 		}
 	}
 }

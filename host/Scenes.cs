@@ -25,6 +25,8 @@ namespace Host {
 			"UIRunLoadout", "UIRunLoadoutTEMP", "UIFTUERunStart", "UITapToStart", "UIHUD", "UIPause", "UIRevive",
 			"UIStageSummary", "UIMysteryBox", "UILevelUp", "UILevelUpReward",
 			"UIRobotLoadout", "UIRobotBoosts", "UIRobotTitleCard", "UIHUDRobot", "UIRobotSwipe",
+			"UICheat", "UINemesisQuitPrompt", "UITooltip", "UIConnectionFailed", "UIHeartbeatFailed", "UIFBLogInPrompt",
+			"UIFBLogInSuccessPrompt", "UIScreenshotUploaded", "UIScreenshotWaitForServer",
 		};
 		// Panels the scene was saved with active; the code hides or shows the others.
 		static readonly string[] activePanels = { "UISplash", "UILoading" };
@@ -45,6 +47,8 @@ namespace Host {
 			GameObject ui = Obj("UI Root", null, "UIRoot");
 			Obj("Camera", ui, "Camera", "UICamera");
 			foreach (string p in panels) Panel(ui, p);
+			BuildDialogs(ui.transform);
+			BuildCheat(ui.transform);
 			UISplash splash = ui.transform.Find("UISplash").GetComponent<UISplash>();
 			splash.screens = splash.GetComponentsInChildren<UIWidget>(true);
 			splash.interval = 0.5f;
@@ -53,7 +57,9 @@ namespace Host {
 
 		// The data scene: its DataManager sits under GameMgr, where GameMgr looks the data components up.
 		static void BuildData() {
-			Obj("DataManager", GameObject.Find("GameMgr"), "DataEnemy", "DataPowerUp", "DataRunMode", "DataVehicleMode");
+			GameObject dm = Obj("DataManager", GameObject.Find("GameMgr"), "DataEnemy", "DataPowerUp", "DataRunMode", "DataVehicleMode");
+			dm.GetComponent<DataRunMode>().infos = new InfoRunMode[0]; // the episodes come with the run jobs
+			Obj("_DataFight", null); // the fights (_DataFightNN) come with the fight jobs
 		}
 
 		static GameObject Obj(string name, GameObject parent, params string[] components) {

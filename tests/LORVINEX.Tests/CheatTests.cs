@@ -1,0 +1,24 @@
+using System;
+using System.IO;
+using Xunit;
+
+namespace LORVINEX.Tests {
+	// J28: the cheat console builds its buttons, and they change the user data and the game state.
+	public class CheatTests : IDisposable {
+		readonly string data = HostRun.NewDataDir();
+
+		public void Dispose() { Directory.Delete(data, true); }
+
+		[Fact]
+		public void TheCoinsAndLevelUpButtonsChangeTheUserDataAndMainMenuSwitchesTheState() {
+			string[] lines = HostRun.Run(data, "wait 5", "click UICheat.Show", "wait 1", "labels UI Root/UICheat",
+				"click Add Coins 1000", "wait 0.5", "labels UI Root/UIMainMenu", "click Level Up", "click Main Menu State", "wait 1", "state")
+				.Replace("\r", "").Split('\n');
+
+			Assert.Contains("Show UIDialog", lines);
+			Assert.Contains("1000(c)", lines);
+			Assert.Contains("state mainmenu ui UIWorldMap", lines);
+			Assert.Equal(1, DialogTests.Saved(data)["PlayerLevel"]);
+		}
+	}
+}
