@@ -35,8 +35,10 @@ namespace Host {
 				TextLabel(alert, "Body", alerts[i, 1]);
 				LabelledButton(alert, "YesBtn", "OK", alert.GetComponent<UIBase>(), "OnYesBtn");
 			}
-			ui.Find("UIFBLogInPrompt").GetComponent<UIFBLogInPrompt>().prizeLabel = TextLabel(ui.Find("UIFBLogInPrompt").gameObject, "Prize", "");
-			ui.Find("UITooltip").GetComponent<UITooltip>().label = TextLabel(ui.Find("UITooltip").gameObject, "Label", "");
+			UIFBLogInPrompt fbLogIn = ui.Find("UIFBLogInPrompt").GetComponent<UIFBLogInPrompt>();
+			fbLogIn.prizeLabel = TextLabel(fbLogIn.gameObject, "Prize", "");
+			UITooltip tooltip = ui.Find("UITooltip").GetComponent<UITooltip>();
+			tooltip.label = TextLabel(tooltip.gameObject, "Label", "");
 		}
 
 		static UIBase QuitPrompt(Transform ui, string name, string text) {

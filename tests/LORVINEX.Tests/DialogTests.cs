@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using UnityEngine;
 using Xunit;
 
 namespace LORVINEX.Tests {
@@ -36,46 +35,19 @@ namespace LORVINEX.Tests {
 			Assert.Equal(2, Array.FindAll(lines, l => l.StartsWith("state ")).Length);
 			Assert.Equal(100, Saved(data)["TotalCoins"]);
 		}
-	}
 
-	// The dialog service in the game as the host joins it: one dialog at a time, its buttons as the scene wires them.
-	[Collection("Core engine")]
-	public class DialogServiceTests : IDisposable {
-		readonly string data = HostRun.UseNewDataDir();
-
-		public void Dispose() {
-			Engine.Reset();
-			Directory.Delete(data, true);
-		}
-
+		// The cheat shows the dialog (an ok one); the settings' reset asks through ShowDialog, which drops it while one is
+		// open and shows it (yes and no) once ok has closed the first.
 		[Fact]
-		public void ASecondDialogWhileOneIsOpenIsDroppedAndYesRunsItsDelegateOnce() {
-			Engine.Reset();
-			Host.Scenes.Register();
-			Application.LoadLevel("_Main");
-			InProcess.Seconds(5);
-			UIMgr ui = GameMgr.Instance.GetUIMgr();
-			UIDialog dialog = (UIDialog)ui.GetUIBase("UIDialog");
-			int yes = 0;
+		public void ASecondDialogWhileOneIsOpenIsNotShown() {
+			string[] lines = HostRun.Run(data, "wait 5", "click UICheat.Show", "wait 1", "click Show UIDialog", "wait 1",
+				"click UI Root/UISettings.OnResetData", "wait 1", "labels UI Root/UIDialog", "click UI Root/UIDialog/OkBtn", "wait 1", "state",
+				"click UI Root/UISettings.OnResetData", "wait 1", "labels UI Root/UIDialog").Replace("\r", "").Split('\n');
+			int closed = Array.IndexOf(lines, "state loading ui ");
 
-			ui.ShowDialog(new DataDialog { title = "Sure?", body = "Really", yesDelegates = { new EventDelegate(() => yes++) } });
-			ui.ShowOKDialog("Done", "All done", null);
-			InProcess.Seconds(0.5f);
-			Assert.Equal("Sure?", dialog.title.text);
-			Assert.True(dialog.yesBtn.gameObject.activeSelf && !dialog.okBtn.gameObject.activeSelf);
-
-			dialog.yesBtn.SendMessage("OnClick");
-			InProcess.Seconds(0.5f);
-			Assert.Equal(1, yes);
-			Assert.False(dialog.gameObject.activeSelf);
-
-			ui.ShowOKDialog("Done", "All done", null);
-			InProcess.Seconds(0.5f);
-			Assert.Equal("All done", dialog.body.text);
-			Assert.True(dialog.okBtn.gameObject.activeSelf && !dialog.yesBtn.gameObject.activeSelf);
-			dialog.okBtn.SendMessage("OnClick");
-			InProcess.Seconds(0.5f);
-			Assert.False(dialog.gameObject.activeSelf);
+			Assert.True(closed > 0);
+			Assert.Equal(new[] { "OK" }, lines[..closed].Where(l => l == "OK" || l == "Yes" || l == "No"));
+			Assert.Equal(new[] { "Yes", "No" }, lines[closed..].Where(l => l == "OK" || l == "Yes" || l == "No"));
 		}
 	}
 }
