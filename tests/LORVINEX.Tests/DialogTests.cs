@@ -5,7 +5,7 @@ using System.Linq;
 using Xunit;
 
 namespace LORVINEX.Tests {
-	// J29: the quit prompt on the back key, through the host.
+	// J29: the quit prompt on the back key and the one-at-a-time dialog, through the host.
 	public class DialogTests : IDisposable {
 		readonly string data = HostRun.NewDataDir();
 
