@@ -26,6 +26,8 @@ namespace Host {
 			"UIStageSummary", "UIMysteryBox", "UILevelUp", "UILevelUpReward",
 			"UIRobotLoadout", "UIRobotBoosts", "UIRobotTitleCard", "UIHUDRobot", "UIRobotSwipe",
 			"UIKaijuSelect", "UIEpSelect",
+			"UICheat", "UINemesisQuitPrompt", "UITooltip", "UIConnectionFailed", "UIHeartbeatFailed", "UIFBLogInPrompt",
+			"UIFBLogInSuccessPrompt", "UIScreenshotUploaded", "UIScreenshotWaitForServer",
 		};
 		// Panels the scene was saved with active; the code hides or shows the others.
 		static readonly string[] activePanels = { "UISplash", "UILoading" };
@@ -46,6 +48,8 @@ namespace Host {
 			GameObject ui = Obj("UI Root", null, "UIRoot");
 			Obj("Camera", ui, "Camera", "UICamera");
 			foreach (string p in panels) Panel(ui, p);
+			BuildDialogs(ui.transform);
+			BuildCheat(ui.transform);
 			UISplash splash = ui.transform.Find("UISplash").GetComponent<UISplash>();
 			splash.screens = splash.GetComponentsInChildren<UIWidget>(true);
 			splash.interval = 0.5f;

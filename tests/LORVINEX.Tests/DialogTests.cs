@@ -1,0 +1,53 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace LORVINEX.Tests {
+	// J29: the quit prompt on the back key and the one-at-a-time dialog, through the host.
+	public class DialogTests : IDisposable {
+		readonly string data = HostRun.NewDataDir();
+
+		public void Dispose() { Directory.Delete(data, true); }
+
+		// The user data as UserDataMgr saved it: count, then key, type (0 int, 1 float, 2 string) and value.
+		internal static Dictionary<string, object> Saved(string dir) {
+			Dictionary<string, object> d = new Dictionary<string, object>();
+			using (BinaryReader r = new BinaryReader(File.OpenRead(Path.Combine(dir, "userdata.dat"))))
+				for (int n = r.ReadInt32(); n > 0; n--) {
+					string key = r.ReadString();
+					byte type = r.ReadByte();
+					d[key] = type == 0 ? r.ReadInt32() : type == 1 ? (object)r.ReadSingle() : r.ReadString();
+				}
+			return d;
+		}
+
+		[Fact]
+		public void EscapeOnTheWorldMapOpensTheQuitPromptAndYesQuitsWithASave() {
+			string[] lines = HostRun.Run(data, "wait 5", "click UICheat.Show", "wait 1", "click Main Menu State", "wait 1",
+				"click UICheat.Show", "wait 1", "click Add Coins 100", "click UI Root/UICheat/BackBtn", "wait 1",
+				"key Escape", "wait 1", "state", "labels UI Root/UIQuitPrompt", "click UI Root/UIQuitPrompt/NoBtn", "wait 1", "state",
+				"key Escape", "wait 1", "click UI Root/UIQuitPrompt/YesBtn", "state").Replace("\r", "").Split('\n');
+
+			Assert.Equal(new[] { "state mainmenu ui UIWorldMap UIQuitPrompt", "Quit the game?", "Yes", "No", "state mainmenu ui UIWorldMap" },
+				lines.SkipWhile(l => !l.StartsWith("state ")).Take(5));
+			Assert.Equal(2, Array.FindAll(lines, l => l.StartsWith("state ")).Length);
+			Assert.Equal(100, Saved(data)["TotalCoins"]);
+		}
+
+		// The cheat shows the dialog (an ok one); the settings' reset asks through ShowDialog, which drops it while one is
+		// open and shows it (yes and no) once ok has closed the first.
+		[Fact]
+		public void ASecondDialogWhileOneIsOpenIsNotShown() {
+			string[] lines = HostRun.Run(data, "wait 5", "click UICheat.Show", "wait 1", "click Show UIDialog", "wait 1",
+				"click UI Root/UISettings.OnResetData", "wait 1", "labels UI Root/UIDialog", "click UI Root/UIDialog/OkBtn", "wait 1", "state",
+				"click UI Root/UISettings.OnResetData", "wait 1", "labels UI Root/UIDialog").Replace("\r", "").Split('\n');
+			int closed = Array.IndexOf(lines, "state loading ui ");
+
+			Assert.True(closed > 0);
+			Assert.Equal(new[] { "OK" }, lines[..closed].Where(l => l == "OK" || l == "Yes" || l == "No"));
+			Assert.Equal(new[] { "Yes", "No" }, lines[closed..].Where(l => l == "OK" || l == "Yes" || l == "No"));
+		}
+	}
+}
