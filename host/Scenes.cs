@@ -18,7 +18,7 @@ namespace Host {
 			"UILoading ProgressBar:UIProgressBar+LoadingProgress",
 			"UIBlocker",
 			"UIMainMenu Coins:UILabel+TotalCoinsUpdater",
-			"UIWorldMap", "UISettings", "UICredits", "UIChecklist", "UIStoreCoins", "UIStoreChar", "UIStoreCharacter",
+			"UIWorldMap", "UISettings", "UICredits", "UIChecklist", "UIStoreCoins", "UIStoreChar",
 			"UIStoreBlocker", "UIComics", "UIHQComics", "UIDailyReward", "UIDialog", "UIWebView", "UIQuitPrompt",
 			"UIRatingPrompt2", "UIRewardPrompt", "UIGateFB_Lantevia", "UIGateRegistration_Lantevia",
 			"UIGateSubscription_Lantevia", "UISubscriptionFailed", "UIVerificationFailed", "UITOCSent",
@@ -45,6 +45,7 @@ namespace Host {
 			GameObject ui = Obj("UI Root", null, "UIRoot");
 			Obj("Camera", ui, "Camera", "UICamera");
 			foreach (string p in panels) Panel(ui, p);
+			BuildStores(ui);
 			UISplash splash = ui.transform.Find("UISplash").GetComponent<UISplash>();
 			splash.screens = splash.GetComponentsInChildren<UIWidget>(true);
 			splash.interval = 0.5f;
