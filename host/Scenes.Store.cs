@@ -74,14 +74,12 @@ namespace Host {
 			d.lblName = StoreLabel("Name", g);
 			d.lblDescription = StoreLabel("Description", g);
 			d.lblUnlockLevel = StoreLabel("UnlockLevel", g);
-			d.buyBtnObj = StoreButton("Buy", g, d, "OnBuy");
-			d.lblPriceBuy = StoreLabel("Price", d.buyBtnObj);
-			d.buyUnlockBtnObj = StoreButton("BuyUnlock", g, d, "OnBuy");
-			d.lblPriceBuyUnlock = StoreLabel("Price", d.buyUnlockBtnObj);
-			d.selectBtnObj = StoreButton("Select", g, d, "OnChooseSelectButton");
-			StoreLabel("Text", d.selectBtnObj).text = "Select";
-			d.selectedIndicatorObj = StoreButton("SelectedIndicator", g, d, "OnChooseDeselectButton");
-			StoreLabel("Text", d.selectedIndicatorObj).text = "Selected";
+			d.buyBtnObj = StoreButton(g, "Buy", "", d, "OnBuy");
+			d.lblPriceBuy = d.buyBtnObj.GetComponent<UILabel>();
+			d.buyUnlockBtnObj = StoreButton(g, "BuyUnlock", "", d, "OnBuy");
+			d.lblPriceBuyUnlock = d.buyUnlockBtnObj.GetComponent<UILabel>();
+			d.selectBtnObj = StoreButton(g, "Select", "Select", d, "OnChooseSelectButton");
+			d.selectedIndicatorObj = StoreButton(g, "SelectedIndicator", "Selected", d, "OnChooseDeselectButton");
 			d.bestValueObj = Obj("BestValue", g);
 			d.unlocksAtBurstObj = Obj("UnlocksAtBurst", g);
 			d.lblUnlocksAt = StoreLabel("Unlocks at", d.unlocksAtBurstObj);
@@ -123,18 +121,20 @@ namespace Host {
 			GameObject d = dialog.gameObject;
 			dialog.title = StoreLabel("Title", d);
 			dialog.body = StoreLabel("Body", d);
-			dialog.yesBtn = Obj("Yes", d, "UIButton").GetComponent<UIButton>();
-			dialog.noBtn = Obj("No", d, "UIButton").GetComponent<UIButton>();
-			dialog.okBtn = StoreButton("OK", d, dialog, "OnCancel").GetComponent<UIButton>();
+			dialog.yesBtn = StoreButton(d, "Yes", "Yes", null, null).GetComponent<UIButton>();
+			dialog.noBtn = StoreButton(d, "No", "No", null, null).GetComponent<UIButton>();
+			dialog.okBtn = StoreButton(d, "OK", "OK", dialog, "OnCancel").GetComponent<UIButton>();
 		}
 
 		static UILabel StoreLabel(string name, GameObject parent) {
 			return Obj(name, parent, "UILabel").GetComponent<UILabel>();
 		}
 
-		static GameObject StoreButton(string name, GameObject parent, MonoBehaviour target, string method) {
-			GameObject b = Obj(name, parent, "UIButton");
-			b.GetComponent<UIButton>().onClick.Add(new EventDelegate(target, method));
+		// A button with its text; a click runs the handler on the target, as the Inspector wires it.
+		static GameObject StoreButton(GameObject parent, string name, string text, MonoBehaviour target, string handler) {
+			GameObject b = Obj(name, parent, "UIButton", "UILabel");
+			b.GetComponent<UILabel>().text = text;
+			if (target != null) b.GetComponent<UIButton>().onClick.Add(new EventDelegate(target, handler));
 			return b;
 		}
 	}
