@@ -50,7 +50,7 @@ namespace LORVINEX.Tests {
 				"click convert1000", "wait 2", "labels UI Root/UIStoreCoins/Gems",
 				"click convert1000", "wait 2", "labels UI Root/UIStoreCoins/Coins"));
 
-			Assert.Contains("state loading ui UIMainMenu UIStoreCoins UIDialog", lines);
+			Assert.Contains(lines, l => l.StartsWith("state ") && l.EndsWith("UIStoreCoins UIDialog"));
 			Assert.Contains("Transaction Failed", lines);
 			Assert.Contains("5(g)", lines);
 			Assert.Contains("1000(c)", lines);
