@@ -18,7 +18,7 @@ namespace Host {
 			"UILoading ProgressBar:UIProgressBar+LoadingProgress",
 			"UIBlocker",
 			"UIMainMenu Coins:UILabel+TotalCoinsUpdater",
-			"UIWorldMap", "UIHQ", "UISettings", "UICredits", "UIChecklist", "UIStoreCoins", "UIStoreChar", "UIStoreCharacter",
+			"UIWorldMap", "UIHQ", "UISettings", "UICredits", "UIChecklist", "UIStoreCoins", "UIStoreChar",
 			"UIStoreBlocker", "UIComics", "UIHQComics", "UIDailyReward", "UIDialog", "UIWebView", "UIQuitPrompt",
 			"UIRatingPrompt2", "UIRewardPrompt", "UIGateFB_Lantevia", "UIGateRegistration_Lantevia",
 			"UIGateSubscription_Lantevia", "UISubscriptionFailed", "UIVerificationFailed", "UITOCSent",
@@ -50,6 +50,7 @@ namespace Host {
 			foreach (string p in panels) Panel(ui, p);
 			BuildDialogs(ui.transform);
 			BuildCheat(ui.transform);
+			BuildStores(ui);
 			UISplash splash = ui.transform.Find("UISplash").GetComponent<UISplash>();
 			splash.screens = splash.GetComponentsInChildren<UIWidget>(true);
 			splash.interval = 0.5f;
