@@ -57,6 +57,7 @@ namespace Host {
 			if (go != null && go.activeInHierarchy) {
 				UICamera.hoveredObject = go;
 				go.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
+				UICamera.hoveredObject = null; // the touch has ended: the next tap is not on the UI
 				return true;
 			}
 			int dot = arg.IndexOf('.', Math.Max(arg.LastIndexOf('/'), 0));

@@ -24,7 +24,7 @@ namespace Host {
 			"UIGateSubscription_Lantevia", "UISubscriptionFailed", "UIVerificationFailed", "UITOCSent",
 			"UIRunLoadout", "UIRunLoadoutTEMP", "UIFTUERunStart", "UITapToStart", "UIHUD", "UIPause", "UIRevive",
 			"UIStageSummary", "UIMysteryBox", "UILevelUp", "UILevelUpReward",
-			"UIRobotLoadout", "UIRobotBoosts", "UIRobotTitleCard", "UIHUDRobot", "UIRobotSwipe",
+			"UIRobotLoadout", "UIRobotBoosts", "UIRobotTitleCard", "UIHUDRobot", "UIRobotSwipe", "UICheat",
 		};
 		// Panels the scene was saved with active; the code hides or shows the others.
 		static readonly string[] activePanels = { "UISplash", "UILoading" };
@@ -33,6 +33,7 @@ namespace Host {
 			Engine.RegisterScene("_Main", BuildMain);
 			Engine.RegisterScene("_Data", BuildData);
 			Engine.RegisterScene("Robot", () => { }); // its content (RobotMode) comes with the fight jobs
+			RegisterRun();
 		}
 
 		static void BuildMain() {
@@ -40,7 +41,7 @@ namespace Host {
 			gm.GetComponent<SceneLoader>().scenes = new[] { "Robot" };
 			Obj("BGMusicSource", null, "AudioSource");
 			Obj("StingSource", null, "AudioSource");
-			Obj("Main Camera", null, "Camera").tag = "MainCamera";
+			Obj("Main Camera", null, "Camera", "CameraTracking").tag = "MainCamera";
 			Obj("_Goals", null);
 			GameObject ui = Obj("UI Root", null, "UIRoot");
 			Obj("Camera", ui, "Camera", "UICamera");
@@ -49,11 +50,12 @@ namespace Host {
 			splash.screens = splash.GetComponentsInChildren<UIWidget>(true);
 			splash.interval = 0.5f;
 			foreach (UIWidget s in splash.screens) { Tween(s.gameObject, 0, 0f, 1f); Tween(s.gameObject, 1, 1f, 0f); }
+			BuildRunUI(ui);
 		}
 
 		// The data scene: its DataManager sits under GameMgr, where GameMgr looks the data components up.
 		static void BuildData() {
-			Obj("DataManager", GameObject.Find("GameMgr"), "DataEnemy", "DataPowerUp", "DataRunMode", "DataVehicleMode");
+			BuildRunData(Obj("DataManager", GameObject.Find("GameMgr"), "DataEnemy", "DataPowerUp", "DataRunMode", "DataVehicleMode"));
 		}
 
 		static GameObject Obj(string name, GameObject parent, params string[] components) {
