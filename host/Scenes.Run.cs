@@ -45,7 +45,7 @@ namespace Host {
 
 				GameObject groundGen = Obj("Generator", ground, "GenerateSectionNew");
 				groundGen.transform.localPosition = new Vector3(10, 0, 0);
-				Section(groundGen, "SectionCoins", RunnerPlane.Ground, Coins);
+				Section(groundGen, "SectionCoins", RunnerPlane.Ground, s => Coins(s));
 				Section(groundGen, "SectionEnemy", RunnerPlane.Ground, s => Place(enemy, s, 10, 0));
 				Section(groundGen, "SectionPowerUp", RunnerPlane.Ground, s => Place(powerUpShield, s, 10, 0));
 				Section(groundGen, "SectionHazard", RunnerPlane.Ground, s => Box(Obj("HazardBlock", s, "HazardBlock"), 1, 1, true).transform.localPosition = new Vector3(10, 0, 0));
@@ -55,7 +55,7 @@ namespace Host {
 				GameObject skyGen = Obj("Generator", sky, "GenerateSectionNew");
 				skyGen.GetComponent<GenerateSectionNew>().plane = RunnerPlane.Sky;
 				skyGen.transform.localPosition = new Vector3(0, 20, 0);
-				Section(skyGen, "SectionSky", RunnerPlane.Sky, s => { Coins(s); Place(enemy, s, 15, -3); });
+				Section(skyGen, "SectionSky", RunnerPlane.Sky, s => Place(enemy, Coins(s), 11, -3));
 
 				foreach (string[] hero in heroes) {
 					GameObject runner = Runner("Runner" + hero[0], "RunnerGround");
@@ -120,7 +120,7 @@ namespace Host {
 			groundData.parts = new[] { new InfoProcPart { obstacleNames = "SectionCoins SectionEnemy SectionPowerUp SectionHazard SectionPit", random = false } };
 			DataProcSections skyData = Obj("Sky", city, "DataProcSections").GetComponent<DataProcSections>();
 			skyData.plane = RunnerPlane.Sky;
-			skyData.parts = new[] { new InfoProcPart { obstacleNames = "SectionSky", random = false } };
+			skyData.parts = new[] { new InfoProcPart { obstacleNames = "SectionSky", random = false, diffMinMax = new MinMaxF(0, 2) } };
 			DataProcHolder holder = city.AddComponent<DataProcHolder>();
 			holder.dataSet = new[] { groundData.gameObject, skyData.gameObject };
 			holder.theme = "ThemeCity";
@@ -151,11 +151,12 @@ namespace Host {
 		}
 
 		// Three coins in a group, at the runner's height.
-		static void Coins(GameObject section) {
+		static GameObject Coins(GameObject section) {
 			GameObject group = Obj("CoinGroup", section, "CoinGroup");
 			group.transform.localPosition = new Vector3(4, 0, 0);
 			for (int i = 0; i < 3; i++)
 				Box(Obj("Coin", group, "CoinCollect"), 1, 1, true).transform.localPosition = new Vector3(2 * i, 0, 0);
+			return group;
 		}
 
 		static void Place(GameObject prefab, GameObject parent, float x, float y) {
