@@ -5,7 +5,7 @@ using LORVINEX;
 namespace Host {
 	// The run (ground and sky): the prefabs Resources.Load finds by name (RunMode, the runners and vehicles of
 	// Store/DataSentaiToVehicle), the HUD widgets, and the level data of the _Data scene (DataManager's data, the
-	// run levels, the kaiju fight the run leads to). Sections are 20 wide; the runner runs at 8 from x 0.
+	// run levels). Sections are 20 wide; the runner runs at 8 from x 0.
 	public static partial class Scenes {
 		static readonly string[][] heroes = {
 			new[] { "RedStar", "Jet" }, new[] { "BlueSpade", "Bike" }, new[] { "PinkHeart", "Lion" },
@@ -108,12 +108,11 @@ namespace Host {
 			progress.GetComponent<UIReviveProgress>().countLabel = Obj("Count", progress, "UILabel").GetComponent<UILabel>();
 		}
 
-		// The level data: the enemy and power-up of the sections, the run levels and the kaiju fight at its end.
-		static void BuildRunData(GameObject dataManager) {
-			dataManager.GetComponent<DataEnemy>().infos = new[] { new InfoEnemy { obj = enemy, playerLevel = 0, prize = new PrizeData { amount = 10 } } };
-			dataManager.GetComponent<DataPowerUp>().infos = new[] { new InfoPowerUp { obj = powerUpShield, duration = 4 } };
-			dataManager.GetComponent<DataRunMode>().infos = new[] { new InfoRunMode { name = "Silver City" } };
-			dataManager.GetComponent<DataVehicleMode>().infos = new[] { new InfoRunMode { name = "Silver City" } };
+		// The level data: the enemy and power-up of the sections and the run levels (the kaiju fights that the runs
+		// lead to, _DataFightNN, are the menus').
+		static void BuildRunData() {
+			GameMgr.Instance.GetDataEnemy().infos = new[] { new InfoEnemy { obj = enemy, playerLevel = 0, prize = new PrizeData { amount = 10 } } };
+			GameMgr.Instance.GetDataPowerUp().infos = new[] { new InfoPowerUp { obj = powerUpShield, duration = 4 } };
 
 			GameObject city = Obj("_DataCity00", Obj("_DataRuns", null));
 			DataProcSections groundData = Obj("Ground", city, "DataProcSections").GetComponent<DataProcSections>();
@@ -125,8 +124,6 @@ namespace Host {
 			holder.dataSet = new[] { groundData.gameObject, skyData.gameObject };
 			holder.theme = "ThemeCity";
 			holder.city = WorldCity.SilverCity;
-
-			Obj("_DataFight00", null, "DataRobotFight").GetComponent<DataRobotFight>().kaijuName = "Negatron";
 		}
 
 		static GameObject Runner(string name, string controller) {

@@ -55,7 +55,8 @@ namespace Host {
 
 		// The data scene: its DataManager sits under GameMgr, where GameMgr looks the data components up.
 		static void BuildData() {
-			BuildRunData(Obj("DataManager", GameObject.Find("GameMgr"), "DataEnemy", "DataPowerUp", "DataRunMode", "DataVehicleMode"));
+			Obj("DataManager", GameObject.Find("GameMgr"), "DataEnemy", "DataPowerUp", "DataRunMode", "DataVehicleMode");
+			BuildRunData();
 		}
 
 		static GameObject Obj(string name, GameObject parent, params string[] components) {
