@@ -27,7 +27,7 @@ namespace Host {
 			"UIRobotLoadout", "UIRobotBoosts", "UIRobotTitleCard", "UIHUDRobot", "UIRobotSwipe",
 			"UIKaijuSelect", "UIEpSelect",
 			"UICheat", "UINemesisQuitPrompt", "UITooltip", "UIConnectionFailed", "UIHeartbeatFailed", "UIFBLogInPrompt",
-			"UIFBLogInSuccessPrompt", "UIScreenshotUploaded", "UIScreenshotWaitForServer",
+			"UIFBLogInSuccessPrompt", "UIScreenshotUploaded", "UIScreenshotWaitForServer", "UITutorial",
 		};
 		// Panels the scene was saved with active; the code hides or shows the others.
 		static readonly string[] activePanels = { "UISplash", "UILoading" };
@@ -59,6 +59,7 @@ namespace Host {
 			BuildMenu(ui);
 			BuildComics(ui);
 			BuildRunUI(ui);
+			BuildTutorialUI(ui);
 		}
 
 		// The data scene: its DataManager sits under GameMgr, where GameMgr looks the data components up.
@@ -66,6 +67,7 @@ namespace Host {
 			Obj("DataManager", GameObject.Find("GameMgr"), "DataEnemy", "DataPowerUp", "DataRunMode", "DataVehicleMode");
 			BuildMenuData();
 			BuildRunData();
+			BuildTutorialData();
 		}
 
 		static GameObject Obj(string name, GameObject parent, params string[] components) {

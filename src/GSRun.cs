@@ -1778,7 +1778,9 @@ namespace LORVINEX
 
 			Util.Log(this.GetType().Name + "::" + System.Reflection.MethodBase.GetCurrentMethod().Name);
 
-            if (GetTutorialMgr () != null)
+            // A change of plane ends the tutorial; the forced reset to the same plane (GenerateEnter) keeps the
+            // one that Enter started.
+            if (GetTutorialMgr () != null && currPlane != p)
                 GetTutorialMgr ().Stop ();
 
             // The old plane is captured before currPlane changes. It decides the drop offset, the

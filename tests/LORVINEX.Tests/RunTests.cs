@@ -11,8 +11,10 @@ namespace LORVINEX.Tests {
 
 		public void Dispose() { Directory.Delete(data, true); }
 
-		// From the main menu to "prerun" (the cheat menu's run button), then the first run's start screen is tapped.
+		// From the main menu to "prerun" (the cheat menu's run button), then the first run's start screen is tapped; the
+		// save is past the first run's and the first fall's tutorials (TutorialTests).
 		static string[] Run(string data, params string[] commands) {
+			HostRun.WriteUserData(data, ("RunTutorialDone", 1), ("RunReviveTutorialDone", 1));
 			string output = HostRun.Run(data, new[] { "wait 4", "click UICheat.OnRunState", "wait 3", "click UIFTUERunStart.OnTap" }.Concat(commands).ToArray());
 			return output.Replace("\r", "").Split('\n');
 		}

@@ -1,0 +1,69 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace LORVINEX.Tests {
+	// J18 through the host, on a fresh save: the first run's tutorial (after the start tap a bubble while the coins
+	// come, then the game stops before the enemy until the tap that jumps it) and the first fall's (the game stops and
+	// a gem pays the revive) run in order and store their done flags; a second start shows neither.
+	public class TutorialTests : IDisposable {
+		readonly string data = HostRun.NewDataDir();
+
+		public void Dispose() { Directory.Delete(data, true); }
+
+		string[] FirstRun(params string[] commands) {
+			string output = HostRun.Run(data, new[] { "wait 4", "click UICheat.OnRunState", "wait 3", "click UIFTUERunStart.OnTap" }.Concat(commands).ToArray());
+			return output.Replace("\r", "").Split('\n');
+		}
+
+		[Fact]
+		public void TheFirstRunsTutorialStepsRunInOrderAndStoreTheirFlagsSoASecondStartSkipsThem() {
+			string[] lines = FirstRun("wait 1", "labels UITutorial", "wait 3.5", "labels UITutorial", "labels UI Root/UIHUD/Distance", "wait 2",
+				"labels UI Root/UIHUD/Distance", "tap", "wait 12", "state", "labels UITutorial", "click UIRevive.OnRevive", "wait 1", "state");
+
+			string[] tips = { "Collect the coins!", "Tap to jump!", "Use a gem to get back up!" };
+			Assert.Equal(tips, lines.Where(tips.Contains));
+			string[] stopped = lines.Where(l => l.EndsWith("m") && l.Length > 1 && l.TrimEnd('m').All(char.IsDigit)).ToArray();
+			Assert.Equal(stopped[0], stopped[1]);
+			Assert.Contains("Enemy::OnJumpedOver", lines);
+			Assert.Contains("state run fsm Run ui UIHUD UIRevive UITutorial", lines);
+			Assert.Contains("state run fsm PreRun ui UITapToStart UIHUD", lines);
+			var saved = HostRun.ReadUserData(data);
+			Assert.Equal(1, saved["RunTutorialDone"]);
+			Assert.Equal(1, saved["RunReviveTutorialDone"]);
+
+			lines = FirstRun("wait 7", "state");
+			Assert.DoesNotContain("UITutorial::Show", lines);
+			Assert.Contains("state run fsm Run ui UIHUD UIRevive", lines);
+		}
+	}
+
+	[Collection("Core engine")]
+	public class TutorialConfigTests : IDisposable {
+		readonly string data = HostRun.UseNewDataDir();
+
+		public void Dispose() {
+			Engine.Reset();
+			Directory.Delete(data, true);
+		}
+
+		// The config's enabled flag is the gate: the first run's tutorial, listed as disabled, shows nothing.
+		[Fact]
+		public void ATutorialDisabledInTheConfigDoesNotStart() {
+			Engine.Reset();
+			DataTutorialConfig config = new DataTutorialConfig();
+			config.tutorials.Add(new DataTutorialConfig.Info { prefsName = "_DataRunTutorial", enabled = false });
+			Engine.RegisterAsset("DataTutorialConfig", config);
+			Host.Scenes.Register();
+			Application.LoadLevel("_Main");
+			InProcess.Seconds(4);
+
+			GameMgr.Instance.GetTutorialMgr().StartTutorial("_DataRunTutorial");
+			InProcess.Frames(3);
+
+			Assert.False(GameMgr.Instance.GetTutorialMgr().IsActive());
+		}
+	}
+}
