@@ -44,7 +44,7 @@ namespace Host {
 			gm.GetComponent<SceneLoader>().scenes = new[] { "Robot" };
 			Obj("BGMusicSource", null, "AudioSource");
 			Obj("StingSource", null, "AudioSource");
-			Obj("Main Camera", null, "Camera", "CameraTracking").tag = "MainCamera";
+			Obj("Main Camera", null, "Camera", "CameraTracking", "ScreenshotTaker").tag = "MainCamera";
 			Obj("_Goals", null);
 			GameObject ui = Obj("UI Root", null, "UIRoot");
 			Obj("Camera", ui, "Camera", "UICamera");
@@ -59,6 +59,7 @@ namespace Host {
 			BuildMenu(ui);
 			BuildComics(ui);
 			BuildRunUI(ui);
+			BuildSummary(ui);
 		}
 
 		// The data scene: its DataManager sits under GameMgr, where GameMgr looks the data components up.

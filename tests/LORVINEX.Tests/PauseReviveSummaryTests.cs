@@ -1,0 +1,50 @@
+using System;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace LORVINEX.Tests {
+	// J06-J08 through the host: a run of _DataCity00 (enemy at x 40, pit at x 100) is paused and continued; the
+	// enemy kills the runner, who is revived for the one gem; the pit kills it again, and with no gem left the
+	// revive opens the coin store; the skipped countdown leads to the stage summary, whose Map ends at the menu.
+	public class PauseReviveSummaryTests : IDisposable {
+		readonly string data = HostRun.NewDataDir();
+
+		public void Dispose() { Directory.Delete(data, true); }
+
+		[Fact]
+		public void PauseStopsTheRunAPaidReviveGoesOnAnUnpaidOneOpensTheStoreAndExpiryLeadsToTheSummaryAndMap() {
+			HostRun.WriteUserData(data, ("TotalGems", 1), ("RunReviveTutorialDone", 1));
+
+			string[] lines = HostRun.Run(data, "wait 4", "click UICheat.OnRunState", "wait 3", "click UIFTUERunStart.OnTap",
+				"wait 1", "click UIHUD/PauseButton", "labels UIHUD/Distance", "wait 2", "state", "labels UIHUD/Distance",
+				"click UIPause/ContinueButton", "wait 1", "labels UIHUD/Distance",
+				"wait 6", "labels UIRevive", "click UIRevive/ReviveButton", "wait 1", "state", "tap",
+				"wait 10", "click UIRevive/ReviveButton", "state", "click UIStoreCoins.OnCancel",
+				"click UIRevive/SkipButton", "wait 1", "state", "labels UIStageSummary",
+				"click UIStageSummary/LoseButtons/MapButton", "wait 2", "state").Replace("\r", "").Split('\n');
+			var saved = HostRun.ReadUserData(data);
+			string[] states = lines.Where(l => l.StartsWith("state ")).ToArray();
+			string[] distances = lines.Where(l => l.EndsWith("m") && l.Length > 1 && char.IsDigit(l[0])).ToArray();
+
+			// Paused, the distance stands still; continued, it rises.
+			Assert.Equal("state run fsm Run ui UIHUD UIPause", states[0]);
+			Assert.Equal(distances[0], distances[1]);
+			Assert.True(int.Parse(distances[2].TrimEnd('m')) > int.Parse(distances[1].TrimEnd('m')));
+			// The revive costs the gem; no ad is ready, so its button is hidden.
+			Assert.Contains("1(g)", lines);
+			Assert.DoesNotContain("Watch a video", lines);
+			Assert.Equal("state run fsm PreRun ui UITapToStart UIHUD", states[1]);
+			Assert.Equal("state run fsm Run ui UIStoreCoins UIHUD UIRevive", states[2]);
+			Assert.Equal("state run fsm Run ui UIHUD UIStageSummary", states[3]);
+			Assert.Contains("The kaiju got away!", lines);
+			Assert.Equal("state mainmenu ui UIWorldMap", states[4]);
+			Assert.Equal(0, saved["TotalGems"]);
+			Assert.Equal(53, saved["TotalCoins"]);
+			Assert.Equal(1, saved["TotalRevives"]);
+			// The XP the summary showed is banked.
+			Assert.Contains(saved["PlayerExperience"] + "xp", lines);
+			Assert.True((int)saved["PlayerExperience"] > 50);
+		}
+	}
+}
