@@ -57,6 +57,7 @@ namespace Host {
 			foreach (UIWidget s in splash.screens) { Tween(s.gameObject, 0, 0f, 1f); Tween(s.gameObject, 1, 1f, 0f); }
 			BuildMenu(ui);
 			BuildComics(ui);
+			BuildServices();
 		}
 
 		// The data scene: its DataManager sits under GameMgr, where GameMgr looks the data components up.

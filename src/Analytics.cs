@@ -111,7 +111,7 @@ namespace LORVINEX
         {
             if (eventState != EventState.Began)
             {
-                Debug.LogWarning("EventAddData called without calling begin");
+                Debug.LogWarning("EventSetName called without calling begin");
                 return;
             }
 

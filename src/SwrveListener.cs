@@ -18,6 +18,8 @@ namespace LORVINEX
 		{
 			// Set SwrveLog.Verbose to false in a production app
 			SwrveLog.Verbose = false;
+			SwrveComponent.Instance.SDK.GlobalMessageListener = this;
+			SwrveComponent.Instance.SDK.GlobalCustomButtonListener = this;
 		}
 		
 		// Update is called once per frame

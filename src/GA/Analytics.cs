@@ -20,7 +20,7 @@ namespace LORVINEX.GA {
 
         public static void EventSetName(string theEventName) {
             if (eventState != EventState.Began) {
-                Debug.LogWarning("EventAddData called without calling begin");
+                Debug.LogWarning("EventSetName called without calling begin");
                 return;
             }
 

@@ -39,6 +39,8 @@ public static class SwrveLog {
 
 public class SwrveSDK {
 	public ISwrvePushNotificationListener PushNotificationListener;
+	public Swrve.Messaging.ISwrveMessageListener GlobalMessageListener;
+	public Swrve.Messaging.ISwrveCustomButtonListener GlobalCustomButtonListener;
 	public SwrveResourceManager ResourceManager = new SwrveResourceManager();
 	public bool Initialised { get; internal set; }
 
