@@ -36,6 +36,7 @@ namespace Host {
 			Engine.RegisterScene("_Main", BuildMain);
 			Engine.RegisterScene("_Data", BuildData);
 			Engine.RegisterScene("Robot", () => { }); // its content (RobotMode) comes with the fight jobs
+			RegisterRun();
 		}
 
 		static void BuildMain() {
@@ -43,7 +44,7 @@ namespace Host {
 			gm.GetComponent<SceneLoader>().scenes = new[] { "Robot" };
 			Obj("BGMusicSource", null, "AudioSource");
 			Obj("StingSource", null, "AudioSource");
-			Obj("Main Camera", null, "Camera").tag = "MainCamera";
+			Obj("Main Camera", null, "Camera", "CameraTracking").tag = "MainCamera";
 			Obj("_Goals", null);
 			GameObject ui = Obj("UI Root", null, "UIRoot");
 			Obj("Camera", ui, "Camera", "UICamera");
@@ -57,6 +58,7 @@ namespace Host {
 			foreach (UIWidget s in splash.screens) { Tween(s.gameObject, 0, 0f, 1f); Tween(s.gameObject, 1, 1f, 0f); }
 			BuildMenu(ui);
 			BuildComics(ui);
+			BuildRunUI(ui);
 			BuildServices();
 		}
 
@@ -64,6 +66,7 @@ namespace Host {
 		static void BuildData() {
 			Obj("DataManager", GameObject.Find("GameMgr"), "DataEnemy", "DataPowerUp", "DataRunMode", "DataVehicleMode");
 			BuildMenuData();
+			BuildRunData();
 		}
 
 		static GameObject Obj(string name, GameObject parent, params string[] components) {
