@@ -1,11 +1,32 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using UnityEngine;
 using Xunit;
 
 namespace LORVINEX.Tests {
+	// J27 through the host: the first run's events, from its start screen to the enemy that kills the runner, reach
+	// the Swrve stand-in with their names and data.
+	public class RunAnalyticsTests : IDisposable {
+		readonly string data = HostRun.NewDataDir();
+
+		public void Dispose() { Directory.Delete(data, true); }
+
+		[Fact]
+		public void ARunsEventsReachTheAnalyticsStandInWithTheirNamesAndData() {
+			string[] lines = HostRun.Run(data, "wait 4", "click UICheat.OnRunState", "wait 3", "click UIFTUERunStart.OnTap", "wait 7")
+				.Replace("\r", "").Split('\n').Where(l => l.StartsWith("Swrve: event") || l.StartsWith("Swrve: user")).ToArray();
+
+			Assert.Equal(3, lines.Length);
+			Assert.Equal("Swrve: event tutorial.run.start {}", lines[0]);
+			Assert.Matches(@"^Swrve: event run\.RedStar\.0\.death\.Enemy \{\[distancetravelled, 3\d\], \[totaltimeinlevel, [\d.]+\], " +
+				@"\[playerlevel, 0\], \[currentprefab, SectionEnemy\(Clone\);no_coins;1\]\}$", lines[1]);
+			Assert.Equal("Swrve: user update {[RunDeathCount, 1]}", lines[2]);
+		}
+	}
+
 	// J26, J27 in the game's own _Main, booted in this process: the test hands in what the Swrve service and the
 	// push service would (a message, its button action, a push payload) and reads the log the stand-ins write.
 	[Collection("Core engine")]
