@@ -1,3 +1,4 @@
+using LORVINEX;
 using UnityEngine;
 
 namespace LORVINEX.Tests {
@@ -11,6 +12,16 @@ namespace LORVINEX.Tests {
 			go.AddComponent<GameMgr>();
 			Engine.Step(DT);
 			return go;
+		}
+
+		// The host's own _Main, booted in this process to the main menu, as in a new process: GameMgr.Start's
+		// Transactions.Init adds the device extras once only.
+		public static void BootMain() {
+			Engine.Reset();
+			Transactions.extras.Clear();
+			Host.Scenes.Register();
+			Application.LoadLevel("_Main");
+			Seconds(4);
 		}
 
 		public static void Frames(int n) {

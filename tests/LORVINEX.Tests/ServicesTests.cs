@@ -36,12 +36,7 @@ namespace LORVINEX.Tests {
 		readonly StringWriter log = new StringWriter();
 
 		public ServicesTests() {
-			Engine.Reset();
-			// As in a new process: GameMgr.Start's Transactions.Init adds the device extras once only.
-			Transactions.extras.Clear();
-			Host.Scenes.Register();
-			Application.LoadLevel("_Main");
-			InProcess.Seconds(4);
+			InProcess.BootMain();
 			Console.SetOut(log);
 		}
 

@@ -72,10 +72,7 @@ namespace LORVINEX.Tests {
 
 		[Fact]
 		public void ACompletedPurchaseWhoseReceiptIsNotVerifiedGrantsNothing() {
-			Engine.Reset();
-			Host.Scenes.Register();
-			Application.LoadLevel("_Main");
-			InProcess.Seconds(4);
+			InProcess.BootMain();
 			GameMgr.Instance.GetUIMgr().ShowUI("UIStoreCoins");
 			InProcess.Seconds(1);
 
