@@ -60,6 +60,7 @@ namespace Host {
 			BuildComics(ui);
 			BuildRunUI(ui);
 			BuildSummary(ui);
+			BuildServices();
 		}
 
 		// The data scene: its DataManager sits under GameMgr, where GameMgr looks the data components up.
