@@ -21,7 +21,7 @@ namespace LORVINEX.Tests {
 		[Fact]
 		public void TheFirstRunsTutorialStepsRunInOrderAndStoreTheirFlagsSoASecondStartSkipsThem() {
 			string[] lines = FirstRun("wait 1", "labels UITutorial", "wait 3.5", "labels UITutorial", "labels UI Root/UIHUD/Distance", "wait 2",
-				"labels UI Root/UIHUD/Distance", "tap", "wait 12", "state", "labels UITutorial", "click UIRevive.OnRevive", "wait 1", "state");
+				"labels UI Root/UIHUD/Distance", "tap", "wait 12", "state", "labels UITutorial", "click UIRevive/ReviveButton", "wait 1", "state");
 
 			string[] tips = { "Collect the coins!", "Tap to jump!", "Use a gem to get back up!" };
 			Assert.Equal(tips, lines.Where(tips.Contains));
@@ -52,13 +52,10 @@ namespace LORVINEX.Tests {
 		// The config's enabled flag is the gate: the first run's tutorial, listed as disabled, shows nothing.
 		[Fact]
 		public void ATutorialDisabledInTheConfigDoesNotStart() {
-			Engine.Reset();
+			InProcess.BootMain();
 			DataTutorialConfig config = new DataTutorialConfig();
 			config.tutorials.Add(new DataTutorialConfig.Info { prefsName = "_DataRunTutorial", enabled = false });
 			Engine.RegisterAsset("DataTutorialConfig", config);
-			Host.Scenes.Register();
-			Application.LoadLevel("_Main");
-			InProcess.Seconds(4);
 
 			GameMgr.Instance.GetTutorialMgr().StartTutorial("_DataRunTutorial");
 			InProcess.Frames(3);
