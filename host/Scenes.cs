@@ -25,6 +25,7 @@ namespace Host {
 			"UIRunLoadout", "UIRunLoadoutTEMP", "UIFTUERunStart", "UITapToStart", "UIHUD", "UIPause", "UIRevive",
 			"UIStageSummary", "UIMysteryBox", "UILevelUp", "UILevelUpReward",
 			"UIRobotLoadout", "UIRobotBoosts", "UIRobotTitleCard", "UIHUDRobot", "UIRobotSwipe",
+			"UIRatingPrompt1", "UIPrizeList WebView:UniWebView", "UIWinnersList WebView:UniWebView",
 		};
 		// Panels the scene was saved with active; the code hides or shows the others.
 		static readonly string[] activePanels = { "UISplash", "UILoading" };
@@ -49,6 +50,8 @@ namespace Host {
 			splash.screens = splash.GetComponentsInChildren<UIWidget>(true);
 			splash.interval = 0.5f;
 			foreach (UIWidget s in splash.screens) { Tween(s.gameObject, 0, 0f, 1f); Tween(s.gameObject, 1, 1f, 0f); }
+			BuildSettings(ui);
+			BuildPromo(ui);
 		}
 
 		// The data scene: its DataManager sits under GameMgr, where GameMgr looks the data components up.

@@ -1,5 +1,5 @@
 // Stand-in for the Facebook SDK for Unity (static FB): a sign-in service where nobody is logged in
-// and every login attempt fails.
+// and every login attempt fails; as on a device, the answer comes later (next frame), not within the call.
 using UnityEngine;
 
 public delegate void FacebookDelegate(FBResult result);
@@ -15,10 +15,19 @@ public sealed class FB {
 	public static void Login(string scope, FacebookDelegate callback = null) {
 		Debug.Log("FB: login failed (" + scope + ")");
 		if (callback != null)
-			callback(new FBResult { Error = "Login failed" });
+			new GameObject("FB login").AddComponent<Answer>().callback = callback;
 	}
 
 	public static void Logout() {
 		Debug.Log("FB: logout");
+	}
+
+	class Answer : MonoBehaviour {
+		internal FacebookDelegate callback;
+
+		void Update() {
+			Destroy(gameObject);
+			callback(new FBResult { Error = "Login failed" });
+		}
 	}
 }
