@@ -14,20 +14,20 @@ namespace Host {
 			tt.userPhoneNumberPrefix = Obj("Prefix", reg.RegistrationEnter, "UIInput").GetComponent<UIInput>();
 			tt.userPhoneNumberPrefix.text = "0999";
 			tt.userPhoneNumber = Obj("Number", reg.RegistrationEnter, "UIInput").GetComponent<UIInput>();
-			reg.buttonSubmit = Button(reg.RegistrationEnter, "Submit", "Submit", reg, "OnSubmitNumber");
-			Button(reg.RegistrationEnter, "Terms", "Terms and conditions", reg, "OnTOCHyperlink");
-			reg.verifyLabel = Label(reg.RegistrationVerify, "Code", "").GetComponent<UILabel>();
+			reg.buttonSubmit = LabelledButton(reg.RegistrationEnter, "Submit", "Submit", reg, "OnSubmitNumber");
+			LabelledButton(reg.RegistrationEnter, "Terms", "Terms and conditions", reg, "OnTOCHyperlink");
+			reg.verifyLabel = TextLabel(reg.RegistrationVerify, "Code", "");
 			reg.tocCheck = Obj("AcceptTerms", reg.RegistrationVerify, "UIToggle").GetComponent<UIToggle>();
-			reg.buttonSubmitVerify = Button(reg.RegistrationVerify, "Next", "Next", reg, "OnNextButton");
-			Button(reg.RegistrationVerify, "Resend", "Resend code", reg, "OnResendVerification");
-			Button(reg.RegistrationVerify, "Back", "Back", reg, "OnBackButton");
-			Label(reg.RegistrationWaiting, "Label", "Please wait");
+			reg.buttonSubmitVerify = LabelledButton(reg.RegistrationVerify, "Next", "Next", reg, "OnNextButton");
+			LabelledButton(reg.RegistrationVerify, "Resend", "Resend code", reg, "OnResendVerification");
+			LabelledButton(reg.RegistrationVerify, "Back", "Back", reg, "OnBackButton");
+			TextLabel(reg.RegistrationWaiting, "Label", "Please wait");
 			reg.RegistrationVerify.SetActive(false);
 			reg.RegistrationWaiting.SetActive(false);
 
 			UIGateSubscription sub = ui.transform.Find("UIGateSubscription_Lantevia").GetComponent<UIGateSubscription>();
-			sub.SuscriptionPrompt = Button(sub.gameObject, "Subscribe", "Subscribe", sub, "OnSubmitSubscription").gameObject;
-			sub.SubscriptionLoading = Label(sub.gameObject, "Loading", "Please wait");
+			sub.SuscriptionPrompt = LabelledButton(sub.gameObject, "Subscribe", "Subscribe", sub, "OnSubmitSubscription").gameObject;
+			sub.SubscriptionLoading = TextLabel(sub.gameObject, "Loading", "Please wait").gameObject;
 			sub.SubscriptionLoading.SetActive(false);
 		}
 	}

@@ -3,20 +3,20 @@ using LORVINEX;
 
 namespace Host {
 	// Settings (J23) and the rate prompts (J24): the settings screen's icons, buttons and labels, its two confirm
-	// dialogs, the plain dialog and web view it opens, and the prompts' buttons.
+	// dialogs, the web view it opens, and the prompts' buttons.
 	public static partial class Scenes {
 		static void BuildSettings(GameObject ui) {
 			UISettings s = ui.transform.Find("UISettings").GetComponent<UISettings>();
-			s.musicOnIcon = Label(s.gameObject, "MusicOn", "Music on");
-			s.musicOffIcon = Label(s.gameObject, "MusicOff", "Music off");
-			s.sfxOnIcon = Label(s.gameObject, "SfxOn", "Sound on");
-			s.sfxOffIcon = Label(s.gameObject, "SfxOff", "Sound off");
-			s.btnSendFeedback = Button(s.gameObject, "Feedback", "", s, "OnFeedback");
-			s.googlePlayBtn = Button(s.gameObject, "GooglePlay", "", s, "OnGooglePlayBtn");
-			s.btnGPAchievements = Button(s.gameObject, "Achievements", "", s, "OnGooglePlayAchievements");
-			s.loginBtn = Button(s.gameObject, "Login", "", s, "OnFBConnect");
+			s.musicOnIcon = TextLabel(s.gameObject, "MusicOn", "Music on").gameObject;
+			s.musicOffIcon = TextLabel(s.gameObject, "MusicOff", "Music off").gameObject;
+			s.sfxOnIcon = TextLabel(s.gameObject, "SfxOn", "Sound on").gameObject;
+			s.sfxOffIcon = TextLabel(s.gameObject, "SfxOff", "Sound off").gameObject;
+			s.btnSendFeedback = LabelledButton(s.gameObject, "Feedback", "", s, "OnFeedback");
+			s.googlePlayBtn = LabelledButton(s.gameObject, "GooglePlay", "", s, "OnGooglePlayBtn");
+			s.btnGPAchievements = LabelledButton(s.gameObject, "Achievements", "", s, "OnGooglePlayAchievements");
+			s.loginBtn = LabelledButton(s.gameObject, "Login", "", s, "OnFBConnect");
 			s.loginLabel = s.loginBtn.transform.Find("Label").GetComponent<UILabel>();
-			s.likeBtn = Button(s.gameObject, "Like", "Like", s, "OnFBLike");
+			s.likeBtn = LabelledButton(s.gameObject, "Like", "Like", s, "OnFBLike");
 			s.likeLabel = s.likeBtn.transform.Find("Label").GetComponent<UILabel>();
 			s.confirmResetDataDialog.title = "Reset data";
 			s.confirmResetDataDialog.body = "All progress will be lost. Continue?";
@@ -24,34 +24,36 @@ namespace Host {
 			s.confirmLogoutDialog.title = "Facebook";
 			s.confirmLogoutDialog.body = "Log out of Facebook?";
 			s.confirmLogoutDialog.yesDelegates.Add(new EventDelegate(s, "FBLogout"));
-
-			UIDialog d = ui.transform.Find("UIDialog").GetComponent<UIDialog>();
-			d.title = Label(d.gameObject, "Title", "").GetComponent<UILabel>();
-			d.body = Label(d.gameObject, "Body", "").GetComponent<UILabel>();
-			d.yesBtn = Button(d.gameObject, "Yes", "Yes", null, null);
-			d.noBtn = Button(d.gameObject, "No", "No", null, null);
-			d.okBtn = Button(d.gameObject, "OK", "OK", null, null);
 			Obj("WebView", ui.transform.Find("UIWebView").gameObject, "UniWebView");
 
 			UIBase rate1 = ui.transform.Find("UIRatingPrompt1").GetComponent<UIBase>();
-			Button(rate1.gameObject, "Love", "Love it!", rate1, "OnLoveBtn");
-			Button(rate1.gameObject, "Feedback", "Feedback", rate1, "OnFeedbackBtn");
+			LabelledButton(rate1.gameObject, "Love", "Love it!", rate1, "OnLoveBtn");
+			LabelledButton(rate1.gameObject, "Feedback", "Feedback", rate1, "OnFeedbackBtn");
 			UIBase rate2 = ui.transform.Find("UIRatingPrompt2").GetComponent<UIBase>();
-			Button(rate2.gameObject, "Rate", "Rate", rate2, "OnRateBtn");
+			LabelledButton(rate2.gameObject, "Rate", "Rate", rate2, "OnRateBtn");
+
+			// The dialog that the confirm dialogs open, in its plainest form (the dialogs job's scene content has the
+			// same widgets and helpers: they give way to it).
+			UIDialog dialog = ui.transform.Find("UIDialog").GetComponent<UIDialog>();
+			dialog.title = TextLabel(dialog.gameObject, "Title", "");
+			dialog.body = TextLabel(dialog.gameObject, "Body", "");
+			dialog.yesBtn = LabelledButton(dialog.gameObject, "YesBtn", "Yes", null, null);
+			dialog.noBtn = LabelledButton(dialog.gameObject, "NoBtn", "No", null, null);
+			dialog.okBtn = LabelledButton(dialog.gameObject, "OkBtn", "OK", dialog, "OnCancel");
 		}
 
-		static GameObject Label(GameObject parent, string name, string text) {
-			GameObject go = Obj(name, parent, "UILabel");
-			go.GetComponent<UILabel>().text = text;
-			return go;
+		static UILabel TextLabel(GameObject parent, string name, string text) {
+			UILabel label = Obj(name, parent, "UILabel").GetComponent<UILabel>();
+			label.text = text;
+			return label;
 		}
 
-		// A button with its label; a click runs the handler of the target, as the button's Inspector list says.
-		static UIButton Button(GameObject parent, string name, string text, MonoBehaviour target, string method) {
-			UIButton b = Obj(name, parent, "UIButton").GetComponent<UIButton>();
-			Label(b.gameObject, "Label", text);
-			if (target != null) b.onClick.Add(new EventDelegate(target, method));
-			return b;
+		// A button with its label as child "Label"; a click runs target.method (none: the code fills onClick).
+		static UIButton LabelledButton(GameObject parent, string name, string text, MonoBehaviour target, string method) {
+			UIButton button = Obj(name, parent, "UISprite", "UIButton").GetComponent<UIButton>();
+			TextLabel(button.gameObject, "Label", text);
+			if (target != null) button.onClick.Add(new EventDelegate(target, method));
+			return button;
 		}
 	}
 }

@@ -28,7 +28,7 @@ namespace LORVINEX.Tests {
 			HostRun.Run(data, "wait 4", "click UISettings.Show", "wait 1", "click UISettings.OnMusicMute", "click UISettings.OnSfxMute");
 
 			string[] lines = HostRun.Run(data, "wait 4", "click UISettings.Show", "wait 1", "labels UISettings",
-				"click UISettings.OnResetData", "wait 1", "click UI Root/UIDialog/Yes", "wait 1", "labels UI Root/UIMainMenu", "state").Split('\n');
+				"click UISettings.OnResetData", "wait 1", "click UI Root/UIDialog/YesBtn", "wait 1", "labels UI Root/UIMainMenu", "state").Split('\n');
 			string saved = File.ReadAllText(Path.Combine(data, "userdata.dat"), Encoding.Latin1);
 
 			Assert.Contains("Music off", lines);
