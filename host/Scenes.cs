@@ -28,6 +28,7 @@ namespace Host {
 			"UIKaijuSelect", "UIEpSelect",
 			"UICheat", "UINemesisQuitPrompt", "UITooltip", "UIConnectionFailed", "UIHeartbeatFailed", "UIFBLogInPrompt",
 			"UIFBLogInSuccessPrompt", "UIScreenshotUploaded", "UIScreenshotWaitForServer",
+			"UIRatingPrompt1", "UIPrizeList WebView:UniWebView", "UIWinnersList WebView:UniWebView",
 		};
 		// Panels the scene was saved with active; the code hides or shows the others.
 		static readonly string[] activePanels = { "UISplash", "UILoading" };
@@ -61,6 +62,8 @@ namespace Host {
 			BuildRunUI(ui);
 			BuildSummary(ui);
 			BuildServices();
+			BuildSettings(ui);
+			BuildPromo(ui);
 		}
 
 		// The data scene: its DataManager sits under GameMgr, where GameMgr looks the data components up.
