@@ -33,14 +33,16 @@ namespace Host {
 			switch (cmd) {
 				case "wait": Frames((int)Math.Round(float.Parse(arg, CultureInfo.InvariantCulture) * 60)); return true;
 				case "frames": Frames(int.Parse(arg)); return true;
-				case "tap": Engine.SetMouseButton(0, true); Frames(1); Engine.SetMouseButton(0, false); Frames(1); return true;
+				case "tap":
+					if (arg.Length > 0) { float[] p = Floats(arg); Engine.SetMousePosition(new Vector3(p[0], p[1], 0)); }
+					Engine.SetMouseButton(0, true); Frames(1); Engine.SetMouseButton(0, false); Frames(1); return true;
 				case "key":
 					KeyCode[] ks = arg.Split('+').Select(k => (KeyCode)Enum.Parse(typeof(KeyCode), k, true)).ToArray();
 					foreach (KeyCode k in ks) Engine.SetKey(k, true);
 					Frames(1);
 					foreach (KeyCode k in ks) Engine.SetKey(k, false);
 					Frames(1); return true;
-				case "drag": Drag(arg.Split(' ').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray()); return true;
+				case "drag": Drag(Floats(arg)); return true;
 				case "pause": Engine.ApplicationPause(true); return true;
 				case "resume": Engine.ApplicationPause(false); return true;
 				case "state": State(); return true;
@@ -52,6 +54,10 @@ namespace Host {
 				case "click": return Click(arg);
 			}
 			return false;
+		}
+
+		static float[] Floats(string arg) {
+			return arg.Split(' ').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
 		}
 
 		// "drag x1 y1 x2 y2": mouse button 0 pressed at the first screen point (over no widget), moved to the second

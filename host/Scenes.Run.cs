@@ -72,6 +72,7 @@ namespace Host {
 					Place(runner, ground, 0, 0);
 					Place(vehicle, sky, 0, 20);
 				}
+				BuildLoadoutSentai(runMode);
 				Engine.RegisterAsset("RunMode", runMode);
 				return runMode;
 			});

@@ -59,6 +59,7 @@ namespace Host {
 			BuildMenu(ui);
 			BuildComics(ui);
 			BuildRunUI(ui);
+			BuildLoadout(ui);
 		}
 
 		// The data scene: its DataManager sits under GameMgr, where GameMgr looks the data components up.

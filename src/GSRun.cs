@@ -755,6 +755,8 @@ namespace LORVINEX
             {
                 return;
             }
+            // The sentai stand in the scene now: the loadout places its pointers over them.
+            nm.PostNotify(NotifyType.RunSentaiLoaded, this);
             // This posts with goPlayer as the sender. OnRunSentaiSelected then saves it as the
             // current ground runner and picks its vehicle.
             nm.PostNotify(NotifyType.RunSentaiSelected, goPlayer);

@@ -17,7 +17,7 @@ namespace LORVINEX.Tests {
 			return output.Replace("\r", "").Split('\n');
 		}
 
-		static int[] Distances(string[] lines) {
+		internal static int[] Distances(string[] lines) {
 			return lines.Where(l => l.Length > 1 && l.EndsWith("m") && l.Substring(0, l.Length - 1).All(char.IsDigit))
 				.Select(l => int.Parse(l.Substring(0, l.Length - 1))).ToArray();
 		}
