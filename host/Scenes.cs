@@ -64,6 +64,7 @@ namespace Host {
 			BuildServices();
 			BuildSettings(ui);
 			BuildPromo(ui);
+			BuildLoadout(ui);
 		}
 
 		// The data scene: its DataManager sits under GameMgr, where GameMgr looks the data components up.
