@@ -27,7 +27,8 @@ namespace Host {
 			"UIRobotLoadout", "UIRobotBoosts", "UIRobotTitleCard", "UIHUDRobot", "UIRobotSwipe",
 			"UIKaijuSelect", "UIEpSelect",
 			"UICheat", "UINemesisQuitPrompt", "UITooltip", "UIConnectionFailed", "UIHeartbeatFailed", "UIFBLogInPrompt",
-			"UIFBLogInSuccessPrompt", "UIScreenshotUploaded", "UIScreenshotWaitForServer", "UITutorial",
+			"UIFBLogInSuccessPrompt", "UIScreenshotUploaded", "UIScreenshotWaitForServer",
+			"UIRatingPrompt1", "UIPrizeList WebView:UniWebView", "UIWinnersList WebView:UniWebView", "UITutorial",
 		};
 		// Panels the scene was saved with active; the code hides or shows the others.
 		static readonly string[] activePanels = { "UISplash", "UILoading" };
@@ -61,6 +62,9 @@ namespace Host {
 			BuildRunUI(ui);
 			BuildSummary(ui);
 			BuildServices();
+			BuildSettings(ui);
+			BuildPromo(ui);
+			BuildLoadout(ui);
 			BuildTutorialUI(ui);
 		}
 

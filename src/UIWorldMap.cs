@@ -5,7 +5,8 @@ namespace LORVINEX {
 	/// <summary>
 	/// The map that GSMainMenu shows. Choosing a kaiju makes its fight (and the run toward it) the
 	/// current one and opens UIKaijuSelect: locked while the player level is below the fight's,
-	/// else ready to fight.
+	/// else ready to fight. Once it is up, it asks for a rating when the rating state says so (set
+	/// after a first kaiju win, UserDataMgr.RateShowOnWM); rating or sending feedback moves the state on.
 	/// </summary>
 	public class UIWorldMap : UIBase {
 		public void OnKaijuSelect(int fightIndex) {
@@ -22,6 +23,12 @@ namespace LORVINEX {
 			param.Add("mode", (int)(udm.GetPlayerLevel() < drf.playerLevel ? KaijuSelectMode.locked : KaijuSelectMode.fight));
 			param.Add("datarobotfight", drf);
 			GetUIMgr().ShowUI("UIKaijuSelect", param);
+		}
+
+		public override void OnFinishedShow() {
+			base.OnFinishedShow();
+			if (GetUserDataMgr().GetInt(PrefsTypes.CurrentRatingState) == (int)RateState.ShowOnWorldMap)
+				GetUIMgr().ShowUI("UIRatingPrompt1");
 		}
 	}
 }
