@@ -17,10 +17,10 @@ namespace Host {
 		}
 
 		static void BuildTutorialData() {
-			// The first run: after the start tap, a bubble while the coins come, then the game stops before the
+			// The first run: once it starts, a bubble while the coins come, then the game stops before the
 			// first enemy (at x 40) until the player taps, which is the jump.
 			Holder("_DataRunTutorial", "RunTutorialDone",
-				("TapToStart", new InfoTutorialStep { uiName = "", waitForNotify = NotifyType.UITapToStart }),
+				("Start", new InfoTutorialStep { uiName = "", waitForNotify = NotifyType.RunPlayerStartRun }),
 				("Coins", new InfoTutorialStep { uiName = Tip, uiGroup = Bubble, uiLabel1 = "Collect the coins!", waitForSeconds = 4.4f }),
 				("Jump", new InfoTutorialStep { uiName = Tip, uiGroup = Bubble, uiLabel1 = "Tap to jump!", hasOverlay = true,
 					pauseGame = true, waitForTap = true, sendNotifTypeOnDone = NotifyType.RunGroundTutorialDone }));

@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 namespace LORVINEX.Tests {
-	// J18 through the host, on a fresh save: the first run's tutorial (after the start tap a bubble while the coins
+	// J18 through the host, on a fresh save: the first run's tutorial (once the run starts, a bubble while the coins
 	// come, then the game stops before the enemy until the tap that jumps it) and the first fall's (the game stops and
 	// a gem pays the revive) run in order and store their done flags; a second start shows neither.
 	public class TutorialTests : IDisposable {
