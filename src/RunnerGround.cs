@@ -221,6 +221,14 @@ namespace LORVINEX {
 			rigidbody2D.velocity = Vector2.zero;
 
 			Hashtable data = new Hashtable();
+			// A revive boost gets the runner back up, as a paid revive does, instead of the death.
+			foreach (RunBoostLogic rbl in boostSet) {
+				if (!rbl.IsDone() && rbl.CanRevive(this)) {
+					data.Add("state", "run");
+					GetNotifyMgr().PostNotify(NotifyType.PlayerRevive, this, data);
+					return;
+				}
+			}
 			data.Add("runnerplane", plane);
 			GetNotifyMgr().PostNotify(NotifyType.RunPlayerDead, this, data);
 		}

@@ -32,5 +32,18 @@ namespace LORVINEX.Tests {
 			// The head start runs at 20 a second (8 without): about 10 m in half a second.
 			Assert.InRange(RunTests.Distances(lines)[0], 8, 12);
 		}
+
+		// The revive boost gets the runner back up once: the death at the first enemy goes on from the tap to start, the
+		// next death opens the revive screen.
+		[Fact]
+		public void TheReviveBoostTakesThePlaceOfTheReviveScreenOnce() {
+			HostRun.WriteUserData(data, ("TutorialRunDone", 1), ("TotalCoins", 600));
+
+			string[] lines = HostRun.Run(data, "wait 4", "click UICheat.OnRunState", "wait 3", "click RunRevive",
+				"click UIRunLoadout.OnRunBtn", "wait 8", "state", "tap", "wait 12", "state").Replace("\r", "").Split('\n');
+
+			Assert.Contains("state run fsm PreRun ui UITapToStart UIHUD", lines);
+			Assert.Contains("state run fsm Run ui UIHUD UIRevive", lines); // the second death
+		}
 	}
 }
