@@ -28,11 +28,10 @@ namespace Host {
 			Holder("_DataRunReviveTutorial", "RunReviveTutorialDone",
 				("Revive", new InfoTutorialStep { uiName = Tip, uiGroup = Bubble, uiLabel1 = "Use a gem to get back up!", hasOverlay = true,
 					overlayFocus = "ReviveButton", focusDepth = 100, pauseGame = true, giveGems = 1, waitForNotify = NotifyType.PlayerRevive }));
-			// The first run loadout: coins for a first boost, then the run button.
+			// The first run loadout: coins for a first boost, until the loadout is done.
 			Holder("_DataRunLoadoutTutorial", "RunLoadoutTutorialDone",
-				("Boost", new InfoTutorialStep { uiName = Tip, uiGroup = Bubble, uiLabel1 = "Here are coins: pick a boost!", hasOverlay = true,
-					giveCoins = 500, waitForNotify = NotifyType.RunBoostSelect }),
-				("Run", new InfoTutorialStep { uiName = Tip, uiGroup = Bubble, uiLabel1 = "Now run!", waitForNotify = NotifyType.RunLoadoutDone }));
+				("Boost", new InfoTutorialStep { uiName = Tip, uiGroup = Bubble, uiLabel1 = "Here are coins: pick a boost, then run!",
+					hasOverlay = true, giveCoins = 500, waitForNotify = NotifyType.RunLoadoutDone }));
 			// The first robot loadout: a card in each slot, until the play button is enabled.
 			Holder("_DataRobotLoadoutTutorial", "RobotLoadoutTutorialDone",
 				("Cards", new InfoTutorialStep { uiName = Tip, uiGroup = Bubble, uiLabel1 = "Drag an attack card into each slot!",

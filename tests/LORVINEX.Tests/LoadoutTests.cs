@@ -37,7 +37,7 @@ namespace LORVINEX.Tests {
 		// next death opens the revive screen.
 		[Fact]
 		public void TheReviveBoostTakesThePlaceOfTheReviveScreenOnce() {
-			HostRun.WriteUserData(data, ("TutorialRunDone", 1), ("TotalCoins", 600));
+			HostRun.WriteUserData(data, ("TutorialRunDone", 1), ("RunTutorialDone", 1), ("RunReviveTutorialDone", 1), ("TotalCoins", 600));
 
 			string[] lines = HostRun.Run(data, "wait 4", "click UICheat.OnRunState", "wait 3", "click RunRevive",
 				"click UIRunLoadout.OnRunBtn", "wait 8", "state", "tap", "wait 12", "state").Replace("\r", "").Split('\n');
