@@ -6,7 +6,8 @@ using Xunit;
 namespace LORVINEX.Tests {
 	// J06-J08 through the host: a run of _DataCity00 (enemy at x 40, pit at x 100) is paused and continued; the
 	// enemy kills the runner, who is revived for the one gem; the pit kills it again, and with no gem left the
-	// revive opens the coin store; the skipped countdown leads to the stage summary, whose Map ends at the menu.
+	// revive opens the coin store; the skipped countdown leads to the stage summary, whose Map ends at the menu. The
+	// summary's first experience shows its tutorial; once that is tapped away the daily reward shows.
 	public class PauseReviveSummaryTests : IDisposable {
 		readonly string data = HostRun.NewDataDir();
 
@@ -14,14 +15,14 @@ namespace LORVINEX.Tests {
 
 		[Fact]
 		public void PauseStopsTheRunAPaidReviveGoesOnAnUnpaidOneOpensTheStoreAndExpiryLeadsToTheSummaryAndMap() {
-			HostRun.WriteUserData(data, ("TotalGems", 1), ("RunReviveTutorialDone", 1));
+			HostRun.WriteUserData(data, ("TotalGems", 1), ("RunTutorialDone", 1), ("RunReviveTutorialDone", 1));
 
 			string[] lines = HostRun.Run(data, "wait 4", "click UICheat.OnRunState", "wait 3", "click UIFTUERunStart.OnTap",
 				"wait 1", "click UIHUD/PauseButton", "labels UIHUD/Distance", "wait 2", "state", "labels UIHUD/Distance",
 				"click UIPause/ContinueButton", "wait 1", "labels UIHUD/Distance",
 				"wait 6", "labels UIRevive", "click UIRevive/ReviveButton", "wait 1", "state", "tap",
 				"wait 10", "click UIRevive/ReviveButton", "state", "click UIStoreCoins.OnCancel",
-				"click UIRevive/SkipButton", "wait 1", "state", "labels UIStageSummary",
+				"click UIRevive/SkipButton", "wait 1", "state", "labels UIStageSummary", "tap",
 				"click UIStageSummary/LoseButtons/MapButton", "wait 2", "state").Replace("\r", "").Split('\n');
 			var saved = HostRun.ReadUserData(data);
 			string[] states = lines.Where(l => l.StartsWith("state ")).ToArray();
@@ -36,9 +37,9 @@ namespace LORVINEX.Tests {
 			Assert.DoesNotContain("Watch a video", lines);
 			Assert.Equal("state run fsm PreRun ui UITapToStart UIHUD", states[1]);
 			Assert.Equal("state run fsm Run ui UIStoreCoins UIHUD UIRevive", states[2]);
-			Assert.Equal("state run fsm Run ui UIHUD UIStageSummary", states[3]);
+			Assert.Equal("state run fsm Run ui UIHUD UIStageSummary UITutorial", states[3]);
 			Assert.Contains("The kaiju got away!", lines);
-			Assert.Equal("state mainmenu ui UIWorldMap", states[4]);
+			Assert.Equal("state mainmenu ui UIWorldMap UIDailyReward", states[4]);
 			Assert.Equal(0, saved["TotalGems"]);
 			Assert.Equal(53, saved["TotalCoins"]);
 			Assert.Equal(1, saved["TotalRevives"]);
