@@ -66,6 +66,7 @@ namespace Host {
 			BuildPromo(ui);
 			BuildLoadout(ui);
 			BuildTutorialUI(ui);
+			BuildDaily(ui);
 		}
 
 		// The data scene: its DataManager sits under GameMgr, where GameMgr looks the data components up.
