@@ -65,6 +65,7 @@ namespace Host {
 			BuildSettings(ui);
 			BuildPromo(ui);
 			BuildLoadout(ui);
+			BuildGoals(ui);
 		}
 
 		// The data scene: its DataManager sits under GameMgr, where GameMgr looks the data components up.

@@ -9,6 +9,7 @@ namespace LORVINEX
         private void Update()
         {
             if (state != AchievementState.Started) return;
+            debugTargetValue = targetDistance;
 
 
             GameObject playerGO = GameMgr.Instance.GetPlayerGO();
