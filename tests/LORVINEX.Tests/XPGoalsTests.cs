@@ -26,6 +26,7 @@ namespace LORVINEX.Tests {
 			Assert.Equal(1, lines.Count(l => l == "Achievement complete: Run30"));
 			Assert.Equal(1, lines.Count(l => l == "Achievement complete: Coins5"));
 			Assert.Contains("Collect 5 coins", lines);
+			Assert.Contains("add all goals complete", lines); // the HUD's pop-up once the level's goals are all done
 			Assert.Equal(1, saved["PlayerLevel"]);
 			Assert.Equal(990 + (int)saved["RunPlayerDistance"] - 1000, saved["PlayerExperience"]);
 			Assert.Equal(53 + 500, saved["TotalCoins"]); // the run's coins and the reward
