@@ -67,6 +67,7 @@ namespace Host {
 			BuildLoadout(ui);
 			BuildTutorialUI(ui);
 			BuildDaily(ui);
+			BuildGoals(ui);
 		}
 
 		// The data scene: its DataManager sits under GameMgr, where GameMgr looks the data components up.
