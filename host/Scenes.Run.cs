@@ -40,7 +40,9 @@ namespace Host {
 				GameObject skyCam = Obj("Camera", sky, "Camera");
 				skyCam.transform.localPosition = new Vector3(0, 20, 0);
 				skyCam.GetComponent<Camera>().orthographicSize = 8;
-				Obj("Camera", Obj("RunTransition", runMode, "RunTransition"), "Camera");
+				GameObject transition = Obj("RunTransition", runMode, "RunTransition", "Animator");
+				transition.GetComponent<Animator>().runtimeAnimatorController = transformation;
+				Obj("Camera", transition, "Camera");
 				Obj("ThemeCity", runMode);
 
 				GameObject groundGen = Obj("Generator", ground, "GenerateSectionNew");

@@ -35,8 +35,8 @@ namespace Host {
 		public static void Register() {
 			Engine.RegisterScene("_Main", BuildMain);
 			Engine.RegisterScene("_Data", BuildData);
-			Engine.RegisterScene("Robot", () => { }); // its content (RobotMode) comes with the fight jobs
 			RegisterRun();
+			RegisterFight();
 		}
 
 		static void BuildMain() {
@@ -59,6 +59,7 @@ namespace Host {
 			BuildMenu(ui);
 			BuildComics(ui);
 			BuildRunUI(ui);
+			BuildFightUI(ui);
 		}
 
 		// The data scene: its DataManager sits under GameMgr, where GameMgr looks the data components up.
@@ -66,6 +67,7 @@ namespace Host {
 			Obj("DataManager", GameObject.Find("GameMgr"), "DataEnemy", "DataPowerUp", "DataRunMode", "DataVehicleMode");
 			BuildMenuData();
 			BuildRunData();
+			BuildFightData();
 		}
 
 		static GameObject Obj(string name, GameObject parent, params string[] components) {

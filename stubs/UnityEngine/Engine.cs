@@ -9,6 +9,8 @@
 //   Engine.Step(1/60f);                                   one frame: Time advances (a frame's Time.time includes its deltaTime),
 //       pending loads, input, Start, FixedUpdate and 2D physics (not while timeScale is 0), Update, coroutines, Invokes, LateUpdate,
 //       WaitForEndOfFrame, destroys.
+//   An Animator's controller (RuntimeAnimatorController.AddState with an AnimationClip of a length and AnimationEvents) is
+//       content too: the animator plays it after the Invokes of each frame.
 //   Engine.SetKey/SetMouseButton/SetMousePosition/SetTouches: input state from the next Step on (Down/Up in the frame it changed;
 //       a touch that Began or Moved is Stationary after its frame, an Ended or Canceled one is gone).
 //   Engine.ApplicationPause(bool)/ApplicationQuit(): OnApplicationPause/OnApplicationQuit to all scripts. QuitRequested: Application.Quit() was called.
@@ -29,6 +31,7 @@ namespace UnityEngine {
 
 		internal static readonly List<GameObject> objects = new List<GameObject>();
 		internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+		internal static readonly List<Animator> animators = new List<Animator>();
 		internal static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal static readonly List<Invocation> invokes = new List<Invocation>();
@@ -73,18 +76,20 @@ namespace UnityEngine {
 				if (i.due > Time.time || !invokes.Remove(i) || !Object.Alive(i.mb)) continue;
 				if (Call(i.mb, i.method, null, true) == NotFound) Debug.LogError("Trying to Invoke method: " + i.mb.GetType().Name + "." + i.method + " couldn't be called.");
 			}
+			foreach (Animator a in animators.ToArray()) a.Step(Time.deltaTime);
 			Each("LateUpdate");
 			RunCoroutines(true);
 			foreach (var d in destroyQueue.ToArray())
 				if (d.Value <= Time.time) { destroyQueue.Remove(d); DestroyNow(d.Key); }
 			behaviours.RemoveAll(b => b.destroyed);
+			animators.RemoveAll(a => a.destroyed);
 			objects.RemoveAll(g => g.destroyed);
 			coroutines.RemoveAll(c => c.done);
 		}
 
 		public static void Reset() {
 			foreach (GameObject g in objects.ToArray()) if (g.tr.m_Parent == null) DestroyNow(g);
-			objects.Clear(); behaviours.Clear(); destroyQueue.Clear(); coroutines.Clear(); invokes.Clear();
+			objects.Clear(); behaviours.Clear(); animators.Clear(); destroyQueue.Clear(); coroutines.Clear(); invokes.Clear();
 			deferred.Clear(); scenes.Clear(); assets.Clear(); loaded.Clear(); pendingLoads.Clear();
 			deferDepth = assetDepth = 0;
 			QuitRequested = false;
@@ -124,6 +129,7 @@ namespace UnityEngine {
 		}
 		static void Activate(GameObject g) {
 			foreach (Component c in g.components.ToArray()) {
+				if (c is Animator) ((Animator)c).Rebind();
 				MonoBehaviour mb = c as MonoBehaviour;
 				if (mb == null || mb.destroyed || mb.pendingAwake || !g.activeInHierarchy) continue;
 				if (!mb.awoken) Awaken(mb); else if (mb.m_Enabled) SetEnabledState(mb, true);

@@ -79,20 +79,72 @@ namespace UnityEngine {
 		public void PlayOneShot(AudioClip clip, float volumeScale) { }
 	}
 
+	// Plays the states of its controller: a state's clip runs for its length (times speed, on scaled time), fires its events
+	// to the object's scripts as it passes them, then goes on to the state of its exit-time transition, if it has one.
+	// An animator that is (re)activated starts again in the controller's default state. Without a controller it only
+	// remembers the state last asked for.
 	public sealed class Animator : Behaviour {
 		[SerializeField] internal float m_Speed = 1;
+		[SerializeField] internal RuntimeAnimatorController m_Controller;
 		internal string state = "";
+		internal float time;
 		internal readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
 		public float speed { get { return m_Speed; } set { m_Speed = value; } }
-		public void Play(string stateName) { state = stateName.Substring(stateName.LastIndexOf('.') + 1); }
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { state = state }; }
+		public RuntimeAnimatorController runtimeAnimatorController { get { return m_Controller; } set { m_Controller = value; } }
+		public void Play(string stateName) {
+			string s = stateName.Substring(stateName.LastIndexOf('.') + 1);
+			if (m_Controller != null && m_Controller.Find(s) == null) { Debug.LogWarning("Animator.GotoState: State could not be found"); return; }
+			state = s;
+			time = 0;
+		}
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { state = Current() }; }
 		public bool IsInTransition(int layerIndex) { return false; }
 		public void SetBool(string name, bool value) { parameters[name] = value; }
+		internal void Rebind() { state = ""; time = 0; }
+
+		string Current() { return state == "" && m_Controller != null && m_Controller.states.Count > 0 ? m_Controller.states[0].name : state; }
+		internal void Step(float dt) {
+			if (m_Controller == null || !m_Enabled || destroyed || !go.activeInHierarchy) return;
+			RuntimeAnimatorController.State s = m_Controller.Find(Current());
+			if (s == null) return;
+			state = s.name;
+			float from = time;
+			time += dt * m_Speed;
+			bool ended = time >= s.clip.length;
+			foreach (AnimationEvent e in s.clip.events)
+				if (e.time >= from && (e.time < time || ended) && state == s.name)
+					if (!Engine.Send(go, e.functionName, null)) Debug.LogError("AnimationEvent '" + e.functionName + "' has no receiver!");
+			if (ended && state == s.name && s.next != null) Play(s.next);
+		}
 	}
 
 	public struct AnimatorStateInfo {
 		internal string state;
 		public bool IsName(string name) { return name == state || name.EndsWith("." + state); }
+	}
+
+	public sealed class AnimationEvent {
+		public float time { get; set; }
+		public string functionName { get; set; }
+	}
+
+	public sealed class AnimationClip : Object {
+		internal readonly float length;
+		internal readonly AnimationEvent[] events;
+		// The host's part (the editor's): a clip of that length with its events.
+		public AnimationClip(float length, params AnimationEvent[] events) { this.length = length; this.events = events; }
+	}
+
+	// The Animator Controller asset: its states, the first the default one. The host builds it as the editor saved it.
+	public class RuntimeAnimatorController : Object {
+		internal class State { internal string name, next; internal AnimationClip clip; }
+		internal readonly List<State> states = new List<State>();
+		// The host's part: a state playing the clip, and the state its exit-time transition goes to (null: none).
+		public RuntimeAnimatorController AddState(string name, AnimationClip clip, string next) {
+			states.Add(new State { name = name, clip = clip, next = next });
+			return this;
+		}
+		internal State Find(string name) { return states.Find(s => s.name == name); }
 	}
 
 	public class Renderer : Component {

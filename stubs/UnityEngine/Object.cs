@@ -198,6 +198,7 @@ namespace UnityEngine {
 			components.Add(c);
 			MonoBehaviour mb = c as MonoBehaviour;
 			if (mb != null && !isAsset) Engine.Added(mb);
+			if (c is Animator && !isAsset) Engine.animators.Add((Animator)c);
 		}
 
 		public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }

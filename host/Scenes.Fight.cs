@@ -1,0 +1,118 @@
+using UnityEngine;
+using LORVINEX;
+
+namespace Host {
+	// J09, the kaiju fight: the RobotMode prefab that PreRobotLoader copies (the robot "Player" and one kaiju for each
+	// fight, SwipeOverlay), the animator controllers whose clips the flow waits for (the run's transformation, whose
+	// NotifyExit event ends the run; the fighters' Idle, Hurt, Death/Dead, Win and attack clips), the Robot scene's
+	// _DataRobot with the attacks, what the fights of _DataFight read, and the fight panels.
+	public static partial class Scenes {
+		// The run's transformation into the robot: 2 s, then its NotifyExit event.
+		internal static readonly RuntimeAnimatorController transformation =
+			new RuntimeAnimatorController().AddState("Transform", new AnimationClip(2f, new AnimationEvent { time = 2f, functionName = "NotifyExit" }), null);
+
+		// The fighters' clips: each goes back to Idle when it ends, Death to the held Dead pose.
+		static readonly RuntimeAnimatorController fighter = Fighter("Hurt", "Win", "PunchTell", "PunchForward", "PunchAction", "PunchReturn", "HealAction");
+
+		static RuntimeAnimatorController Fighter(params string[] clips) {
+			RuntimeAnimatorController c = new RuntimeAnimatorController()
+				.AddState("Idle", new AnimationClip(1f), null).AddState("Death", new AnimationClip(1f), "Dead").AddState("Dead", new AnimationClip(1f), null);
+			foreach (string clip in clips) c.AddState(clip, new AnimationClip(0.5f), "Idle");
+			return c;
+		}
+
+		static void RegisterFight() {
+			Engine.RegisterScene("Robot", BuildRobot);
+			Engine.RegisterAsset("RobotMode", Engine.BuildAsset(() => {
+				GameObject robotMode = new GameObject("RobotMode");
+				GameObject player = Fighter(robotMode, "Player", -3, "RobotPlayer");
+				player.GetComponent<RobotPlayer>().robotPlayerStats = new DataRobotPlayer { baseHP = 500, hpRevive = 250 };
+				foreach (string kaiju in new[] { "Negatron", "Triface" })
+					Fighter(robotMode, kaiju, 3, "RobotKaiju");
+				Obj("SwipeOverlay", robotMode).SetActive(false);
+				return robotMode;
+			}));
+		}
+
+		static GameObject Fighter(GameObject robotMode, string name, float x, string script) {
+			GameObject f = Obj(name, robotMode, "Animator", "AnimatorHelper", "Hitpoints", script);
+			f.GetComponent<Animator>().runtimeAnimatorController = fighter;
+			f.transform.localPosition = new Vector3(x, 0, 0);
+			Obj("Parts", f, "SpriteRenderer");
+			return f;
+		}
+
+		// The Robot scene: the attacks (DataRobotMode), each a DataRobotAttack with its steps as children.
+		static void BuildRobot() {
+			GameObject data = Obj("_DataRobot", null, "DataRobotMode");
+			Attack(data, new InfoRobotAttack { name = "_AttackSPunch1", nameLocalized = "Punch", behaviour = RobotAttackType.Punch, color = RobotAttackColor.Red,
+				icon = "Punch", animName = "Punch", baseCooldown = 1, baseDamage = 100, tellDelay = 0.3f }, true);
+			Attack(data, new InfoRobotAttack { name = "_AttackSHeal1", nameLocalized = "Repair", behaviour = RobotAttackType.Heal, color = RobotAttackColor.Pink,
+				icon = "Heal", animName = "Heal", baseCooldown = 3, baseHeal = 100, targetSelf = true }, false);
+			Attack(data, new InfoRobotAttack { name = "_AttackKPunch1", nameLocalized = "Claw", behaviour = RobotAttackType.Punch,
+				animName = "Punch", baseCooldown = 2, baseDamage = 50, tellDelay = 0.5f }, true);
+		}
+
+		// A punch waits for the attack lock, tells, dashes in, hits and dashes back; others wait, act and end.
+		static void Attack(GameObject data, InfoRobotAttack info, bool dash) {
+			GameObject attack = Obj(info.name, data, "DataRobotAttack");
+			attack.GetComponent<DataRobotAttack>().info = info;
+			Step(attack, "Wait", "ASWait");
+			if (dash) {
+				Step(attack, "Tell", "ASTell");
+				Step(attack, "Forward", "ASDash");
+			}
+			Step(attack, "Action", "ASAttack");
+			if (dash) Step(attack, "Return", "ASDash").GetComponent<ASDash>().dashForward = false;
+			Step(attack, "End", "ASEnd");
+		}
+
+		static GameObject Step(GameObject attack, string state, string step) {
+			GameObject go = Obj(state, attack, step);
+			go.GetComponent<AttackStep>().stateName = state;
+			return go;
+		}
+
+		// What the fights read: the level, the kaiju's hitpoints and attack, the player's attacks (no loadout).
+		static void BuildFightData() {
+			for (int level = 0; level < 2; level++) {
+				DataRobotFight f = GSRobot.GetFightDataObject(level).GetComponent<DataRobotFight>();
+				f.fightLevel = level;
+				f.kaijuTitleCard = f.kaijuName;
+				f.info.descLocalized = f.kaijuName + " attacks the city!";
+				f.info.baseHP = 300;
+				f.fixedPlayerAttacksName = new[] { "_AttackSPunch1", "_AttackSHeal1" };
+				f.showLoadout = false;
+				Obj("Attack", f.gameObject, "DataKaijuAttack").GetComponent<DataKaijuAttack>().info = new InfoKaijuAttack { attackName = "_AttackKPunch1", mult = new InfoRobotMultiplier() };
+			}
+		}
+
+		// The fight panels: the title card's labels; the HUD's names, attack names, hitpoint bars, floating damage texts,
+		// attack buttons with their cooldowns, pause button and charge bar; the swipe prompt's directions.
+		static void BuildFightUI(GameObject ui) {
+			UIRobotTitleCard card = ui.transform.Find("UIRobotTitleCard").GetComponent<UIRobotTitleCard>();
+			card.kaijuName = TextLabel(card.gameObject, "KaijuName", "");
+			card.kaijuDesc = TextLabel(card.gameObject, "KaijuDesc", "");
+			card.kaijuPortrait = Obj("Portrait", card.gameObject);
+
+			GameObject hudPanel = ui.transform.Find("UIHUDRobot").gameObject;
+			UIHUDRobot hud = hudPanel.GetComponent<UIHUDRobot>();
+			hud.goNamePlayer = TextLabel(hudPanel, "NamePlayer", "").gameObject;
+			hud.goNameKaiju = TextLabel(hudPanel, "NameKaiju", "").gameObject;
+			hud.goMovePlayer = TextLabel(hudPanel, "MovePlayer", "").gameObject;
+			hud.goMoveKaiju = TextLabel(hudPanel, "MoveKaiju", "").gameObject;
+			foreach (string side in new[] { "Player", "Kaiju" }) {
+				Obj("HP" + side, hudPanel, "UISlider", "HitpointsProgress").GetComponent<HitpointsProgress>().targetName = side;
+				Obj("FloatingText" + side, hudPanel, "HUDText");
+			}
+			for (int i = 1; i <= 5; i++) {
+				CooldownProgress cp = Obj("Attack" + i, hudPanel, "UIButton", "CooldownProgress").GetComponent<CooldownProgress>();
+				cp.id = i;
+				cp.fillSprite = Obj("Fill", cp.gameObject, "UISprite");
+				cp.uiIcon = Obj("Icon", cp.gameObject, "UISprite").GetComponent<UISprite>();
+				cp.GetComponent<UIButton>().onClick.Add(new EventDelegate(hud, "OnPlayer" + i + "Attack"));
+			}
+			hud.btnPause = LabelledButton(hudPanel, "PauseBtn", "Pause", hud, "OnPause");
+		}
+	}
+}
