@@ -88,7 +88,7 @@ namespace Host {
 		}
 
 		// The fight panels: the title card's labels; the HUD's names, attack names, hitpoint bars, floating damage texts,
-		// attack buttons with their cooldowns, pause button and charge bar; the swipe prompt's directions.
+		// and attack buttons with their cooldowns.
 		static void BuildFightUI(GameObject ui) {
 			UIRobotTitleCard card = ui.transform.Find("UIRobotTitleCard").GetComponent<UIRobotTitleCard>();
 			card.kaijuName = TextLabel(card.gameObject, "KaijuName", "");
@@ -112,7 +112,6 @@ namespace Host {
 				cp.uiIcon = Obj("Icon", cp.gameObject, "UISprite").GetComponent<UISprite>();
 				cp.GetComponent<UIButton>().onClick.Add(new EventDelegate(hud, "OnPlayer" + i + "Attack"));
 			}
-			hud.btnPause = LabelledButton(hudPanel, "PauseBtn", "Pause", hud, "OnPause");
 		}
 	}
 }

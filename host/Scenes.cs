@@ -44,7 +44,7 @@ namespace Host {
 			gm.GetComponent<SceneLoader>().scenes = new[] { "Robot" };
 			Obj("BGMusicSource", null, "AudioSource");
 			Obj("StingSource", null, "AudioSource");
-			Obj("Main Camera", null, "Camera", "CameraTracking").tag = "MainCamera";
+			Obj("Main Camera", null, "Camera", "CameraTracking", "ScreenshotTaker").tag = "MainCamera";
 			Obj("_Goals", null);
 			GameObject ui = Obj("UI Root", null, "UIRoot");
 			Obj("Camera", ui, "Camera", "UICamera");
@@ -60,6 +60,8 @@ namespace Host {
 			BuildComics(ui);
 			BuildRunUI(ui);
 			BuildFightUI(ui);
+			BuildSummary(ui);
+			BuildServices();
 		}
 
 		// The data scene: its DataManager sits under GameMgr, where GameMgr looks the data components up.
