@@ -48,7 +48,7 @@ namespace Host {
 			Attack(data, new InfoRobotAttack { name = "_AttackSPunch1", nameLocalized = "Punch", behaviour = RobotAttackType.Punch, color = RobotAttackColor.Red,
 				icon = "Punch", animName = "Punch", baseCooldown = 1, baseDamage = 100, tellDelay = 0.3f }, true);
 			Attack(data, new InfoRobotAttack { name = "_AttackSHeal1", nameLocalized = "Repair", behaviour = RobotAttackType.Heal, color = RobotAttackColor.Pink,
-				icon = "Heal", animName = "Heal", baseCooldown = 3, baseHeal = 100, targetSelf = true }, false);
+				icon = "Heal", animName = "Heal", baseCooldown = 3, baseHeal = 150, targetSelf = true }, false);
 			Attack(data, new InfoRobotAttack { name = "_AttackKPunch1", nameLocalized = "Claw", behaviour = RobotAttackType.Punch,
 				animName = "Punch", baseCooldown = 2, baseDamage = 50, tellDelay = 0.5f }, true);
 		}
@@ -87,7 +87,7 @@ namespace Host {
 			}
 		}
 
-		// The fight panels: the title card's labels; the HUD's names, attack names, hitpoint bars, floating damage texts,
+		// The fight panels: the title card's labels; the HUD's names, attack names, hitpoint bars, floating damage texts
 		// and attack buttons with their cooldowns.
 		static void BuildFightUI(GameObject ui) {
 			UIRobotTitleCard card = ui.transform.Find("UIRobotTitleCard").GetComponent<UIRobotTitleCard>();

@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace LORVINEX.Tests {
+	// J09 through the host: the run of _DataCity00 (enemies at x 40 + 100k, pits at x 100 + 100k, the shield at
+	// x 60 outlasting the hazard) to the kaiju's 500 m, the transformation, the intro comic, the title card and the
+	// fight against Triface (300 hitpoints; the robot's punch takes 100) to the stage summary.
+	public class FightTests : IDisposable {
+		readonly string data = HostRun.NewDataDir();
+
+		public void Dispose() { Directory.Delete(data, true); }
+
+		[Fact]
+		public void ARunToTheKaijuEndsInTheFightAndThreePunchesWinIt() {
+			HostRun.WriteUserData(data, ("RobotCurrentLevel", 1), ("CurrentFightLevel", 1), ("PlayerLevel", 3));
+			List<string> commands = new List<string> { "wait 4", "click UICheat.OnRunState", "wait 3", "click UIFTUERunStart.OnTap" };
+			// Jump each enemy and each pit of the first 500 m.
+			for (int k = 0; k < 5; k++)
+				commands.AddRange(new[] { k == 0 ? "wait 4.55" : "wait 4.8333", "tap", "wait 7.6", "tap" });
+			commands.AddRange(new[] { "wait 16", "state", "tap", "wait 1", "state", "labels UIRobotTitleCard", "wait 5", "state" });
+			for (int i = 0; i < 3; i++)
+				commands.AddRange(new[] { "click UIHUDRobot.OnPlayer1Attack", "wait 4", "click GameMgr/RobotMode/Triface.GetHP" });
+			commands.AddRange(new[] { "wait 5", "state", "labels UIStageSummary" });
+			string[] lines = HostRun.Run(data, commands.ToArray()).Replace("\r", "").Split('\n');
+
+			Assert.Equal(new[] {
+				"state robot fsm ComicsStart ui UIComics UIRunLoadoutTEMP", "state robot fsm Generate ui UIRobotTitleCard",
+				"state robot fsm Fighting ui UIHUDRobot", "state robot fsm Finish ui UIStageSummary",
+			}, lines.Where(l => l.StartsWith("state ")));
+			Assert.Contains("Triface attacks the city!", lines);
+			Assert.Equal(new[] { "GetHP -> 200", "GetHP -> 100", "GetHP -> 0" }, lines.Where(l => l.StartsWith("GetHP")));
+			Assert.Contains("You defeated", lines);
+			var saved = HostRun.ReadUserData(data);
+			Assert.Equal(1, saved["RobotFinishedLevel"]);
+			Assert.Equal(2, saved["CurrentFightLevel"]);
+			Assert.Equal(1, saved["RobotPlayerWin"]);
+		}
+	}
+
+	// The fight's rules on the host's scenes in this process: Triface (its claw takes 50) against the robot (500
+	// hitpoints; punch 100, repair 150).
+	[Collection("Core engine")]
+	public class FightRulesTests : IDisposable {
+		readonly string data = HostRun.UseNewDataDir();
+		readonly List<string> attacks = new List<string>();
+
+		public void Dispose() {
+			Engine.Reset();
+			Directory.Delete(data, true);
+		}
+
+		static void Until(Func<bool> done) {
+			for (int i = 0; i < 1200 && !done(); i++)
+				InProcess.Frames(1);
+		}
+
+		[Fact]
+		public void OneAttackRunsAtATimeDamageLowersTheHitpointsARepairStopsAtTheMaximumAndALossOffersTheRevive() {
+			InProcess.BootMain();
+			NotifyMgr notify = GameMgr.Instance.GetNotifyMgr();
+			bool fighting = false;
+			notify.AddListener(NotifyType.RobotStartFight, n => fighting = true);
+			notify.AddListener(NotifyType.RobotAttackStart, n => attacks.Add("start " + ((GameObject)n.data["gameobject"]).name));
+			notify.AddListener(NotifyType.RobotAttackDone, n => attacks.Add("done " + ((GameObject)n.data["gameobject"]).name));
+			GameMgr.GetUDM().SetInt("RobotCurrentLevel", 1);
+			GameMgr.Instance.GetGameStateMgr().SetState("prerobot");
+			InProcess.Seconds(3);
+			notify.PostNotify(NotifyType.UIComicsClicked, null);
+			Until(() => fighting);
+			GSRobot fight = (GSRobot)GameMgr.Instance.GetGameStateMgr().GetCurrentState();
+			Hitpoints player = fight.GetPlayerGO().GetComponent<Hitpoints>(), kaiju = fight.GetKaijuGO().GetComponent<Hitpoints>();
+			UIHUDRobot hud = GameObject.Find("UI Root/UIHUDRobot").GetComponent<UIHUDRobot>();
+
+			// The punch chosen while the kaiju's attack is under way waits for it to end.
+			Until(() => fight.GetKaijuGO().GetComponent<RobotAttackBehaviour>() != null);
+			hud.OnPlayer1Attack();
+			Until(() => attacks.Contains("done Player"));
+			Assert.Equal(new[] { "start Triface", "done Triface", "start Player", "done Player" }, attacks);
+			InProcess.Seconds(0.6f);
+			Assert.Equal(450, player.GetHP());
+			Assert.Equal(200, kaiju.GetHP());
+
+			hud.OnPlayer2Attack();
+			InProcess.Seconds(1.5f);
+			Assert.Equal(500, player.GetHP());
+
+			// Shift+L, the fight's debug key, takes the robot's hitpoints.
+			Engine.SetKey(KeyCode.LeftShift, true);
+			Engine.SetKey(KeyCode.L, true);
+			InProcess.Frames(2);
+			Engine.SetKey(KeyCode.LeftShift, false);
+			Engine.SetKey(KeyCode.L, false);
+			InProcess.Seconds(5);
+			Assert.True(GameMgr.Instance.GetUIMgr().IsUIActive("UIRevive"));
+			Assert.Equal(1, GameMgr.GetUDM().GetInt("RobotPlayerLoss"));
+		}
+	}
+}
