@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using LORVINEX;
 
@@ -12,7 +13,11 @@ namespace Host {
 			new RuntimeAnimatorController().AddState("Transform", new AnimationClip(2f, new AnimationEvent { time = 2f, functionName = "NotifyExit" }), null);
 
 		// The fighters' clips: each goes back to Idle when it ends, Death to the held Dead pose.
-		static readonly RuntimeAnimatorController fighter = Fighter("Hurt", "Win", "PunchTell", "PunchForward", "PunchAction", "PunchReturn", "HealAction");
+		static readonly RuntimeAnimatorController fighter = Fighter("Hurt", "Win", "PunchTell", "PunchForward", "PunchAction", "PunchReturn", "HealAction",
+			"RocketsAction", "BazookaDone", "SwordWait").AddState("BazookaAction", new AnimationClip(0.5f), "BazookaDone")
+			.AddState("SwordLeft", new AnimationClip(0.5f), "SwordWait").AddState("SwordRight", new AnimationClip(0.5f), "SwordWait")
+			.AddState("SwordUp", new AnimationClip(0.5f), "SwordWait").AddState("SwordDown", new AnimationClip(0.5f), "SwordWait")
+			.AddState("SwordV", new AnimationClip(0.5f), "SwordWait");
 
 		static RuntimeAnimatorController Fighter(params string[] clips) {
 			RuntimeAnimatorController c = new RuntimeAnimatorController()
@@ -27,9 +32,20 @@ namespace Host {
 				GameObject robotMode = new GameObject("RobotMode");
 				GameObject player = Fighter(robotMode, "Player", -3, "RobotPlayer");
 				player.GetComponent<RobotPlayer>().robotPlayerStats = new DataRobotPlayer { baseHP = 500, hpRevive = 250 };
-				foreach (string kaiju in new[] { "Negatron", "Triface" })
-					Fighter(robotMode, kaiju, 3, "RobotKaiju");
-				Obj("SwipeOverlay", robotMode).SetActive(false);
+				// The rockets start at its shoulders and fly as copies of RocketSource.
+				Obj("RocketSpawn1", player).transform.localPosition = new Vector3(0, 1, 0);
+				Obj("RocketSpawn2", player).transform.localPosition = new Vector3(0, 0.5f, 0);
+				Obj("RocketSource", player, "ProjectileTween").SetActive(false);
+				// A kaiju's target circles, where the robot's rockets are aimed.
+				foreach (string kaiju in new[] { "Negatron", "Triface" }) {
+					GameObject targets = Obj("TargetCircleSet", Fighter(robotMode, kaiju, 3, "RobotKaiju"), "TargetCircleSet");
+					for (int i = 0; i < 2; i++)
+						Obj("TargetCircle", targets, "SpriteRenderer", "TargetCircle").transform.localPosition = new Vector3(0, i, 0);
+				}
+				// Where a swipe touches the fight's world.
+				GameObject overlay = Obj("SwipeOverlay", robotMode);
+				Box(overlay, 100, 100, false);
+				overlay.SetActive(false);
 				return robotMode;
 			}));
 		}
@@ -49,20 +65,30 @@ namespace Host {
 				icon = "Punch", animName = "Punch", baseCooldown = 1, baseDamage = 100, tellDelay = 0.3f }, true);
 			Attack(data, new InfoRobotAttack { name = "_AttackSHeal1", nameLocalized = "Repair", behaviour = RobotAttackType.Heal, color = RobotAttackColor.Pink,
 				icon = "Heal", animName = "Heal", baseCooldown = 3, baseHeal = 150, targetSelf = true }, false);
+			Attack(data, new InfoRobotAttack { name = "_AttackSRockets1", nameLocalized = "Rockets", behaviour = RobotAttackType.Rocket, color = RobotAttackColor.Blue,
+				icon = "Rockets", animName = "Rockets", baseCooldown = 2, baseDamage = 60 }, false);
+			Attack(data, new InfoRobotAttack { name = "_AttackSSword1", nameLocalized = "Sword", behaviour = RobotAttackType.Sword, color = RobotAttackColor.Green,
+				icon = "Sword", animName = "Sword", count = 3, baseCooldown = 3, baseDamage = 40 }, false);
+			Attack(data, new InfoRobotAttack { name = "_AttackSBazooka1", nameLocalized = "Bazooka", behaviour = RobotAttackType.Bazooka, color = RobotAttackColor.Yellow,
+				icon = "Bazooka", animName = "Bazooka", baseCooldown = 3, baseDamage = 50,
+				infoDamageRange = new List<InfoDamageRange> { new InfoDamageRange { min = 0.5f, max = 1, damage = 150 } } }, false);
 			Attack(data, new InfoRobotAttack { name = "_AttackKPunch1", nameLocalized = "Claw", behaviour = RobotAttackType.Punch,
 				animName = "Punch", baseCooldown = 2, baseDamage = 50, tellDelay = 0.5f }, true);
 		}
 
-		// A punch waits for the attack lock, tells, dashes in, hits and dashes back; others wait, act and end.
+		// A punch waits for the attack lock, tells, dashes in, hits and dashes back; others wait, act and end. The player
+		// first aims the rockets (target circles), swipes the sword's slashes (UIRobotSwipe) and charges the bazooka (charge bar).
 		static void Attack(GameObject data, InfoRobotAttack info, bool dash) {
 			GameObject attack = Obj(info.name, data, "DataRobotAttack");
 			attack.GetComponent<DataRobotAttack>().info = info;
+			bool aimed = info.behaviour == RobotAttackType.Rocket || info.behaviour == RobotAttackType.Sword || info.behaviour == RobotAttackType.Bazooka;
+			if (aimed) Step(attack, "Input", "ASInput");
 			Step(attack, "Wait", "ASWait");
 			if (dash) {
 				Step(attack, "Tell", "ASTell");
 				Step(attack, "Forward", "ASDash");
 			}
-			Step(attack, "Action", "ASAttack");
+			Step(attack, "Action", info.behaviour == RobotAttackType.Rocket ? "ASAttackProjectile" : info.behaviour == RobotAttackType.Sword ? "ASAttackSword" : "ASAttack");
 			if (dash) Step(attack, "Return", "ASDash").GetComponent<ASDash>().dashForward = false;
 			Step(attack, "End", "ASEnd");
 		}
@@ -81,14 +107,14 @@ namespace Host {
 				f.kaijuTitleCard = f.kaijuName;
 				f.info.descLocalized = f.kaijuName + " attacks the city!";
 				f.info.baseHP = 300;
-				f.fixedPlayerAttacksName = new[] { "_AttackSPunch1", "_AttackSHeal1" };
+				f.fixedPlayerAttacksName = new[] { "_AttackSPunch1", "_AttackSHeal1", "_AttackSRockets1", "_AttackSSword1", "_AttackSBazooka1" };
 				f.showLoadout = false;
 				Obj("Attack", f.gameObject, "DataKaijuAttack").GetComponent<DataKaijuAttack>().info = new InfoKaijuAttack { attackName = "_AttackKPunch1", mult = new InfoRobotMultiplier() };
 			}
 		}
 
 		// The fight panels: the title card's labels; the HUD's names, attack names, hitpoint bars, floating damage texts
-		// and attack buttons with their cooldowns.
+		// attack buttons with their cooldowns and charge bar; the swipe prompts.
 		static void BuildFightUI(GameObject ui) {
 			UIRobotTitleCard card = ui.transform.Find("UIRobotTitleCard").GetComponent<UIRobotTitleCard>();
 			card.kaijuName = TextLabel(card.gameObject, "KaijuName", "");
@@ -111,6 +137,21 @@ namespace Host {
 				cp.fillSprite = Obj("Fill", cp.gameObject, "UISprite");
 				cp.uiIcon = Obj("Icon", cp.gameObject, "UISprite").GetComponent<UISprite>();
 				cp.GetComponent<UIButton>().onClick.Add(new EventDelegate(hud, "OnPlayer" + i + "Attack"));
+			}
+			Obj("ChargeBar", hudPanel, "UISlider", "ChargeBar").SetActive(false);
+
+			// The swipes, each a prompt with its shape (in world units, along the SwipeOverlay).
+			GameObject swipe = ui.transform.Find("UIRobotSwipe").gameObject;
+			TextLabel(swipe, "Title", "Slash!");
+			foreach (var shape in new[] {
+				("Left", new[] { Vector3.zero, new Vector3(-4, 0, 0) }), ("Right", new[] { Vector3.zero, new Vector3(4, 0, 0) }),
+				("Up", new[] { Vector3.zero, new Vector3(0, 4, 0) }), ("Down", new[] { Vector3.zero, new Vector3(0, -4, 0) }),
+				("V", new[] { new Vector3(-2, 2, 0), new Vector3(0, -2, 0), new Vector3(2, 2, 0) }),
+			}) {
+				GameObject prompt = Obj(shape.Item1, swipe, "UILabel", "FollowShapeOld");
+				prompt.GetComponent<UILabel>().text = "Swipe " + shape.Item1;
+				prompt.GetComponent<FollowShapeOld>().points = shape.Item2;
+				prompt.SetActive(false);
 			}
 		}
 	}

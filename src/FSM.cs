@@ -4,8 +4,8 @@ namespace LORVINEX {
 	/// <summary>
 	/// Named states with enter, update and exit callbacks (any may be null). A switch runs exit
 	/// while GetCurrentState still names the old state, then enter under the new name. A default
-	/// state and SetState(name) take effect on the next Update, SetState(name, true) at once;
-	/// unknown names are ignored.
+	/// state and SetState(name) take effect on the next Update (none for the current state),
+	/// SetState(name, true) at once; unknown names are ignored.
 	/// </summary>
 	public class FSM {
 		private Dictionary<string, FSMStateEventDg[]> states = new Dictionary<string, FSMStateEventDg[]>();
@@ -23,7 +23,8 @@ namespace LORVINEX {
 			if (name == null || !states.ContainsKey(name))
 				return;
 			if (!immediate) {
-				nextName = name;
+				// Asking for the state it is in keeps it there: a robot hit again while hurt is not hurt anew.
+				nextName = name == currName ? string.Empty : name;
 				return;
 			}
 			// A forced switch also replaces any pending one.

@@ -1,10 +1,13 @@
 using UnityEngine;
+using System.Collections;
 using System.Collections.Generic;
 
 namespace LORVINEX {
 /// <summary>
 /// Swipe check against the shape in points. The flow is Init, ListenInput, InputDone, then Success
-/// or Fail, then Done. The sprite colour shows the result, and isCorrect holds it.
+/// or Fail, then Done. The sprite colour shows the result, and isCorrect holds it; Done posts it as
+/// FollowShapeDone and hides the prompt. Its times are unscaled, as the sword pauses the fight while
+/// it is swiped.
 /// </summary>
 public class FollowShapeOld : ALTBehaviour
 {
@@ -40,6 +43,12 @@ public class FollowShapeOld : ALTBehaviour
 		Init();
 
 		swipeTrail = GameObject.Find("SwipeTrail");
+	}
+
+	// UIRobotSwipe shows a prompt again by activating it.
+	void OnEnable ()
+	{
+		Init();
 	}
 
 	/// <summary>
@@ -80,7 +89,7 @@ public class FollowShapeOld : ALTBehaviour
 
 	void UpdateListenInput()
 	{
-		timeLeft -= Time.deltaTime;
+		timeLeft -= Time.unscaledDeltaTime;
 		// If the time runs out while listening, the check fails, even in the middle of a swipe.
 		if (timeLeft > 0) {
 			UpdateInput();
@@ -101,7 +110,7 @@ public class FollowShapeOld : ALTBehaviour
 
 	void UpdateSuccess()
 	{
-		timeLeft -= Time.deltaTime;
+		timeLeft -= Time.unscaledDeltaTime;
 		if (timeLeft <= 0) {
 			SetState(States.Done);
 		}
@@ -109,7 +118,7 @@ public class FollowShapeOld : ALTBehaviour
 
 	void UpdateFail()
 	{
-		timeLeft -= Time.deltaTime;
+		timeLeft -= Time.unscaledDeltaTime;
 		if (timeLeft <= 0) {
 			SetState(States.Done);
 		}
@@ -312,6 +321,12 @@ public class FollowShapeOld : ALTBehaviour
 			timeLeft = 0.5f;
 			break;
 		case States.Done:
+			// UIRobotSwipe takes the result; the prompt goes until it is shown again.
+			Hashtable h = new Hashtable();
+			h.Add("gameobject", gameObject);
+			h.Add("issuccess", isCorrect);
+			GetNotifyMgr().PostNotify(NotifyType.FollowShapeDone, this, h);
+			gameObject.SetActive(false);
 			break;
 		}
 	}
