@@ -9,20 +9,21 @@ namespace Host {
 	// _DataRobot with the attacks, what the fights of _DataFight read, and the fight panels.
 	public static partial class Scenes {
 		// The run's transformation into the robot: 2 s, then its NotifyExit event.
-		internal static readonly RuntimeAnimatorController transformation =
+		static readonly RuntimeAnimatorController transformation =
 			new RuntimeAnimatorController().AddState("Transform", new AnimationClip(2f, new AnimationEvent { time = 2f, functionName = "NotifyExit" }), null);
 
-		// The fighters' clips: each goes back to Idle when it ends, Death to the held Dead pose.
-		static readonly RuntimeAnimatorController fighter = Fighter("Hurt", "Win", "PunchTell", "PunchForward", "PunchAction", "PunchReturn", "HealAction",
-			"RocketsAction", "BazookaDone", "SwordWait").AddState("BazookaAction", new AnimationClip(0.5f), "BazookaDone")
-			.AddState("SwordLeft", new AnimationClip(0.5f), "SwordWait").AddState("SwordRight", new AnimationClip(0.5f), "SwordWait")
-			.AddState("SwordUp", new AnimationClip(0.5f), "SwordWait").AddState("SwordDown", new AnimationClip(0.5f), "SwordWait")
-			.AddState("SwordV", new AnimationClip(0.5f), "SwordWait");
+		// The fighters' clips: each goes back to Idle when it ends, Death to the held Dead pose, the bazooka's shot to its
+		// Done clip and each sword slash to SwordWait, where the next slash may start.
+		static readonly RuntimeAnimatorController fighter = Fighter();
 
-		static RuntimeAnimatorController Fighter(params string[] clips) {
-			RuntimeAnimatorController c = new RuntimeAnimatorController()
-				.AddState("Idle", new AnimationClip(1f), null).AddState("Death", new AnimationClip(1f), "Dead").AddState("Dead", new AnimationClip(1f), null);
-			foreach (string clip in clips) c.AddState(clip, new AnimationClip(0.5f), "Idle");
+		static RuntimeAnimatorController Fighter() {
+			RuntimeAnimatorController c = new RuntimeAnimatorController().AddState("Idle", new AnimationClip(1f), null)
+				.AddState("Death", new AnimationClip(1f), "Dead").AddState("Dead", new AnimationClip(1f), null)
+				.AddState("BazookaAction", new AnimationClip(0.5f), "BazookaDone");
+			foreach (string clip in new[] { "Hurt", "Win", "PunchTell", "PunchForward", "PunchAction", "PunchReturn", "HealAction", "RocketsAction", "BazookaDone", "SwordWait" })
+				c.AddState(clip, new AnimationClip(0.5f), "Idle");
+			foreach (string slash in new[] { "Left", "Right", "Up", "Down", "V" })
+				c.AddState("Sword" + slash, new AnimationClip(0.5f), "SwordWait");
 			return c;
 		}
 
@@ -113,7 +114,7 @@ namespace Host {
 			}
 		}
 
-		// The fight panels: the title card's labels; the HUD's names, attack names, hitpoint bars, floating damage texts
+		// The fight panels: the title card's labels; the HUD's names, attack names, hitpoint bars, floating damage texts,
 		// attack buttons with their cooldowns and charge bar; the swipe prompts.
 		static void BuildFightUI(GameObject ui) {
 			UIRobotTitleCard card = ui.transform.Find("UIRobotTitleCard").GetComponent<UIRobotTitleCard>();

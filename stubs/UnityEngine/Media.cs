@@ -1,6 +1,7 @@
-// Stands in for Unity's engine (UnityEngine): camera (orthographic conversions), audio, animator, renderers, textures
-// and text as value holders (no rendering, no sound; art is a blank 1x1 unit), immediate-mode drawing that draws
-// nothing, and the Inspector attributes.
+// Stands in for Unity's engine (UnityEngine): camera (orthographic conversions), audio, renderers, textures and text
+// as value holders (no rendering, no sound; art is a blank 1x1 unit), the animator playing its controller's states
+// by their clips' lengths and events (nothing is drawn), immediate-mode drawing that draws nothing, and the Inspector
+// attributes.
 using System;
 using System.Collections.Generic;
 using System.IO;
