@@ -28,6 +28,7 @@ namespace Host {
 			"UIKaijuSelect", "UIEpSelect",
 			"UICheat", "UINemesisQuitPrompt", "UITooltip", "UIConnectionFailed", "UIHeartbeatFailed", "UIFBLogInPrompt",
 			"UIFBLogInSuccessPrompt", "UIScreenshotUploaded", "UIScreenshotWaitForServer",
+			"UIRatingPrompt1", "UIPrizeList WebView:UniWebView", "UIWinnersList WebView:UniWebView", "UITutorial",
 		};
 		// Panels the scene was saved with active; the code hides or shows the others.
 		static readonly string[] activePanels = { "UISplash", "UILoading" };
@@ -62,6 +63,11 @@ namespace Host {
 			BuildFightUI(ui);
 			BuildSummary(ui);
 			BuildServices();
+			BuildSettings(ui);
+			BuildPromo(ui);
+			BuildLoadout(ui);
+			BuildTutorialUI(ui);
+			BuildDaily(ui);
 		}
 
 		// The data scene: its DataManager sits under GameMgr, where GameMgr looks the data components up.
@@ -70,6 +76,7 @@ namespace Host {
 			BuildMenuData();
 			BuildRunData();
 			BuildFightData();
+			BuildTutorialData();
 		}
 
 		static GameObject Obj(string name, GameObject parent, params string[] components) {
