@@ -16,7 +16,7 @@ namespace LORVINEX.Tests {
 
 		[Fact]
 		public void ARunToTheKaijuEndsInTheFightAndThreePunchesWinIt() {
-			HostRun.WriteUserData(data, ("RobotCurrentLevel", 1), ("CurrentFightLevel", 1), ("PlayerLevel", 3));
+			HostRun.WriteUserData(data, ("RunTutorialDone", 1), ("RobotCurrentLevel", 1), ("CurrentFightLevel", 1), ("PlayerLevel", 3));
 			List<string> commands = new List<string> { "wait 4", "click UICheat.OnRunState", "wait 3", "click UIFTUERunStart.OnTap" };
 			// Jump each enemy and each pit of the first 500 m.
 			for (int k = 0; k < 5; k++)
@@ -27,10 +27,12 @@ namespace LORVINEX.Tests {
 			commands.AddRange(new[] { "wait 5", "state", "labels UIStageSummary" });
 			string[] lines = HostRun.Run(data, commands.ToArray()).Replace("\r", "").Split('\n');
 
+			string[] states = lines.Where(l => l.StartsWith("state ")).ToArray();
 			Assert.Equal(new[] {
-				"state robot fsm ComicsStart ui UIComics UIRunLoadoutTEMP", "state robot fsm Generate ui UIRobotTitleCard",
-				"state robot fsm Fighting ui UIHUDRobot", "state robot fsm Finish ui UIStageSummary",
-			}, lines.Where(l => l.StartsWith("state ")));
+				"state robot fsm ComicsStart ui UIComics UIRunLoadoutTEMP", "state robot fsm Generate ui UIRobotTitleCard", "state robot fsm Fighting ui UIHUDRobot",
+			}, states.Take(3));
+			// The summary (with the first summary's experience tutorial).
+			Assert.Matches("^state robot fsm Finish ui .*UIStageSummary", states[3]);
 			Assert.Contains("Triface attacks the city!", lines);
 			Assert.Equal(new[] { "GetHP -> 200", "GetHP -> 100", "GetHP -> 0" }, lines.Where(l => l.StartsWith("GetHP")));
 			Assert.Contains("You defeated", lines);
