@@ -36,8 +36,8 @@ namespace Host {
 		public static void Register() {
 			Engine.RegisterScene("_Main", BuildMain);
 			Engine.RegisterScene("_Data", BuildData);
-			Engine.RegisterScene("Robot", () => { }); // its content (RobotMode) comes with the fight jobs
 			RegisterRun();
+			RegisterFight();
 		}
 
 		static void BuildMain() {
@@ -60,6 +60,7 @@ namespace Host {
 			BuildMenu(ui);
 			BuildComics(ui);
 			BuildRunUI(ui);
+			BuildFightUI(ui);
 			BuildSummary(ui);
 			BuildServices();
 			BuildSettings(ui);
@@ -75,6 +76,7 @@ namespace Host {
 			Obj("DataManager", GameObject.Find("GameMgr"), "DataEnemy", "DataPowerUp", "DataRunMode", "DataVehicleMode");
 			BuildMenuData();
 			BuildRunData();
+			BuildFightData();
 			BuildTutorialData();
 		}
 
