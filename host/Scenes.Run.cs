@@ -50,6 +50,7 @@ namespace Host {
 				Section(groundGen, "SectionPowerUp", RunnerPlane.Ground, s => Place(powerUpShield, s, 10, 0));
 				Section(groundGen, "SectionHazard", RunnerPlane.Ground, s => Box(Obj("HazardBlock", s, "HazardBlock"), 1, 1, true).transform.localPosition = new Vector3(10, 0, 0));
 				Section(groundGen, "SectionPit", RunnerPlane.Ground, s => Box(Obj("RoadPit", s, "RoadPit"), 2, 1, true).transform.localPosition = new Vector3(10, 0, 0));
+				BuildMysteryBoxItem(groundGen);
 				Section(groundGen, "SectionEnd", RunnerPlane.Ground, s => Box(Obj("EndTrigger", s, "EndTrigger"), 1, 10, true).transform.localPosition = new Vector3(10, 0, 0))
 					.GetComponent<DataSection>().terminalSection = true;
 				GameObject skyGen = Obj("Generator", sky, "GenerateSectionNew");

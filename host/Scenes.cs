@@ -45,7 +45,6 @@ namespace Host {
 			gm.GetComponent<SceneLoader>().scenes = new[] { "Robot" };
 			Obj("BGMusicSource", null, "AudioSource");
 			Obj("StingSource", null, "AudioSource");
-			Obj("Main Camera", null, "Camera", "CameraTracking", "ScreenshotTaker").tag = "MainCamera";
 			Obj("_Goals", null);
 			GameObject ui = Obj("UI Root", null, "UIRoot");
 			Obj("Camera", ui, "Camera", "UICamera");
@@ -65,11 +64,17 @@ namespace Host {
 			BuildSettings(ui);
 			BuildPromo(ui);
 			BuildLoadout(ui);
+			BuildMysteryBox(ui);
+			BuildScreenshots(ui);
 		}
 
-		// The data scene: its DataManager sits under GameMgr, where GameMgr looks the data components up.
+		// The data scene: its DataManager sits under GameMgr, where GameMgr looks the data components up. The main camera
+		// is the data scene's, as its ScreenshotTaker joins GameMgr's managers when enabled (GameMgr.Start has run).
 		static void BuildData() {
 			Obj("DataManager", GameObject.Find("GameMgr"), "DataEnemy", "DataPowerUp", "DataRunMode", "DataVehicleMode");
+			GameObject camera = Obj("Main Camera", null, "Camera", "CameraTracking", "ScreenshotTaker");
+			camera.tag = "MainCamera";
+			BuildScreenshotTaker(camera.GetComponent<ScreenshotTaker>());
 			BuildMenuData();
 			BuildRunData();
 		}

@@ -41,6 +41,29 @@ namespace LORVINEX {
 			Analytics.EventDataEnd();
 		}
 
+		/// <summary>
+		/// Posts the summary's screenshot to the player's photos. A share that went through counts in
+		/// ScreenshotsTaken and is posted as ScreenshotShareSuccess; signed out, nothing is shared.
+		/// </summary>
+		public void ShareScreenshot() {
+			if (!FB.IsLoggedIn) {
+				Util.Log("FBHelper: share: nobody is signed in");
+				return;
+			}
+			WWWForm form = new WWWForm();
+			form.AddBinaryData("image", GameMgr.Instance.GetScreenshotTaker().GetScreenshot(), "screenshot.jpg");
+			FB.API("/me/photos", Facebook.HttpMethod.POST, OnScreenshotShared, form);
+		}
+
+		public void OnScreenshotShared(FBResult result) {
+			if (!string.IsNullOrEmpty(result.Error)) {
+				Util.Log("FBHelper: share failed: " + result.Error);
+				return;
+			}
+			GameMgr.GetUDM().AddInt(PrefsTypes.ScreenshotsTaken, 1);
+			GameMgr.Instance.GetNotifyMgr().PostNotify(NotifyType.ScreenshotShareSuccess, this);
+		}
+
 		private void PostStatus() {
 			bool loggedIn = FB.IsLoggedIn;
 			Util.Log("FBHelper: logged in " + loggedIn);

@@ -1,6 +1,11 @@
-// Stand-in for the Facebook SDK for Unity (static FB): a sign-in service where nobody is logged in
-// and every login attempt fails; as on a device, the answer comes later (next frame), not within the call.
+// Stand-in for the Facebook SDK for Unity (static FB): a sign-in service where nobody is logged in,
+// every login attempt fails and every Graph API call is refused; as on a device, the answer comes later
+// (next frame), not within the call.
 using UnityEngine;
+
+namespace Facebook {
+	public enum HttpMethod { GET, POST, DELETE }
+}
 
 public delegate void FacebookDelegate(FBResult result);
 
@@ -22,12 +27,22 @@ public sealed class FB {
 		Debug.Log("FB: logout");
 	}
 
+	public static void API(string query, Facebook.HttpMethod method, FacebookDelegate callback = null, WWWForm formData = null) {
+		Debug.Log("FB: " + method + " " + query + " refused: not logged in");
+		if (callback != null) {
+			Answer a = new GameObject("FB API").AddComponent<Answer>();
+			a.callback = callback;
+			a.error = "Not logged in";
+		}
+	}
+
 	class Answer : MonoBehaviour {
 		internal FacebookDelegate callback;
+		internal string error = "Login failed";
 
 		void Update() {
 			Destroy(gameObject);
-			callback(new FBResult { Error = "Login failed" });
+			callback(new FBResult { Error = error });
 		}
 	}
 }

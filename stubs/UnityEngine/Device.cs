@@ -1,5 +1,5 @@
 // Stands in for Unity's engine (UnityEngine): application, time, input, player prefs, resources, logging and device
-// parts (Android JNI and Unity Ads are plain stand-ins: calls are logged, no ad is ever ready).
+// parts (Android JNI and Unity Ads are plain stand-ins: calls are logged, no ad is ever ready; WWWForm keeps no data).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -197,6 +197,10 @@ namespace UnityEngine {
 
 	public class AndroidJavaClass : AndroidJavaObject {
 		public AndroidJavaClass(string className) { this.className = className; }
+	}
+
+	public sealed class WWWForm {
+		public void AddBinaryData(string fieldName, byte[] contents, string fileName) { }
 	}
 }
 

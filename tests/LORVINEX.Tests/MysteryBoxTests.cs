@@ -1,0 +1,34 @@
+using System;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace LORVINEX.Tests {
+	// J19 through the host: the run's pit section holds a mystery box past the pit (x 106). The runner jumps the enemy
+	// (x 40) and the pit, collects the box and the second round's coins and dies at the next enemy (x 140); the box
+	// screen shows the prize (100 coins by default) before the summary. The retried run brings no box.
+	public class MysteryBoxTests : IDisposable {
+		readonly string data = HostRun.NewDataDir();
+
+		public void Dispose() { Directory.Delete(data, true); }
+
+		[Fact]
+		public void TheCollectedBoxGrantsItsPrizeOnceAfterTheRunThenTheSummaryFollows() {
+			HostRun.WriteUserData(data, ("RunReviveTutorialDone", 1));
+
+			string[] lines = HostRun.Run(data, "wait 4", "click UICheat.OnRunState", "wait 3", "click UIFTUERunStart.OnTap",
+				"wait 4.55", "tap", "wait 7.57", "tap", "wait 7", "labels UIHUD/Coins", "click UIRevive/SkipButton", "wait 1",
+				"state", "labels UIMysteryBox", "click UIMysteryBox/CloseButton", "wait 2", "state",
+				"click UIStageSummary/LoseButtons/RetryButton", "wait 3", "click UIFTUERunStart.OnTap", "wait 7", "click UIRevive/SkipButton", "wait 1", "state")
+				.Replace("\r", "").Split('\n');
+
+			Assert.Contains("ItemCollect::Collect", lines);
+			Assert.Equal(new[] { "state run fsm Run ui UIHUD UIMysteryBox", "state run fsm Run ui UIHUD UIStageSummary",
+				"state run fsm Run ui UIHUD UIStageSummary" }, lines.Where(l => l.StartsWith("state ")));
+			Assert.Contains("100(c)", lines);
+			// The run's coins and the box's 100, then the retried run's 53.
+			Assert.Contains("116(c)", lines);
+			Assert.Equal(116 + 100 + 53, HostRun.ReadUserData(data)["TotalCoins"]);
+		}
+	}
+}
