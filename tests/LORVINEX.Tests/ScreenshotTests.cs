@@ -12,11 +12,6 @@ namespace LORVINEX.Tests {
 	public class ScreenshotTests : IDisposable {
 		readonly string data = HostRun.UseNewDataDir();
 		readonly TextWriter console = Console.Out;
-		readonly StringWriter log = new StringWriter();
-
-		public ScreenshotTests() {
-			Console.SetOut(log);
-		}
 
 		public void Dispose() {
 			Console.SetOut(console);
@@ -50,6 +45,8 @@ namespace LORVINEX.Tests {
 			Panel<UIRevive>("UIRevive").OnSkip();
 			InProcess.Seconds(1);
 			Assert.Same(taker.GetScreenshotTexture(), Panel<UIStageSummary>("UIStageSummary").screenshot.mainTexture);
+			StringWriter log = new StringWriter();
+			Console.SetOut(log);
 			GameObject.Find("UI Root/UIStageSummary/ShareScreenshot").SendMessage("OnClick");
 			InProcess.Seconds(1);
 			Assert.Contains("FBHelper: share: nobody is signed in", log.ToString());
