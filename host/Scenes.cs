@@ -28,7 +28,7 @@ namespace Host {
 			"UIKaijuSelect", "UIEpSelect",
 			"UICheat", "UINemesisQuitPrompt", "UITooltip", "UIConnectionFailed", "UIHeartbeatFailed", "UIFBLogInPrompt",
 			"UIFBLogInSuccessPrompt", "UIScreenshotUploaded", "UIScreenshotWaitForServer",
-			"UIRatingPrompt1", "UIPrizeList WebView:UniWebView", "UIWinnersList WebView:UniWebView",
+			"UIRatingPrompt1", "UIPrizeList WebView:UniWebView", "UIWinnersList WebView:UniWebView", "UITutorial",
 		};
 		// Panels the scene was saved with active; the code hides or shows the others.
 		static readonly string[] activePanels = { "UISplash", "UILoading" };
@@ -64,6 +64,8 @@ namespace Host {
 			BuildSettings(ui);
 			BuildPromo(ui);
 			BuildLoadout(ui);
+			BuildTutorialUI(ui);
+			BuildDaily(ui);
 			BuildMysteryBox(ui);
 			BuildScreenshots(ui);
 		}
@@ -77,6 +79,7 @@ namespace Host {
 			BuildScreenshotTaker(camera.GetComponent<ScreenshotTaker>());
 			BuildMenuData();
 			BuildRunData();
+			BuildTutorialData();
 		}
 
 		static GameObject Obj(string name, GameObject parent, params string[] components) {

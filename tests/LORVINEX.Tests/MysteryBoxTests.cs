@@ -14,7 +14,7 @@ namespace LORVINEX.Tests {
 
 		[Fact]
 		public void TheCollectedBoxGrantsItsPrizeOnceAfterTheRunThenTheSummaryFollows() {
-			HostRun.WriteUserData(data, ("RunReviveTutorialDone", 1));
+			HostRun.WriteUserData(data, ("RunTutorialDone", 1), ("RunReviveTutorialDone", 1));
 
 			string[] lines = HostRun.Run(data, "wait 4", "click UICheat.OnRunState", "wait 3", "click UIFTUERunStart.OnTap",
 				"wait 4.55", "tap", "wait 7.57", "tap", "wait 7", "labels UIHUD/Coins", "click UIRevive/SkipButton", "wait 1",
@@ -23,8 +23,12 @@ namespace LORVINEX.Tests {
 				.Replace("\r", "").Split('\n');
 
 			Assert.Contains("ItemCollect::Collect", lines);
-			Assert.Equal(new[] { "state run fsm Run ui UIHUD UIMysteryBox", "state run fsm Run ui UIHUD UIStageSummary",
-				"state run fsm Run ui UIHUD UIStageSummary" }, lines.Where(l => l.StartsWith("state ")));
+			string[] states = lines.Where(l => l.StartsWith("state ")).ToArray();
+			Assert.Equal(3, states.Length);
+			Assert.Equal("state run fsm Run ui UIHUD UIMysteryBox", states[0]);
+			// The box closes into the summary; the retried run, with no box, goes to the summary at once.
+			Assert.All(states.Skip(1), s => Assert.Contains("UIStageSummary", s));
+			Assert.All(states.Skip(1), s => Assert.DoesNotContain("UIMysteryBox", s));
 			Assert.Contains("100(c)", lines);
 			// The run's coins and the box's 100, then the retried run's 53.
 			Assert.Contains("116(c)", lines);

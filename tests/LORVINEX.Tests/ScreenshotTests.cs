@@ -25,7 +25,7 @@ namespace LORVINEX.Tests {
 
 		[Fact]
 		public void ARunTakesShotsTheSummaryShowsOneAndSignedOutItIsNotShared() {
-			HostRun.WriteUserData(data, ("TutorialRunDone", 1), ("RunReviveTutorialDone", 1));
+			HostRun.WriteUserData(data, ("TutorialRunDone", 1), ("RunTutorialDone", 1), ("RunReviveTutorialDone", 1));
 			InProcess.BootMain();
 			ScreenshotTaker taker = GameMgr.Instance.GetScreenshotTaker();
 			FieldInfo shots = typeof(ScreenshotTaker).GetField("shotsTaken", BindingFlags.Instance | BindingFlags.NonPublic);
