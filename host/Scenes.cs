@@ -60,6 +60,7 @@ namespace Host {
 			BuildMenu(ui);
 			BuildComics(ui);
 			BuildRunUI(ui);
+			BuildHighScores(ui);
 			BuildSummary(ui);
 			BuildServices();
 			BuildSettings(ui);
