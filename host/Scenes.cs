@@ -28,7 +28,7 @@ namespace Host {
 			"UIKaijuSelect", "UIEpSelect",
 			"UICheat", "UINemesisQuitPrompt", "UITooltip", "UIConnectionFailed", "UIHeartbeatFailed", "UIFBLogInPrompt",
 			"UIFBLogInSuccessPrompt", "UIScreenshotUploaded", "UIScreenshotWaitForServer",
-			"UIRatingPrompt1", "UIPrizeList WebView:UniWebView", "UIWinnersList WebView:UniWebView",
+			"UIRatingPrompt1", "UIPrizeList WebView:UniWebView", "UIWinnersList WebView:UniWebView", "UITutorial",
 		};
 		// Panels the scene was saved with active; the code hides or shows the others.
 		static readonly string[] activePanels = { "UISplash", "UILoading" };
@@ -66,6 +66,7 @@ namespace Host {
 			BuildSettings(ui);
 			BuildPromo(ui);
 			BuildLoadout(ui);
+			BuildTutorialUI(ui);
 		}
 
 		// The data scene: its DataManager sits under GameMgr, where GameMgr looks the data components up.
@@ -73,6 +74,7 @@ namespace Host {
 			Obj("DataManager", GameObject.Find("GameMgr"), "DataEnemy", "DataPowerUp", "DataRunMode", "DataVehicleMode");
 			BuildMenuData();
 			BuildRunData();
+			BuildTutorialData();
 		}
 
 		static GameObject Obj(string name, GameObject parent, params string[] components) {
