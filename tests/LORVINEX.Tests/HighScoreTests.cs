@@ -15,7 +15,7 @@ namespace LORVINEX.Tests {
 
 		[Fact]
 		public void AnEndlessRunSetsTheHighScoreAndAShorterOneLeavesIt() {
-			HostRun.WriteUserData(data, ("TutorialRunDone", 1), ("RunLoadoutTutorialDone", 1), ("RunReviveTutorialDone", 1));
+			HostRun.WriteUserData(data, ("TutorialRunDone", 1), ("RunTutorialDone", 1), ("RunLoadoutTutorialDone", 1), ("RunReviveTutorialDone", 1));
 
 			string[] lines = HostRun.Run(data, "wait 4", "click UIMainMenu.OnPlayButton", "wait 1", "click UIWorldMap/EndlessButton",
 				"wait 3", "click UIRunLoadout.OnRunBtn", "wait 1", "labels UIKaijuBar", "wait 3.55", "tap", "wait 10",
