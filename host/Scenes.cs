@@ -60,6 +60,7 @@ namespace Host {
 			BuildComics(ui);
 			BuildRunUI(ui);
 			BuildFightUI(ui);
+			BuildHighScores(ui);
 			BuildSummary(ui);
 			BuildServices();
 			BuildSettings(ui);
