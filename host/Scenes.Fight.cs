@@ -75,6 +75,7 @@ namespace Host {
 				infoDamageRange = new List<InfoDamageRange> { new InfoDamageRange { min = 0.5f, max = 1, damage = 150 } } }, false);
 			Attack(data, new InfoRobotAttack { name = "_AttackKPunch1", nameLocalized = "Claw", behaviour = RobotAttackType.Punch,
 				animName = "Punch", baseCooldown = 2, baseDamage = 50, tellDelay = 0.5f }, true);
+			BuildRobotBoostEffects(data);
 		}
 
 		// A punch waits for the attack lock, tells, dashes in, hits and dashes back; others wait, act and end. The player
@@ -100,7 +101,8 @@ namespace Host {
 			return go;
 		}
 
-		// What the fights read: the level, the kaiju's hitpoints and attack, the player's attacks (no loadout).
+		// What the fights read: the level, the kaiju's hitpoints and attack; the tutorial fight's player attacks (which it
+		// gives the player), the later fights' loadout.
 		static void BuildFightData() {
 			for (int level = 0; level < 2; level++) {
 				DataRobotFight f = GSRobot.GetFightDataObject(level).GetComponent<DataRobotFight>();
@@ -108,8 +110,9 @@ namespace Host {
 				f.kaijuTitleCard = f.kaijuName;
 				f.info.descLocalized = f.kaijuName + " attacks the city!";
 				f.info.baseHP = 300;
-				f.fixedPlayerAttacksName = new[] { "_AttackSPunch1", "_AttackSHeal1", "_AttackSRockets1", "_AttackSSword1", "_AttackSBazooka1" };
-				f.showLoadout = false;
+				if (level == 0)
+					f.fixedPlayerAttacksName = new[] { "_AttackSPunch1", "_AttackSHeal1", "_AttackSRockets1", "_AttackSSword1", "_AttackSBazooka1" };
+				f.showLoadout = level > 0;
 				Obj("Attack", f.gameObject, "DataKaijuAttack").GetComponent<DataKaijuAttack>().info = new InfoKaijuAttack { attackName = "_AttackKPunch1", mult = new InfoRobotMultiplier() };
 			}
 		}

@@ -66,6 +66,7 @@ namespace Host {
 			BuildSettings(ui);
 			BuildPromo(ui);
 			BuildLoadout(ui);
+			BuildRobotLoadout(ui);
 			BuildTutorialUI(ui);
 			BuildDaily(ui);
 			BuildGoals(ui);

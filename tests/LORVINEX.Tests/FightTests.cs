@@ -8,7 +8,8 @@ using Xunit;
 namespace LORVINEX.Tests {
 	// J09 through the host: the run of _DataCity00 (enemies at x 40 + 100k, pits at x 100 + 100k, the shield at
 	// x 60 outlasting the hazard) to the kaiju's 500 m, the transformation, the intro comic, the title card and the
-	// fight against Triface (300 hitpoints; the robot's punch takes 100) to the stage summary.
+	// loadout (the tutorial fight's cards, no boost) and the fight against Triface (300 hitpoints; the robot's punch
+	// takes 100) to the stage summary.
 	public class FightTests : IDisposable {
 		readonly string data = HostRun.NewDataDir();
 
@@ -16,12 +17,14 @@ namespace LORVINEX.Tests {
 
 		[Fact]
 		public void ARunToTheKaijuEndsInTheFightAndThreePunchesWinIt() {
-			HostRun.WriteUserData(data, ("RunTutorialDone", 1), ("RobotCurrentLevel", 1), ("CurrentFightLevel", 1), ("PlayerLevel", 3));
+			HostRun.WriteUserData(data, RobotLoadoutTests.OwnedCards.Concat(new[] {
+				("RunTutorialDone", 1), ("RobotCurrentLevel", 1), ("CurrentFightLevel", 1), ("PlayerLevel", 3) }).ToArray());
 			List<string> commands = new List<string> { "wait 4", "click UICheat.OnRunState", "wait 3", "click UIFTUERunStart.OnTap" };
 			// Jump each enemy and each pit of the first 500 m.
 			for (int k = 0; k < 5; k++)
 				commands.AddRange(new[] { k == 0 ? "wait 4.55" : "wait 4.8333", "tap", "wait 7.6", "tap" });
-			commands.AddRange(new[] { "wait 16", "state", "tap", "wait 1", "state", "labels UIRobotTitleCard", "wait 5", "state" });
+			commands.AddRange(new[] { "wait 16", "state", "tap", "wait 1", "state", "labels UIRobotTitleCard", "wait 5" });
+			commands.AddRange(RobotLoadoutTests.AllCards.Concat(new[] { "click UIRobotBoosts/FightButton", "wait 1", "state" }));
 			for (int i = 0; i < 3; i++)
 				commands.AddRange(new[] { "click UIHUDRobot.OnPlayer1Attack", "wait 4", "click GameMgr/RobotMode/Triface.GetHP" });
 			commands.AddRange(new[] { "wait 5", "state", "labels UIStageSummary" });
@@ -44,7 +47,7 @@ namespace LORVINEX.Tests {
 	}
 
 	// The fight's rules on the host's scenes in this process: Triface (its claw takes 50) against the robot (500
-	// hitpoints; punch 100, repair 150).
+	// hitpoints; punch 100, repair 150, its cards from the loadout).
 	[Collection("Core engine")]
 	public class FightRulesTests : IDisposable {
 		readonly string data = HostRun.UseNewDataDir();
@@ -69,9 +72,18 @@ namespace LORVINEX.Tests {
 			notify.AddListener(NotifyType.RobotAttackStart, n => attacks.Add("start " + ((GameObject)n.data["gameobject"]).name));
 			notify.AddListener(NotifyType.RobotAttackDone, n => attacks.Add("done " + ((GameObject)n.data["gameobject"]).name));
 			GameMgr.GetUDM().SetInt("RobotCurrentLevel", 1);
+			GameMgr.GetUDM().SetInt("_AttackSPunch1", 1);
+			GameMgr.GetUDM().SetInt("_AttackSHeal1", 1);
 			GameMgr.Instance.GetGameStateMgr().SetState("prerobot");
 			InProcess.Seconds(3);
 			notify.PostNotify(NotifyType.UIComicsClicked, null);
+			// The loadout: the two owned cards into their slots, no boost.
+			Until(() => GameMgr.Instance.GetUIMgr().IsUIActive("UIRobotLoadout"));
+			UIRobotLoadout loadout = GameObject.Find("UI Root/UIRobotLoadout").GetComponent<UIRobotLoadout>();
+			foreach (AttackDragDropItem card in loadout.GetComponentsInChildren<AttackDragDropItem>()) card.OnClick();
+			loadout.OnPlayBtn();
+			InProcess.Frames(2);
+			GameObject.Find("UI Root/UIRobotBoosts").GetComponent<UIRobotBoosts>().OnFightBtn();
 			Until(() => fighting);
 			GSRobot fight = (GSRobot)GameMgr.Instance.GetGameStateMgr().GetCurrentState();
 			Hitpoints player = fight.GetPlayerGO().GetComponent<Hitpoints>(), kaiju = fight.GetKaijuGO().GetComponent<Hitpoints>();
