@@ -17,15 +17,7 @@ namespace Host {
 			UIRunLoadout loadout = ui.transform.Find("UIRunLoadout").GetComponent<UIRunLoadout>();
 			loadout.scrollView = Obj("Scroll", loadout.gameObject, "UIScrollView").GetComponent<UIScrollView>();
 			loadout.grid = Obj("Grid", loadout.scrollView.gameObject, "UIGrid").GetComponent<UIGrid>();
-			UIButton tile = LabelledButton(loadout.gameObject, "BoostItem", "", null, null);
-			UIRunBoostItem item = tile.gameObject.AddComponent<UIRunBoostItem>();
-			item.lblName = tile.transform.Find("Label").GetComponent<UILabel>();
-			item.lblPrice = TextLabel(tile.gameObject, "Price", "");
-			item.icon = Obj("Icon", tile.gameObject, "UISprite").GetComponent<UISprite>();
-			item.groupNormal = Obj("Normal", tile.gameObject, "UIWidget").GetComponent<UIWidget>();
-			item.groupBought = Obj("Bought", tile.gameObject, "UIWidget").GetComponent<UIWidget>();
-			TextLabel(item.groupBought.gameObject, "Label", "Bought");
-			loadout.boostItemSource = tile.GetComponent<UIWidget>();
+			loadout.boostItemSource = BoostTile<UIRunBoostItem>(loadout.gameObject);
 
 			loadout.kaijuDistanceIndicator = Obj("KaijuDistance", loadout.gameObject);
 			Obj("Sprite", loadout.kaijuDistanceIndicator, "UISprite");
@@ -42,6 +34,20 @@ namespace Host {
 			hud.boostsItem = Obj("BoostIcon", hud.gameObject, "UIWidget").GetComponent<UIWidget>();
 			Obj("Sprite", hud.boostsItem.gameObject, "UISprite");
 			hud.boostsItem.gameObject.SetActive(false);
+		}
+
+		// The boost tile a loadout's FillItems copies, with its item script T (UIRunBoostItem or UIRobotBoostItem, whose
+		// widget fields are named alike): name, price, icon, and the normal and bought groups.
+		static UIWidget BoostTile<T>(GameObject parent) where T : Component {
+			UIButton tile = LabelledButton(parent, "BoostItem", "", null, null);
+			T item = tile.gameObject.AddComponent<T>();
+			Component[] widgets = { tile.transform.Find("Label").GetComponent<UILabel>(), TextLabel(tile.gameObject, "Price", ""),
+				Obj("Icon", tile.gameObject, "UISprite").GetComponent<UISprite>(), Obj("Normal", tile.gameObject, "UIWidget").GetComponent<UIWidget>(),
+				Obj("Bought", tile.gameObject, "UIWidget").GetComponent<UIWidget>() };
+			TextLabel(widgets[4].gameObject, "Label", "Bought");
+			string[] fields = { "lblName", "lblPrice", "icon", "groupNormal", "groupBought" };
+			for (int i = 0; i < fields.Length; i++) typeof(T).GetField(fields[i]).SetValue(item, widgets[i]);
+			return tile.GetComponent<UIWidget>();
 		}
 	}
 }

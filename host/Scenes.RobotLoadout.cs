@@ -44,15 +44,7 @@ namespace Host {
 			UIRobotBoosts boosts = ui.transform.Find("UIRobotBoosts").GetComponent<UIRobotBoosts>();
 			boosts.scrollView = Obj("Scroll", boosts.gameObject, "UIScrollView").GetComponent<UIScrollView>();
 			boosts.grid = Obj("Grid", boosts.scrollView.gameObject, "UIGrid").GetComponent<UIGrid>();
-			UIButton tile = LabelledButton(boosts.gameObject, "BoostItem", "", null, null);
-			UIRobotBoostItem item = tile.gameObject.AddComponent<UIRobotBoostItem>();
-			item.lblName = tile.transform.Find("Label").GetComponent<UILabel>();
-			item.lblPrice = TextLabel(tile.gameObject, "Price", "");
-			item.icon = Obj("Icon", tile.gameObject, "UISprite").GetComponent<UISprite>();
-			item.groupNormal = Obj("Normal", tile.gameObject, "UIWidget").GetComponent<UIWidget>();
-			item.groupBought = Obj("Bought", tile.gameObject, "UIWidget").GetComponent<UIWidget>();
-			TextLabel(item.groupBought.gameObject, "Label", "Bought");
-			boosts.boostItemSource = tile.GetComponent<UIWidget>();
+			boosts.boostItemSource = BoostTile<UIRobotBoostItem>(boosts.gameObject);
 			LabelledButton(boosts.gameObject, "FightButton", "Fight!", boosts, "OnFightBtn");
 
 			GameObject hud = ui.transform.Find("UIHUDRobot").gameObject;
