@@ -47,7 +47,7 @@ namespace Host {
 
 				GameObject groundGen = Obj("Generator", ground, "GenerateSectionNew");
 				groundGen.transform.localPosition = new Vector3(10, 0, 0);
-				Section(groundGen, "SectionCoins", RunnerPlane.Ground, s => Coins(s));
+				Section(groundGen, "SectionCoins", RunnerPlane.Ground, s => RunTutorialTrigger(Coins(s)));
 				Section(groundGen, "SectionEnemy", RunnerPlane.Ground, s => Place(enemy, s, 10, 0));
 				Section(groundGen, "SectionPowerUp", RunnerPlane.Ground, s => Place(powerUpShield, s, 10, 0));
 				Section(groundGen, "SectionHazard", RunnerPlane.Ground, s => Box(Obj("HazardBlock", s, "HazardBlock"), 1, 1, true).transform.localPosition = new Vector3(10, 0, 0));

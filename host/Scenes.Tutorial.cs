@@ -17,11 +17,10 @@ namespace Host {
 		}
 
 		static void BuildTutorialData() {
-			// The first run: once it starts, a bubble while the coins come, then the game stops before the
-			// first enemy (at x 40) until the player taps, which is the jump.
+			// The first run, from the trigger at the coins: a bubble while the coins come, then the game stops before
+			// the first enemy (at x 40) until the player taps, which is the jump.
 			Holder("_DataRunTutorial", "RunTutorialDone",
-				("Start", new InfoTutorialStep { uiName = "", waitForNotify = NotifyType.RunPlayerStartRun }),
-				("Coins", new InfoTutorialStep { uiName = Tip, uiGroup = Bubble, uiLabel1 = "Collect the coins!", waitForSeconds = 4.4f }),
+				("Coins", new InfoTutorialStep { uiName = Tip, uiGroup = Bubble, uiLabel1 = "Collect the coins!", waitForSeconds = 3.15f }),
 				("Jump", new InfoTutorialStep { uiName = Tip, uiGroup = Bubble, uiLabel1 = "Tap to jump!", hasOverlay = true,
 					pauseGame = true, waitForTap = true, sendNotifTypeOnDone = NotifyType.RunGroundTutorialDone }));
 			// The first fall: the game (and the revive countdown) stops and a gem is given for the revive.
@@ -48,6 +47,13 @@ namespace Host {
 			Holder("_DataRunUnlockedKaijuTutorial", "RunUnlockedKaijuTutorialDone",
 				("Kaiju", new InfoTutorialStep { uiName = Tip, uiGroup = Bubble, uiLabel1 = "A new kaiju is here: fight it from the world map!",
 					waitForSeconds = 3 }));
+		}
+
+		// The run's tutorial starts where the runner meets the first coins (x 10), as the section's trigger starts it.
+		static GameObject RunTutorialTrigger(GameObject coins) {
+			GameObject trigger = Box(Obj("TutorialTrigger", coins.transform.parent.gameObject, "TutorialTrigger"), 1, 10, true).gameObject;
+			trigger.GetComponent<TutorialTrigger>().tutorialName = "_DataRunTutorial";
+			return coins;
 		}
 
 		// A holder of its steps in order, which all skip while doneFlag is set; the last one stores it.

@@ -1780,9 +1780,7 @@ namespace LORVINEX
 
 			Util.Log(this.GetType().Name + "::" + System.Reflection.MethodBase.GetCurrentMethod().Name);
 
-            // A change of plane ends the tutorial; the forced reset to the same plane (GenerateEnter) keeps the
-            // one that Enter started.
-            if (GetTutorialMgr () != null && currPlane != p)
+            if (GetTutorialMgr () != null)
                 GetTutorialMgr ().Stop ();
 
             // The old plane is captured before currPlane changes. It decides the drop offset, the

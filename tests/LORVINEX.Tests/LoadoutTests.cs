@@ -14,7 +14,7 @@ namespace LORVINEX.Tests {
 
 		[Fact]
 		public void TheTappedHeroRunsWithTheBoughtHeadStartWhileABoostCostingMoreThanTheCoinsLeftIsRefused() {
-			HostRun.WriteUserData(data, ("TutorialRunDone", 1), ("PlayerLevel", 2), ("TotalCoins", 6500));
+			HostRun.WriteUserData(data, ("TutorialRunDone", 1), ("RunTutorialDone", 1), ("RunLoadoutTutorialDone", 1), ("PlayerLevel", 2), ("TotalCoins", 6500));
 
 			string[] lines = HostRun.Run(data, "wait 4", "click UIStoreChar.Show", "wait 1", "click bluespade",
 				"click UI Root/UIStoreChar/HeroesGroup/BuyUnlock", "click UIStoreChar.OnCancel", "click UICheat.OnRunState", "wait 3",

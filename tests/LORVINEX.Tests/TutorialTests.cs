@@ -5,8 +5,8 @@ using UnityEngine;
 using Xunit;
 
 namespace LORVINEX.Tests {
-	// J18 through the host, on a fresh save: the first run's tutorial (once the run starts, a bubble while the coins
-	// come, then the game stops before the enemy until the tap that jumps it) and the first fall's (the game stops and
+	// J18 through the host, on a fresh save: the first run's tutorial (from its trigger at the coins, a bubble while
+	// they come, then the game stops before the enemy until the tap that jumps it) and the first fall's (the game stops and
 	// a gem pays the revive) run in order and store their done flags; a second start shows neither.
 	public class TutorialTests : IDisposable {
 		readonly string data = HostRun.NewDataDir();
@@ -20,7 +20,7 @@ namespace LORVINEX.Tests {
 
 		[Fact]
 		public void TheFirstRunsTutorialStepsRunInOrderAndStoreTheirFlagsSoASecondStartSkipsThem() {
-			string[] lines = FirstRun("wait 1", "labels UITutorial", "wait 3.5", "labels UITutorial", "labels UI Root/UIHUD/Distance", "wait 2",
+			string[] lines = FirstRun("wait 2", "labels UITutorial", "wait 2.5", "labels UITutorial", "labels UI Root/UIHUD/Distance", "wait 2",
 				"labels UI Root/UIHUD/Distance", "tap", "wait 12", "state", "labels UITutorial", "click UIRevive/ReviveButton", "wait 1", "state");
 
 			string[] tips = { "Collect the coins!", "Tap to jump!", "Use a gem to get back up!" };
