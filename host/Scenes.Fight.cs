@@ -20,7 +20,8 @@ namespace Host {
 			RuntimeAnimatorController c = new RuntimeAnimatorController().AddState("Idle", new AnimationClip(1f), null)
 				.AddState("Death", new AnimationClip(1f), "Dead").AddState("Dead", new AnimationClip(1f), null)
 				.AddState("BazookaAction", new AnimationClip(0.5f), "BazookaDone");
-			foreach (string clip in new[] { "Hurt", "Win", "PunchTell", "PunchForward", "PunchAction", "PunchReturn", "HealAction", "RocketsAction", "BazookaDone", "SwordWait" })
+			foreach (string clip in new[] { "Hurt", "Win", "PunchTell", "PunchForward", "PunchAction", "PunchReturn", "HealAction", "RocketsAction", "BazookaDone", "SwordWait",
+				"ShieldAction", "CounterAction", "GrenadeAction" })
 				c.AddState(clip, new AnimationClip(0.5f), "Idle");
 			foreach (string slash in new[] { "Left", "Right", "Up", "Down", "V" })
 				c.AddState("Sword" + slash, new AnimationClip(0.5f), "SwordWait");
@@ -37,6 +38,16 @@ namespace Host {
 				Obj("RocketSpawn1", player).transform.localPosition = new Vector3(0, 1, 0);
 				Obj("RocketSpawn2", player).transform.localPosition = new Vector3(0, 0.5f, 0);
 				Obj("RocketSource", player, "ProjectileTween").SetActive(false);
+				// The grenade starts at its hand and flies as a copy of GrenadeSource along GrenadePath's points onto the kaiju.
+				Obj("GrenadeSpawn", player).transform.localPosition = new Vector3(0, 1, 0);
+				GameObject path = Obj("GrenadePath", player);
+				path.transform.localPosition = new Vector3(0, 1, 0);
+				Obj("Top", path).transform.localPosition = new Vector3(3, 3, 0);
+				Obj("Kaiju", path).transform.localPosition = new Vector3(6, 0, 0);
+				GameObject grenade = Obj("GrenadeSource", player, "GrenadeTween");
+				grenade.GetComponent<GrenadeTween>().grenadePath = path;
+				grenade.GetComponent<GrenadeTween>().speed = 1.5f;
+				grenade.SetActive(false);
 				// A kaiju's target circles, where the robot's rockets are aimed.
 				foreach (string kaiju in new[] { "Negatron", "Triface" }) {
 					GameObject targets = Obj("TargetCircleSet", Fighter(robotMode, kaiju, 3, "RobotKaiju"), "TargetCircleSet");
@@ -73,9 +84,23 @@ namespace Host {
 			Attack(data, new InfoRobotAttack { name = "_AttackSBazooka1", nameLocalized = "Bazooka", behaviour = RobotAttackType.Bazooka, color = RobotAttackColor.Yellow,
 				icon = "Bazooka", animName = "Bazooka", baseCooldown = 3, baseDamage = 50,
 				infoDamageRange = new List<InfoDamageRange> { new InfoDamageRange { min = 0.5f, max = 1, damage = 150 } } }, false);
+			// A shield that halves the next hit taken, a counter shot that stops the kaiju's attack, a grenade.
+			Attack(data, new InfoRobotAttack { name = "_AttackSShield1", nameLocalized = "Shield", behaviour = RobotAttackType.Shield, color = RobotAttackColor.Green,
+				icon = "Shield", animName = "Shield", baseCooldown = 3, targetSelf = true, addEffect = "EffectShield1" }, false);
+			Attack(data, new InfoRobotAttack { name = "_AttackSCounter1", nameLocalized = "Counter", behaviour = RobotAttackType.Counter, color = RobotAttackColor.Blue,
+				icon = "Counter", animName = "Counter", baseCooldown = 3, baseDamage = 40, interrupt = true }, false);
+			Attack(data, new InfoRobotAttack { name = "_AttackSGrenade1", nameLocalized = "Grenade", behaviour = RobotAttackType.Grenade, color = RobotAttackColor.Yellow,
+				icon = "Grenade", animName = "Grenade", baseCooldown = 3, baseDamage = 80 }, false);
 			Attack(data, new InfoRobotAttack { name = "_AttackKPunch1", nameLocalized = "Claw", behaviour = RobotAttackType.Punch,
 				animName = "Punch", baseCooldown = 2, baseDamage = 50, tellDelay = 0.5f }, true);
 			BuildRobotBoostEffects(data);
+			// The shield's effect, until a hit; after a revive, a few seconds unhurt.
+			InfoEffectOverTime shield = Effect(data, "EffectShield1", 0f, 0f);
+			shield.multDamage = 0.5f;
+			shield.disableOnHit = true;
+			InfoEffectOverTime invincible = Effect(data, "EffectInvincibility1", 0f, 0f);
+			invincible.multDamage = 0f;
+			invincible.duration = 5f;
 		}
 
 		// A punch waits for the attack lock, tells, dashes in, hits and dashes back; others wait, act and end. The player
@@ -90,7 +115,9 @@ namespace Host {
 				Step(attack, "Tell", "ASTell");
 				Step(attack, "Forward", "ASDash");
 			}
-			Step(attack, "Action", info.behaviour == RobotAttackType.Rocket ? "ASAttackProjectile" : info.behaviour == RobotAttackType.Sword ? "ASAttackSword" : "ASAttack");
+			bool projectile = info.behaviour == RobotAttackType.Rocket || info.behaviour == RobotAttackType.Counter;
+			Step(attack, "Action", projectile ? "ASAttackProjectile" : info.behaviour == RobotAttackType.Sword ? "ASAttackSword"
+				: info.behaviour == RobotAttackType.Grenade ? "ASAttackGrenade" : "ASAttack");
 			if (dash) Step(attack, "Return", "ASDash").GetComponent<ASDash>().dashForward = false;
 			Step(attack, "End", "ASEnd");
 		}

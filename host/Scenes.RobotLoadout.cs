@@ -64,7 +64,7 @@ namespace Host {
 			Effect(data, "BoostDamage", 0f, 0.25f);
 		}
 
-		static void Effect(GameObject data, string name, float multHealth, float multDamageAttack) {
+		static InfoEffectOverTime Effect(GameObject data, string name, float multHealth, float multDamageAttack) {
 			// Saved with all its values, as the editor saves a class without a parameterless constructor.
 			InfoEffectOverTime info = (InfoEffectOverTime)RuntimeHelpers.GetUninitializedObject(typeof(InfoEffectOverTime));
 			info.name = name;
@@ -75,6 +75,7 @@ namespace Host {
 			info.multDamage = 1f;
 			info.multCDSpeed = 1f;
 			Obj(name, data, "DataEffectOverTime").GetComponent<DataEffectOverTime>().info = info;
+			return info;
 		}
 	}
 }

@@ -47,7 +47,8 @@ namespace LORVINEX.Tests {
 	}
 
 	// The fight's rules on the host's scenes in this process: Triface (its claw takes 50) against the robot (500
-	// hitpoints; punch 100, repair 150, its cards from the loadout).
+	// hitpoints; punch 100, repair 150, a shield halving the next hit, its cards from the loadout; 250 hitpoints and
+	// a few seconds unhurt after a revive).
 	[Collection("Core engine")]
 	public class FightRulesTests : IDisposable {
 		readonly string data = HostRun.UseNewDataDir();
@@ -63,8 +64,17 @@ namespace LORVINEX.Tests {
 				InProcess.Frames(1);
 		}
 
+		int Done(string fighter) { return attacks.Count(a => a == "done " + fighter); }
+
+		// Until the kaiju's next attack has hit.
+		void NextKaijuHit() {
+			int hits = Done("Triface");
+			Until(() => Done("Triface") > hits);
+			InProcess.Seconds(0.6f);
+		}
+
 		[Fact]
-		public void OneAttackRunsAtATimeDamageLowersTheHitpointsARepairStopsAtTheMaximumAndALossOffersTheRevive() {
+		public void OneAttackRunsAtATimeDamageLowersTheHitpointsARepairStopsAtTheMaximumAShieldHalvesOneHitAndALossOffersTheRevive() {
 			InProcess.BootMain();
 			NotifyMgr notify = GameMgr.Instance.GetNotifyMgr();
 			bool fighting = false;
@@ -74,6 +84,7 @@ namespace LORVINEX.Tests {
 			GameMgr.GetUDM().SetInt("RobotCurrentLevel", 1);
 			GameMgr.GetUDM().SetInt("_AttackSPunch1", 1);
 			GameMgr.GetUDM().SetInt("_AttackSHeal1", 1);
+			GameMgr.GetUDM().SetInt("_AttackSShield1", 1);
 			GameMgr.Instance.GetGameStateMgr().SetState("prerobot");
 			InProcess.Seconds(3);
 			notify.PostNotify(NotifyType.UIComicsClicked, null);
@@ -102,6 +113,16 @@ namespace LORVINEX.Tests {
 			InProcess.Seconds(1.5f);
 			Assert.Equal(500, player.GetHP());
 
+			// The shield (the third card) halves the kaiju's next hit, and that one only.
+			int players = Done("Player");
+			hud.OnPlayer3Attack();
+			Until(() => Done("Player") > players);
+			int shielded = player.GetHP();
+			NextKaijuHit();
+			Assert.Equal(shielded - 25, player.GetHP());
+			NextKaijuHit();
+			Assert.Equal(shielded - 75, player.GetHP());
+
 			// Shift+L, the fight's debug key, takes the robot's hitpoints.
 			Engine.SetKey(KeyCode.LeftShift, true);
 			Engine.SetKey(KeyCode.L, true);
@@ -111,6 +132,12 @@ namespace LORVINEX.Tests {
 			InProcess.Seconds(5);
 			Assert.True(GameMgr.Instance.GetUIMgr().IsUIActive("UIRevive"));
 			Assert.Equal(1, GameMgr.GetUDM().GetInt("RobotPlayerLoss"));
+
+			// A revive brings the robot back at 250 hitpoints, unhurt by the kaiju's next hit.
+			GameMgr.GetUDM().SetInt("TotalGems", 1);
+			GameObject.Find("UI Root/UIRevive").GetComponent<UIRevive>().OnRevive();
+			NextKaijuHit();
+			Assert.Equal(250, player.GetHP());
 		}
 	}
 }

@@ -51,7 +51,7 @@ namespace LORVINEX.Tests {
 		}
 
 		[Fact]
-		public void ExperienceJustBelowTheTargetGivesNoLevelReachingItGivesOneAndItsScreenPostsItsClose() {
+		public void ExperienceJustBelowTheTargetGivesNoLevelReachingItGivesOneItsScreenPostsItsCloseAndLevelSixOwnsTheShieldCard() {
 			UserDataMgr udm = GameMgr.GetUDM();
 			udm.SetInt("PlayerExperience", 900);
 			udm.SetInt("BufferedExperience", 99);
@@ -72,6 +72,11 @@ namespace LORVINEX.Tests {
 			GameMgr.Instance.GetUIMgr().HideUI("UILevelUpReward");
 			InProcess.Seconds(1);
 			Assert.Equal(1, closed);
+
+			// Level 6's reward, an attack card of the Robot scene's _DataRobot (loaded by the boot).
+			udm.SetInt("PlayerLevel", 5);
+			udm.LevelUp();
+			Assert.True(GSRobot.GetDataRobotMode().GetAttack("_AttackSShield1").IsOwnedByPlayer());
 		}
 
 		[Fact]
