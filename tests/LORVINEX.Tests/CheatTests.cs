@@ -18,7 +18,7 @@ namespace LORVINEX.Tests {
 			Assert.Contains("Show UIDialog", lines);
 			Assert.Contains("1000(c)", lines);
 			Assert.Contains("state mainmenu ui UIWorldMap", lines);
-			Assert.Equal(1, DialogTests.Saved(data)["PlayerLevel"]);
+			Assert.Equal(1, HostRun.ReadUserData(data)["PlayerLevel"]);
 		}
 	}
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -11,18 +10,6 @@ namespace LORVINEX.Tests {
 
 		public void Dispose() { Directory.Delete(data, true); }
 
-		// The user data as UserDataMgr saved it: count, then key, type (0 int, 1 float, 2 string) and value.
-		internal static Dictionary<string, object> Saved(string dir) {
-			Dictionary<string, object> d = new Dictionary<string, object>();
-			using (BinaryReader r = new BinaryReader(File.OpenRead(Path.Combine(dir, "userdata.dat"))))
-				for (int n = r.ReadInt32(); n > 0; n--) {
-					string key = r.ReadString();
-					byte type = r.ReadByte();
-					d[key] = type == 0 ? r.ReadInt32() : type == 1 ? (object)r.ReadSingle() : r.ReadString();
-				}
-			return d;
-		}
-
 		[Fact]
 		public void EscapeOnTheWorldMapOpensTheQuitPromptAndYesQuitsWithASave() {
 			string[] lines = HostRun.Run(data, "wait 5", "click UICheat.Show", "wait 1", "click Main Menu State", "wait 1",
@@ -33,7 +20,7 @@ namespace LORVINEX.Tests {
 			Assert.Equal(new[] { "state mainmenu ui UIWorldMap UIQuitPrompt", "Quit the game?", "Yes", "No", "state mainmenu ui UIWorldMap" },
 				lines.SkipWhile(l => !l.StartsWith("state ")).Take(5));
 			Assert.Equal(2, Array.FindAll(lines, l => l.StartsWith("state ")).Length);
-			Assert.Equal(100, Saved(data)["TotalCoins"]);
+			Assert.Equal(100, HostRun.ReadUserData(data)["TotalCoins"]);
 		}
 
 		// The cheat shows the dialog (an ok one); the settings' reset asks through ShowDialog, which drops it while one is
