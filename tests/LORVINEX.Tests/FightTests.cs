@@ -74,7 +74,7 @@ namespace LORVINEX.Tests {
 		}
 
 		[Fact]
-		public void OneAttackRunsAtATimeDamageLowersTheHitpointsARepairStopsAtTheMaximumAShieldHalvesOneHitAndALossOffersTheRevive() {
+		public void OneAttackRunsAtATimeDamageLowersTheHitpointsARepairStopsAtTheMaximumAShieldHalvesOneHitALossOffersTheReviveAndTheRevivedRobotIsUnhurtAWhile() {
 			InProcess.BootMain();
 			NotifyMgr notify = GameMgr.Instance.GetNotifyMgr();
 			bool fighting = false;
