@@ -40,6 +40,7 @@ namespace LORVINEX {
 			if (nm != null) {
 				nm.AddListener(NotifyType.RunPlayerStartRun, OnRunPlayerStartRun);
 				nm.AddListener(NotifyType.RunPitKillPlayer, OnHazardKillPlayer);
+				nm.AddListener(NotifyType.PlayerRevive, OnPlayerRevive);
 			}
 		}
 
@@ -49,6 +50,7 @@ namespace LORVINEX {
 			if (nm != null) {
 				nm.RemoveListener(NotifyType.RunPlayerStartRun, OnRunPlayerStartRun);
 				nm.RemoveListener(NotifyType.RunPitKillPlayer, OnHazardKillPlayer);
+				nm.RemoveListener(NotifyType.PlayerRevive, OnPlayerRevive);
 			}
 		}
 
@@ -231,6 +233,13 @@ namespace LORVINEX {
 			}
 			data.Add("runnerplane", plane);
 			GetNotifyMgr().PostNotify(NotifyType.RunPlayerDead, this, data);
+		}
+
+		// A revived runner gets back up where it fell, behind the shield it has after a drop from the sky, so the
+		// hazard or pit it fell in does not take it again at once.
+		void OnPlayerRevive(Notify n) {
+			if (GameMgr.Instance.GetPlayerGO() == gameObject)
+				SetShieldFromSky();
 		}
 
 		void OnRunPlayerStartRun(Notify n) {

@@ -41,11 +41,24 @@ namespace LORVINEX.Tests {
 			Assert.Contains("The kaiju got away!", lines);
 			Assert.Equal("state mainmenu ui UIWorldMap UIDailyReward", states[4]);
 			Assert.Equal(0, saved["TotalGems"]);
-			Assert.Equal(53, saved["TotalCoins"]);
+			Assert.Equal(53 + 10, saved["TotalCoins"]); // the coins before the enemy, and the enemy that the revived runner's shield beat
 			Assert.Equal(1, saved["TotalRevives"]);
 			// The XP the summary showed is banked.
 			Assert.Contains(saved["PlayerExperience"] + "xp", lines);
 			Assert.True((int)saved["PlayerExperience"] > 50);
+		}
+
+		// Revived in the pit that took it (the enemy jumped, the shield power-up run out at x 100), the runner gets back
+		// up behind a short shield and runs on instead of falling again at once.
+		[Fact]
+		public void ARevivedRunnerIsNotTakenAgainByThePitItFellIn() {
+			HostRun.WriteUserData(data, ("TotalGems", 1), ("RunTutorialDone", 1), ("RunReviveTutorialDone", 1));
+
+			string[] lines = HostRun.Run(data, "wait 4", "click UICheat.OnRunState", "wait 3", "click UIFTUERunStart.OnTap",
+				"wait 4.55", "tap", "wait 10", "state", "click UIRevive/ReviveButton", "wait 1", "tap", "wait 2", "state").Replace("\r", "").Split('\n');
+
+			Assert.Equal(new[] { "state run fsm Run ui UIHUD UIRevive", "state run fsm Run ui UIHUD" }, lines.Where(l => l.StartsWith("state ")));
+			Assert.Single(lines, "RunnerGround::OnHazardKillPlayer");
 		}
 	}
 }
