@@ -196,7 +196,7 @@ public class UIEpSelect : UIBase
 	public void OnRunButton()
 	{
 		if (GetGameStateMgr() != null)
-			GetGameStateMgr().SetState("run");
+			GetGameStateMgr().SetState("prerun");
 
 		Hide();
 	}

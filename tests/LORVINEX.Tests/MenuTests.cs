@@ -27,5 +27,14 @@ namespace LORVINEX.Tests {
 			Assert.True(Array.IndexOf(lines, "Fight") > Array.IndexOf(lines, "? click UI Root/UIKaijuSelect/FightButton"));
 			Assert.Contains(lines, l => l.StartsWith("state prerun "));
 		}
+
+		// The episode screen's run button goes through the pre-run, which builds the run, as every other way to a run does.
+		[Fact]
+		public void AnEpisodesRunButtonLeadsToARun() {
+			string[] lines = HostRun.Run(data, "wait 4", "click UIMainMenu.OnPlayButton", "wait 1", "click UIEpSelect.Show", "wait 1",
+				"click UIEpSelect.OnRunButton", "wait 3", "state").Replace("\r", "").Split('\n');
+
+			Assert.Contains("state run fsm PreRun ui UIFTUERunStart UIHUD", lines);
+		}
 	}
 }
