@@ -32,9 +32,10 @@ namespace LORVINEX.Tests {
 		[Fact]
 		public void AnEpisodesRunButtonLeadsToARun() {
 			string[] lines = HostRun.Run(data, "wait 4", "click UIMainMenu.OnPlayButton", "wait 1", "click UIEpSelect.Show", "wait 1",
-				"click UIEpSelect.OnRunButton", "wait 3", "state").Replace("\r", "").Split('\n');
+				"click UIEpSelect.OnRunButton", "wait 3", "state", "click GameMgr.GetPlayerGO").Replace("\r", "").Split('\n');
 
 			Assert.Contains("state run fsm PreRun ui UIFTUERunStart UIHUD", lines);
+			Assert.Contains("GetPlayerGO -> RunnerRedStar (UnityEngine.GameObject)", lines);
 		}
 	}
 }
