@@ -3,7 +3,7 @@ using System.IO;
 using Xunit;
 
 namespace LORVINEX.Tests {
-	// J28: the cheat console builds its buttons, and they change the user data and the game state.
+	// J28: the cheat console builds its buttons, and they change the user data, the debug display and the game state.
 	public class CheatTests : IDisposable {
 		readonly string data = HostRun.NewDataDir();
 
@@ -12,11 +12,12 @@ namespace LORVINEX.Tests {
 		[Fact]
 		public void TheCoinsAndLevelUpButtonsChangeTheUserDataAndMainMenuSwitchesTheState() {
 			string[] lines = HostRun.Run(data, "wait 5", "click UICheat.Show", "wait 1", "labels UI Root/UICheat",
-				"click Add Coins 1000", "wait 0.5", "labels UI Root/UIMainMenu", "click Level Up", "click Main Menu State", "wait 1", "state")
+				"click Add Coins 1000", "click Toggle Debug Display", "wait 0.5", "labels UI Root/UIMainMenu", "click Level Up", "click Main Menu State", "wait 1", "state")
 				.Replace("\r", "").Split('\n');
 
 			Assert.Contains("Show UIDialog", lines);
 			Assert.Contains("1000(c)", lines);
+			Assert.Contains("Cheats", lines); // the main menu's debug display follows EnableDebugDisplay
 			Assert.Contains("state mainmenu ui UIWorldMap", lines);
 			Assert.Equal(1, HostRun.ReadUserData(data)["PlayerLevel"]);
 		}
