@@ -188,7 +188,8 @@ namespace UnityEngine {
 	}
 
 	public sealed class Random {
-		static readonly System.Random rng = new System.Random();
+		static System.Random rng = new System.Random();
+		public static int seed { set { rng = new System.Random(value); } }
 		public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
 		public static float Range(float min, float max) { return min + rng.Next(0x1000001) / (float)0x1000000 * (max - min); }
 		public static int RandomRange(int min, int max) { return Range(min, max); }

@@ -75,6 +75,7 @@ namespace LORVINEX.Tests {
 
 		[Fact]
 		public void OneAttackRunsAtATimeDamageLowersTheHitpointsARepairStopsAtTheMaximumAShieldHalvesOneHitALossOffersTheReviveAndTheRevivedRobotIsUnhurtAWhile() {
+			UnityEngine.Random.seed = 1; // the kaiju's choices, so that its next hit after the revive comes within the robot's unhurt time
 			InProcess.BootMain();
 			NotifyMgr notify = GameMgr.Instance.GetNotifyMgr();
 			bool fighting = false;
