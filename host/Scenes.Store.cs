@@ -1,11 +1,10 @@
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using LORVINEX;
 
 namespace Host {
 	// The stores (jobs J12, J13): the character store's tabs, item groups and displays before the hero preview
-	// camera; the coin store's items; the dialog that a failed purchase shows.
+	// camera; the coin store's items.
 	public static partial class Scenes {
 		const string StoreIdPrefix = "com.altitude.lorvinex.";
 		// One tab a group, by the group's name, with the items (Store data ids after the prefix) it lists.
@@ -38,8 +37,7 @@ namespace Host {
 			Obj("RedCowboy", cam.transform.Find("RunnerRedStar").gameObject, "Animator", "AnimatorHelper");
 			GameObject minion = Obj("Enemy_Stander", cam, "SkinController");
 			Obj("Sprite", minion, "Animator", "AnimatorHelper");
-			typeof(SkinController).GetField("skinSet", BindingFlags.Instance | BindingFlags.NonPublic)
-				.SetValue(minion.GetComponent<SkinController>(), new DataSkinSet[0]);
+			SetPrivate(minion.GetComponent<SkinController>(), "skinSet", new DataSkinSet[0]);
 			cam.SetActive(false);
 			return cam.GetComponent<Camera>();
 		}
