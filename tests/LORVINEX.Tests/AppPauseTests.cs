@@ -15,7 +15,7 @@ namespace LORVINEX.Tests {
 		[Fact]
 		public void PauseSavesAndSchedulesTheReminderResumeCancelsQuitSavesAndARestartGoesOn() {
 			HostRun.WriteUserData(data, ("TotalCoins", 1234));
-			string[] lines = HostRun.Run(data, "frames 1", "pause", "resume", "wait 4", "pause", "resume").Replace("\r", "").Split('\n');
+			string[] lines = HostRun.Lines(data, "frames 1", "pause", "resume", "wait 4", "pause", "resume");
 			int toMidnight = (int)(DateTime.Today.AddDays(1) - DateTime.Now).TotalSeconds;
 
 			string[] events = lines.Where(l => l == "User data saved" || l.StartsWith("Notification") || l.StartsWith("AndroidJavaObject")).ToArray();

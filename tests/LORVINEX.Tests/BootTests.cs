@@ -9,12 +9,10 @@ namespace LORVINEX.Tests {
 
 		public void Dispose() { Directory.Delete(data, true); }
 
-		static string[] Lines(string output) { return output.Replace("\r", "").Split('\n'); }
-
 		[Fact]
 		public void SplashThenLoadingLandsOnTheMainMenuWithTheManagersMade() {
-			string[] lines = Lines(HostRun.Run(data, "frames 1", "state", "wait 4", "state",
-				"click GameMgr.GetInventoryMgr", "click GameMgr.GetHighScoreMgr", "labels UI Root/UILoading"));
+			string[] lines = HostRun.Lines(data, "frames 1", "state", "wait 4", "state",
+				"click GameMgr.GetInventoryMgr", "click GameMgr.GetHighScoreMgr", "labels UI Root/UILoading");
 
 			Assert.Contains("state splash ui UISplash", lines);
 			Assert.Contains("state loading ui UIMainMenu", lines);
@@ -29,11 +27,11 @@ namespace LORVINEX.Tests {
 		public void UserDataComesFromTheDataFolderAndASecondBootKeepsIt() {
 			HostRun.WriteUserData(data, ("TotalCoins", 1234));
 
-			string first = HostRun.Run(data, "wait 4", "labels UI Root/UIMainMenu");
-			string second = HostRun.Run(data, "wait 4", "labels UI Root/UIMainMenu");
+			string[] first = HostRun.Lines(data, "wait 4", "labels UI Root/UIMainMenu");
+			string[] second = HostRun.Lines(data, "wait 4", "labels UI Root/UIMainMenu");
 
-			Assert.Contains("1234(c)", Lines(first));
-			Assert.Contains("1234(c)", Lines(second));
+			Assert.Contains("1234(c)", first);
+			Assert.Contains("1234(c)", second);
 		}
 	}
 }

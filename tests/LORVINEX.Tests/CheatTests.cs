@@ -11,9 +11,8 @@ namespace LORVINEX.Tests {
 
 		[Fact]
 		public void TheCoinsAndLevelUpButtonsChangeTheUserDataAndMainMenuSwitchesTheState() {
-			string[] lines = HostRun.Run(data, "wait 5", "click UICheat.Show", "wait 1", "labels UI Root/UICheat",
-				"click Add Coins 1000", "click Toggle Debug Display", "wait 0.5", "labels UI Root/UIMainMenu", "click Level Up", "click Main Menu State", "wait 1", "state")
-				.Replace("\r", "").Split('\n');
+			string[] lines = HostRun.Lines(data, "wait 5", "click UICheat.Show", "wait 1", "labels UI Root/UICheat",
+				"click Add Coins 1000", "click Toggle Debug Display", "wait 0.5", "labels UI Root/UIMainMenu", "click Level Up", "click Main Menu State", "wait 1", "state");
 
 			Assert.Contains("Show UIDialog", lines);
 			Assert.Contains("1000(c)", lines);

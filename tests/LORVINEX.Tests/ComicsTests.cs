@@ -16,10 +16,10 @@ namespace LORVINEX.Tests {
 			// Level 3: "Team Up" (level 2) is unlocked, "Robot Assemble" (level 4) is not; the first was seen in a fight.
 			HostRun.WriteUserData(data, ("PlayerLevel", 3), ("RedStarRising_Comic", 1));
 			const string button = "click UI Root/UIHQComics/Scroll/Grid/ComicBtn(Clone)", page = "click UI Root/UIComics/Comics002/Panel";
-			string[] lines = HostRun.Run(data, "wait 4", "click UIHQ.OnComics", "wait 1",
+			string[] lines = HostRun.Lines(data, "wait 4", "click UIHQ.OnComics", "wait 1",
 				button + "[2]", "labels UIHQComics", button + "[1]", "labels UIHQComics", "click UIHQComics.OnComicView", "wait 0.5",
 				page + "1", "tap", page + "1", page + "2", "wait 0.5", "tap", page + "2", page + "3", "wait 0.5", "tap", page + "3",
-				"wait 0.5", "tap", "state", "tap", "wait 0.5", "state").Replace("\r", "").Split('\n');
+				"wait 0.5", "tap", "state", "tap", "wait 0.5", "state");
 
 			Assert.DoesNotContain("RobotAssemble_Comic selected!", lines);
 			int teamUp = Array.IndexOf(lines, "TeamUp_Comic selected!");

@@ -13,8 +13,8 @@ namespace LORVINEX.Tests {
 		public void Dispose() { Directory.Delete(data, true); }
 
 		string[] RunToSummary(params string[] more) {
-			return HostRun.Run(data, new[] { "wait 4", "click UICheat.OnRunState", "wait 3", "click UIFTUERunStart.OnTap",
-				"wait 8", "click UIRevive/SkipButton", "wait 2", "state" }.Concat(more).ToArray()).Replace("\r", "").Split('\n');
+			return HostRun.Lines(data, new[] { "wait 4", "click UICheat.OnRunState", "wait 3", "click UIFTUERunStart.OnTap",
+				"wait 8", "click UIRevive/SkipButton", "wait 2", "state" }.Concat(more).ToArray());
 		}
 
 		[Fact]

@@ -12,10 +12,10 @@ namespace LORVINEX.Tests {
 
 		[Fact]
 		public void EscapeOnTheWorldMapOpensTheQuitPromptAndYesQuitsWithASave() {
-			string[] lines = HostRun.Run(data, "wait 5", "click UICheat.Show", "wait 1", "click Main Menu State", "wait 1",
+			string[] lines = HostRun.Lines(data, "wait 5", "click UICheat.Show", "wait 1", "click Main Menu State", "wait 1",
 				"click UICheat.Show", "wait 1", "click Add Coins 100", "click UI Root/UICheat/BackBtn", "wait 1",
 				"key Escape", "wait 1", "state", "labels UI Root/UIQuitPrompt", "click UI Root/UIQuitPrompt/NoBtn", "wait 1", "state",
-				"key Escape", "wait 1", "click UI Root/UIQuitPrompt/YesBtn", "state").Replace("\r", "").Split('\n');
+				"key Escape", "wait 1", "click UI Root/UIQuitPrompt/YesBtn", "state");
 
 			Assert.Equal(new[] { "state mainmenu ui UIWorldMap UIQuitPrompt", "Quit the game?", "Yes", "No", "state mainmenu ui UIWorldMap" },
 				lines.SkipWhile(l => !l.StartsWith("state ")).Take(5));
@@ -27,9 +27,9 @@ namespace LORVINEX.Tests {
 		// open and shows it (yes and no) once ok has closed the first.
 		[Fact]
 		public void ASecondDialogWhileOneIsOpenIsNotShown() {
-			string[] lines = HostRun.Run(data, "wait 5", "click UICheat.Show", "wait 1", "click Show UIDialog", "wait 1",
+			string[] lines = HostRun.Lines(data, "wait 5", "click UICheat.Show", "wait 1", "click Show UIDialog", "wait 1",
 				"click UI Root/UISettings.OnResetData", "wait 1", "labels UI Root/UIDialog", "click UI Root/UIDialog/OkBtn", "wait 1", "state",
-				"click UI Root/UISettings.OnResetData", "wait 1", "labels UI Root/UIDialog").Replace("\r", "").Split('\n');
+				"click UI Root/UISettings.OnResetData", "wait 1", "labels UI Root/UIDialog");
 			int closed = Array.IndexOf(lines, "state loading ui ");
 
 			Assert.True(closed > 0);

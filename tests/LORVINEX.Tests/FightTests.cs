@@ -28,7 +28,7 @@ namespace LORVINEX.Tests {
 			for (int i = 0; i < 3; i++)
 				commands.AddRange(new[] { "click UIHUDRobot.OnPlayer1Attack", "wait 4", "click GameMgr/RobotMode/Triface.GetHP" });
 			commands.AddRange(new[] { "wait 5", "state", "labels UIStageSummary" });
-			string[] lines = HostRun.Run(data, commands.ToArray()).Replace("\r", "").Split('\n');
+			string[] lines = HostRun.Lines(data, commands.ToArray());
 
 			string[] states = lines.Where(l => l.StartsWith("state ")).ToArray();
 			Assert.Equal(new[] {

@@ -17,11 +17,11 @@ namespace LORVINEX.Tests {
 		public void AnEndlessRunSetsTheHighScoreAndAShorterOneLeavesIt() {
 			HostRun.WriteUserData(data, ("TutorialRunDone", 1), ("RunTutorialDone", 1), ("RunLoadoutTutorialDone", 1), ("RunReviveTutorialDone", 1));
 
-			string[] lines = HostRun.Run(data, "wait 4", "click UIMainMenu.OnPlayButton", "wait 1", "click UIWorldMap/EndlessButton",
+			string[] lines = HostRun.Lines(data, "wait 4", "click UIMainMenu.OnPlayButton", "wait 1", "click UIWorldMap/EndlessButton",
 				"wait 3", "click UIRunLoadout.OnRunBtn", "wait 1", "labels UIKaijuBar", "wait 3.55", "tap", "wait 10",
 				"click UIRevive/SkipButton", "wait 1", "labels UIStageSummary", "click UIStageSummary/OfflineEndless/ConnectButton",
 				"labels UIStageSummary/OfflineEndless", "click UIStageSummary/LoseButtons/RetryButton", "wait 3",
-				"click UIRunLoadout.OnRunBtn", "wait 7", "labels UIKaijuBar", "labels UIHUD/Distance").Replace("\r", "").Split('\n');
+				"click UIRunLoadout.OnRunBtn", "wait 7", "labels UIKaijuBar", "labels UIHUD/Distance");
 			var saved = HostRun.ReadUserData(data);
 
 			Assert.Equal(new[] { "New high score!", "You" }, lines.Where(l => l == "New high score!" || l == "You"));

@@ -57,5 +57,10 @@ namespace LORVINEX.Tests {
 				return stdout.Result + stderr.Result;
 			}
 		}
+
+		// The same, as the lines the host printed.
+		public static string[] Lines(string dataDir, params string[] commands) {
+			return Run(dataDir, commands).Replace("\r", "").Split('\n');
+		}
 	}
 }

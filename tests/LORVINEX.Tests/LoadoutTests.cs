@@ -16,10 +16,10 @@ namespace LORVINEX.Tests {
 		public void TheTappedHeroRunsWithTheBoughtHeadStartWhileABoostCostingMoreThanTheCoinsLeftIsRefused() {
 			HostRun.WriteUserData(data, ("TutorialRunDone", 1), ("RunTutorialDone", 1), ("RunLoadoutTutorialDone", 1), ("PlayerLevel", 2), ("TotalCoins", 6500));
 
-			string[] lines = HostRun.Run(data, "wait 4", "click UIStoreChar.Show", "wait 1", "click bluespade",
+			string[] lines = HostRun.Lines(data, "wait 4", "click UIStoreChar.Show", "wait 1", "click bluespade",
 				"click UI Root/UIStoreChar/HeroesGroup/BuyUnlock", "click UIStoreChar.OnCancel", "click UICheat.OnRunState", "wait 3",
 				"click GameMgr.GetPlayerGO", "tap 640 360", "click RunHeadStart", "click RunPowerUpDist", "state", "labels UIRunLoadout",
-				"click UIRunLoadout.OnRunBtn", "wait 0.5", "state", "click GameMgr.GetPlayerGO", "labels UIHUD").Replace("\r", "").Split('\n');
+				"click UIRunLoadout.OnRunBtn", "wait 0.5", "state", "click GameMgr.GetPlayerGO", "labels UIHUD");
 
 			Assert.Equal(new[] { "GetPlayerGO -> RunnerBlueSpade (UnityEngine.GameObject)", "GetPlayerGO -> RunnerRedStar (UnityEngine.GameObject)" },
 				lines.Where(l => l.StartsWith("GetPlayerGO")));
@@ -39,8 +39,8 @@ namespace LORVINEX.Tests {
 		public void TheReviveBoostTakesThePlaceOfTheReviveScreenOnce() {
 			HostRun.WriteUserData(data, ("TutorialRunDone", 1), ("RunTutorialDone", 1), ("RunReviveTutorialDone", 1), ("TotalCoins", 600));
 
-			string[] lines = HostRun.Run(data, "wait 4", "click UICheat.OnRunState", "wait 3", "click RunRevive",
-				"click UIRunLoadout.OnRunBtn", "wait 8", "state", "tap", "wait 12", "state").Replace("\r", "").Split('\n');
+			string[] lines = HostRun.Lines(data, "wait 4", "click UICheat.OnRunState", "wait 3", "click RunRevive",
+				"click UIRunLoadout.OnRunBtn", "wait 8", "state", "tap", "wait 12", "state");
 
 			Assert.Contains("state run fsm PreRun ui UITapToStart UIHUD", lines);
 			Assert.Contains("state run fsm Run ui UIHUD UIRevive", lines); // the second death

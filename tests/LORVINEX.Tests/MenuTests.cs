@@ -13,11 +13,11 @@ namespace LORVINEX.Tests {
 
 		[Fact]
 		public void MainMenuLeadsThroughTheWorldMapAndAReachedKaijuToThePreRun() {
-			string[] lines = HostRun.Run(data, "wait 4", "click UIMainMenu.OnPlayButton", "wait 1", "state",
+			string[] lines = HostRun.Lines(data, "wait 4", "click UIMainMenu.OnPlayButton", "wait 1", "state",
 				"click SuperV_Globe.GetCityVPPos 4", "drag 640 360 840 360", "click SuperV_Globe.GetCityVPPos 4",
 				"click UIWorldMap.OnKaijuSelect 1", "wait 1", "labels UI Root/UIKaijuSelect", "click UI Root/UIKaijuSelect/FightButton",
 				"click UIWorldMap.OnKaijuSelect 0", "wait 1", "labels UI Root/UIKaijuSelect", "click UI Root/UIKaijuSelect/FightButton",
-				"frames 2", "state").Replace("\r", "").Split('\n');
+				"frames 2", "state");
 
 			Assert.Contains("state mainmenu ui UIWorldMap", lines);
 			Assert.Equal(2, lines.Where(l => l.StartsWith("GetCityVPPos -> ")).Distinct().Count());
@@ -31,8 +31,8 @@ namespace LORVINEX.Tests {
 		// The episode screen's run button goes through the pre-run, which builds the run, as every other way to a run does.
 		[Fact]
 		public void AnEpisodesRunButtonLeadsToARun() {
-			string[] lines = HostRun.Run(data, "wait 4", "click UIMainMenu.OnPlayButton", "wait 1", "click UIEpSelect.Show", "wait 1",
-				"click UIEpSelect.OnRunButton", "wait 3", "state", "click GameMgr.GetPlayerGO").Replace("\r", "").Split('\n');
+			string[] lines = HostRun.Lines(data, "wait 4", "click UIMainMenu.OnPlayButton", "wait 1", "click UIEpSelect.Show", "wait 1",
+				"click UIEpSelect.OnRunButton", "wait 3", "state", "click GameMgr.GetPlayerGO");
 
 			Assert.Contains("state run fsm PreRun ui UIFTUERunStart UIHUD", lines);
 			Assert.Contains("GetPlayerGO -> RunnerRedStar (UnityEngine.GameObject)", lines);

@@ -16,11 +16,10 @@ namespace LORVINEX.Tests {
 		public void TheCollectedBoxGrantsItsPrizeOnceAfterTheRunThenTheSummaryFollows() {
 			HostRun.WriteUserData(data, ("RunTutorialDone", 1), ("RunReviveTutorialDone", 1));
 
-			string[] lines = HostRun.Run(data, "wait 4", "click UICheat.OnRunState", "wait 3", "click UIFTUERunStart.OnTap",
+			string[] lines = HostRun.Lines(data, "wait 4", "click UICheat.OnRunState", "wait 3", "click UIFTUERunStart.OnTap",
 				"wait 4.55", "tap", "wait 7.57", "tap", "wait 7", "labels UIHUD/Coins", "click UIRevive/SkipButton", "wait 1",
 				"state", "labels UIMysteryBox", "click UIMysteryBox/CloseButton", "wait 2", "state",
-				"click UIStageSummary/LoseButtons/RetryButton", "wait 3", "click UIFTUERunStart.OnTap", "wait 7", "click UIRevive/SkipButton", "wait 1", "state")
-				.Replace("\r", "").Split('\n');
+				"click UIStageSummary/LoseButtons/RetryButton", "wait 3", "click UIFTUERunStart.OnTap", "wait 7", "click UIRevive/SkipButton", "wait 1", "state");
 
 			Assert.Contains("ItemCollect::Collect", lines);
 			string[] states = lines.Where(l => l.StartsWith("state ")).ToArray();

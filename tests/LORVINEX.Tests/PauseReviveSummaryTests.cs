@@ -17,13 +17,13 @@ namespace LORVINEX.Tests {
 		public void PauseStopsTheRunAPaidReviveGoesOnAnUnpaidOneOpensTheStoreAndExpiryLeadsToTheSummaryAndMap() {
 			HostRun.WriteUserData(data, ("TotalGems", 1), ("RunTutorialDone", 1), ("RunReviveTutorialDone", 1));
 
-			string[] lines = HostRun.Run(data, "wait 4", "click UICheat.OnRunState", "wait 3", "click UIFTUERunStart.OnTap",
+			string[] lines = HostRun.Lines(data, "wait 4", "click UICheat.OnRunState", "wait 3", "click UIFTUERunStart.OnTap",
 				"wait 1", "click UIHUD/PauseButton", "labels UIHUD/Distance", "wait 2", "state", "labels UIHUD/Distance",
 				"click UIPause/ContinueButton", "wait 1", "labels UIHUD/Distance",
 				"wait 6", "labels UIRevive", "click UIRevive/ReviveButton", "wait 1", "state", "tap",
 				"wait 10", "click UIRevive/ReviveButton", "state", "click UIStoreCoins.OnCancel",
 				"click UIRevive/SkipButton", "wait 1", "state", "labels UIStageSummary", "tap",
-				"click UIStageSummary/LoseButtons/MapButton", "wait 2", "state").Replace("\r", "").Split('\n');
+				"click UIStageSummary/LoseButtons/MapButton", "wait 2", "state");
 			var saved = HostRun.ReadUserData(data);
 			string[] states = lines.Where(l => l.StartsWith("state ")).ToArray();
 			string[] distances = lines.Where(l => l.EndsWith("m") && l.Length > 1 && char.IsDigit(l[0])).ToArray();
@@ -54,8 +54,8 @@ namespace LORVINEX.Tests {
 		public void ARevivedRunnerIsNotTakenAgainByThePitItFellIn() {
 			HostRun.WriteUserData(data, ("TotalGems", 1), ("RunTutorialDone", 1), ("RunReviveTutorialDone", 1));
 
-			string[] lines = HostRun.Run(data, "wait 4", "click UICheat.OnRunState", "wait 3", "click UIFTUERunStart.OnTap",
-				"wait 4.55", "tap", "wait 10", "state", "click UIRevive/ReviveButton", "wait 1", "tap", "wait 2", "state").Replace("\r", "").Split('\n');
+			string[] lines = HostRun.Lines(data, "wait 4", "click UICheat.OnRunState", "wait 3", "click UIFTUERunStart.OnTap",
+				"wait 4.55", "tap", "wait 10", "state", "click UIRevive/ReviveButton", "wait 1", "tap", "wait 2", "state");
 
 			Assert.Equal(new[] { "state run fsm Run ui UIHUD UIRevive", "state run fsm Run ui UIHUD" }, lines.Where(l => l.StartsWith("state ")));
 			Assert.Single(lines, "RunnerGround::OnHazardKillPlayer");

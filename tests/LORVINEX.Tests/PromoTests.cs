@@ -13,11 +13,11 @@ namespace LORVINEX.Tests {
 		[Fact]
 		public void ASubmittedNumberIsRefusedAndThePlayerStaysBehindTheGate() {
 			const string gate = "UI Root/UIGateRegistration_Lantevia";
-			string[] lines = HostRun.Run(data, "wait 4", "click UIGateRegistration_Lantevia.Show", "wait 1",
+			string[] lines = HostRun.Lines(data, "wait 4", "click UIGateRegistration_Lantevia.Show", "wait 1",
 				"click " + gate + "/Enter/Number.set_text 55512", "click UIGateRegistration_Lantevia.OnNumberChanged", "click " + gate + "/Enter/Submit",
 				"click " + gate + "/Enter/Number.set_text 5551234", "click UIGateRegistration_Lantevia.OnNumberChanged", "click " + gate + "/Enter/Submit",
 				"wait 5", "state", "labels UIGateRegistration_Lantevia",
-				"click UIGateRegistration_Lantevia.OnNextButton", "wait 1", "state", "click UIPrizeList.Show", "wait 1").Split('\n');
+				"click UIGateRegistration_Lantevia.OnNextButton", "wait 1", "state", "click UIPrizeList.Show", "wait 1");
 
 			Assert.Single(lines, "TorveTix: create user refused (service unavailable)");
 			Assert.Contains("state loading ui UIMainMenu UIGateRegistration_Lantevia", lines);

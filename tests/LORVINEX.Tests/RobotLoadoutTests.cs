@@ -23,10 +23,10 @@ namespace LORVINEX.Tests {
 		[Fact]
 		public void TheRobotFightsWithTheSlottedCardsAndTheBoughtBoostWhileABoostCostingMoreThanTheCoinsLeftIsRefused() {
 			HostRun.WriteUserData(data, OwnedCards.Append(("TotalCoins", 600)).ToArray());
-			string[] lines = HostRun.Run(data, new[] { "wait 5", "click UICheat.Show", "wait 1", "click Robot Fight Triface", "wait 8", "tap",
+			string[] lines = HostRun.Lines(data, new[] { "wait 5", "click UICheat.Show", "wait 1", "click Robot Fight Triface", "wait 8", "tap",
 				"wait 6", "state" }.Concat(AllCards).Concat(new[] { "state", "click Armor Boost", "click Power Boost", "state",
 				"click UIRobotBoosts/FightButton", "click GameMgr/RobotMode/Player.GetHP", "click UIHUDRobot.OnPlayer1Attack", "wait 4",
-				"click GameMgr/RobotMode/Triface.GetHP" }).ToArray()).Replace("\r", "").Split('\n');
+				"click GameMgr/RobotMode/Triface.GetHP" }).ToArray());
 
 			Assert.Equal(new[] { "state robot fsm Loadout ui UIRobotLoadout UITutorial", "state robot fsm BoostLoadout ui UIRobotBoosts",
 				"state robot fsm BoostLoadout ui UIStoreCoins UIRobotBoosts" }, lines.Where(l => l.StartsWith("state ")));

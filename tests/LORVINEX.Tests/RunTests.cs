@@ -15,8 +15,7 @@ namespace LORVINEX.Tests {
 		// save is past the first run's and the first fall's tutorials (TutorialTests).
 		static string[] Run(string data, params string[] commands) {
 			HostRun.WriteUserData(data, ("RunTutorialDone", 1), ("RunReviveTutorialDone", 1));
-			string output = HostRun.Run(data, new[] { "wait 4", "click UICheat.OnRunState", "wait 3", "click UIFTUERunStart.OnTap" }.Concat(commands).ToArray());
-			return output.Replace("\r", "").Split('\n');
+			return HostRun.Lines(data, new[] { "wait 4", "click UICheat.OnRunState", "wait 3", "click UIFTUERunStart.OnTap" }.Concat(commands).ToArray());
 		}
 
 		internal static int[] Distances(string[] lines) {

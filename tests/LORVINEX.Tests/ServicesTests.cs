@@ -17,8 +17,8 @@ namespace LORVINEX.Tests {
 		[Fact]
 		public void ARunsEventsReachTheAnalyticsStandInWithTheirNamesAndData() {
 			HostRun.WriteUserData(data, ("RunTutorialDone", 1)); // past the first run's tutorial, which stops before the enemy
-			string[] lines = HostRun.Run(data, "wait 4", "click UICheat.OnRunState", "wait 3", "click UIFTUERunStart.OnTap", "wait 7")
-				.Replace("\r", "").Split('\n').Where(l => l.StartsWith("Swrve: event") || l.StartsWith("Swrve: user")).ToArray();
+			string[] lines = HostRun.Lines(data, "wait 4", "click UICheat.OnRunState", "wait 3", "click UIFTUERunStart.OnTap", "wait 7")
+				.Where(l => l.StartsWith("Swrve: event") || l.StartsWith("Swrve: user")).ToArray();
 
 			Assert.Equal(3, lines.Length);
 			Assert.Equal("Swrve: event tutorial.run.start {}", lines[0]);

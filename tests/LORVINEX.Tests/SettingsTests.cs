@@ -27,8 +27,8 @@ namespace LORVINEX.Tests {
 			SaveUserData("TotalCoins", 500, "PlayerLevel", 3, "InventoryMgrList", "com.altitude.lorvinex.bluespade;#");
 			HostRun.Run(data, "wait 4", "click UISettings.Show", "wait 1", "click UISettings.OnMusicMute", "click UISettings.OnSfxMute");
 
-			string[] lines = HostRun.Run(data, "wait 4", "click UISettings.Show", "wait 1", "labels UISettings",
-				"click UISettings.OnResetData", "wait 1", "click UI Root/UIDialog/YesBtn", "wait 1", "labels UI Root/UIMainMenu", "state").Split('\n');
+			string[] lines = HostRun.Lines(data, "wait 4", "click UISettings.Show", "wait 1", "labels UISettings",
+				"click UISettings.OnResetData", "wait 1", "click UI Root/UIDialog/YesBtn", "wait 1", "labels UI Root/UIMainMenu", "state");
 			string saved = File.ReadAllText(Path.Combine(data, "userdata.dat"), Encoding.Latin1);
 
 			Assert.Contains("Music off", lines);
@@ -44,9 +44,9 @@ namespace LORVINEX.Tests {
 		public void TheWorldMapAsksForARatingUntilThePlayerRates() {
 			SaveUserData("CurrentRatingState", (int)RateState.ShowOnWorldMap);
 
-			string[] lines = HostRun.Run(data, "wait 4", "click UIWorldMap.Show", "wait 1", "state",
+			string[] lines = HostRun.Lines(data, "wait 4", "click UIWorldMap.Show", "wait 1", "state",
 				"click UIRatingPrompt1.OnLoveBtn", "wait 1", "state", "click UIRatingPrompt2.OnRateBtn", "wait 1",
-				"click UIWorldMap.Hide", "wait 1", "click UIWorldMap.Show", "wait 1", "state").Split('\n');
+				"click UIWorldMap.Hide", "wait 1", "click UIWorldMap.Show", "wait 1", "state");
 
 			Assert.Contains("state loading ui UIMainMenu UIWorldMap UIRatingPrompt1", lines);
 			Assert.Contains("state loading ui UIMainMenu UIWorldMap UIRatingPrompt2", lines);

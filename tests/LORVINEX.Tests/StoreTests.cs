@@ -11,8 +11,6 @@ namespace LORVINEX.Tests {
 
 		public void Dispose() { Directory.Delete(data, true); }
 
-		static string[] Lines(string output) { return output.Replace("\r", "").Split('\n'); }
-
 		// The user data the game saved: int values by key.
 		void SaveInts(params (string key, int value)[] values) {
 			using (BinaryWriter w = new BinaryWriter(File.Create(Path.Combine(data, "userdata.dat")))) {
@@ -25,13 +23,13 @@ namespace LORVINEX.Tests {
 		public void AHeroBoughtWithCoinsIsOwnedAndSelectedAfterARestartWhileLockedAndUnaffordableItemsAreNotBought() {
 			SaveInts(("PlayerLevel", 2), ("TotalCoins", 6000), ("TotalGems", 10));
 
-			string[] buy = Lines(HostRun.Run(data, "wait 4", "click UIStoreChar.Show", "wait 1",
+			string[] buy = HostRun.Lines(data, "wait 4", "click UIStoreChar.Show", "wait 1",
 				"click bluespade", "click UI Root/UIStoreChar/HeroesGroup/BuyUnlock",
 				"click yellowdiamond", "click UI Root/UIStoreChar/HeroesGroup/BuyUnlock",
-				"click SkinsTab", "click UI Root/UIStoreChar/SkinsGroup/BuyUnlock", "state"));
-			string[] after = Lines(HostRun.Run(data, "wait 4", "labels UI Root/UIMainMenu/Coins", "click UIStoreChar.Show", "wait 1",
+				"click SkinsTab", "click UI Root/UIStoreChar/SkinsGroup/BuyUnlock", "state");
+			string[] after = HostRun.Lines(data, "wait 4", "labels UI Root/UIMainMenu/Coins", "click UIStoreChar.Show", "wait 1",
 				"click bluespade", "labels UI Root/UIStoreChar/HeroesGroup/SelectedIndicator",
-				"click SkinsTab", "labels UI Root/UIStoreChar/SkinsGroup/BuyUnlock"));
+				"click SkinsTab", "labels UI Root/UIStoreChar/SkinsGroup/BuyUnlock");
 
 			// Yellow Diamond is above level 2: no buy button. The skin's 20 gems are more than 10: the coin store opens.
 			Assert.Single(buy, "? click UI Root/UIStoreChar/HeroesGroup/BuyUnlock");
@@ -45,10 +43,10 @@ namespace LORVINEX.Tests {
 		public void ARefusedPurchaseGrantsNothingAndConvertTradesGemsForCoinsWhileTheyLast() {
 			SaveInts(("TotalGems", 15));
 
-			string[] lines = Lines(HostRun.Run(data, "wait 4", "click UIStoreCoins.Show", "wait 1",
+			string[] lines = HostRun.Lines(data, "wait 4", "click UIStoreCoins.Show", "wait 1",
 				"click gems50", "wait 1", "state", "labels UI Root/UIDialog", "click UI Root/UIDialog/OK",
 				"click convert1000", "wait 2", "labels UI Root/UIStoreCoins/Gems",
-				"click convert1000", "wait 2", "labels UI Root/UIStoreCoins/Coins"));
+				"click convert1000", "wait 2", "labels UI Root/UIStoreCoins/Coins");
 
 			Assert.Contains(lines, l => l.StartsWith("state ") && l.EndsWith("UIStoreCoins UIDialog"));
 			Assert.Contains("Transaction Failed", lines);

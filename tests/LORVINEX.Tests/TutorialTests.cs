@@ -14,8 +14,7 @@ namespace LORVINEX.Tests {
 		public void Dispose() { Directory.Delete(data, true); }
 
 		string[] FirstRun(params string[] commands) {
-			string output = HostRun.Run(data, new[] { "wait 4", "click UICheat.OnRunState", "wait 3", "click UIFTUERunStart.OnTap" }.Concat(commands).ToArray());
-			return output.Replace("\r", "").Split('\n');
+			return HostRun.Lines(data, new[] { "wait 4", "click UICheat.OnRunState", "wait 3", "click UIFTUERunStart.OnTap" }.Concat(commands).ToArray());
 		}
 
 		[Fact]

@@ -17,10 +17,10 @@ namespace LORVINEX.Tests {
 		public void ARunsXPLevelsUpOnTheSummaryGrantsTheRewardAndTheChecklistMovesOnToTheNextLevel() {
 			HostRun.WriteUserData(data, ("PlayerExperience", 990), ("RunTutorialDone", 1), ("RunReviveTutorialDone", 1));
 
-			string[] lines = HostRun.Run(data, "wait 4", "click UICheat.OnRunState", "wait 3", "click UIFTUERunStart.OnTap",
+			string[] lines = HostRun.Lines(data, "wait 4", "click UICheat.OnRunState", "wait 3", "click UIFTUERunStart.OnTap",
 				"wait 4", "labels UIHUD/GoalNotif", "wait 4", "click UIRevive/SkipButton", "wait 1", "labels UILevelUpReward",
 				"click UILevelUpReward/ContinueButton", "wait 1", "state", "click UIHQ.OnPlayerLevelBtn", "wait 1",
-				"labels UIChecklist").Replace("\r", "").Split('\n');
+				"labels UIChecklist");
 			var saved = HostRun.ReadUserData(data);
 
 			Assert.Equal(1, lines.Count(l => l == "Achievement complete: Run30"));
