@@ -63,7 +63,6 @@ namespace Host {
 		// "drag x1 y1 x2 y2": mouse button 0 pressed at the first screen point (over no widget), moved to the second
 		// over 10 frames, then released.
 		static void Drag(float[] p) {
-			UICamera.hoveredObject = null;
 			for (int i = 0; i <= 10; i++) {
 				Engine.SetMousePosition(new Vector3(p[0] + (p[2] - p[0]) * i / 10, p[1] + (p[3] - p[1]) * i / 10, 0));
 				Engine.SetMouseButton(0, true);
