@@ -93,9 +93,7 @@ namespace Host {
 			GameObject s = store.gameObject;
 			store.tabs = new UITabbed.TabData[0];
 			store.coinsDisplay = Obj("Coins", s, "UILabel", "TotalCoinsUpdater").GetComponent<UILabel>();
-			PrefsIntLabel gems = Obj("Gems", s, "UILabel", "PrefsIntLabel").GetComponent<PrefsIntLabel>();
-			gems.prefName = PrefsTypes.TotalGems;
-			gems.postfix = "(g)";
+			Label(s, "Gems", PrefsTypes.TotalGems, "(g)");
 			foreach (string id in coinStoreItems) IAPItem(id, s, store);
 			store.groupCoinDoublerSell = Obj("CoinDoublerSell", s, "UIWidget").GetComponent<UIWidget>();
 			IAPItem("coindoubler", store.groupCoinDoublerSell.gameObject, store);
