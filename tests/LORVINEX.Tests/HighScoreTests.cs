@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 namespace LORVINEX.Tests {
@@ -32,6 +33,42 @@ namespace LORVINEX.Tests {
 			Assert.Equal("EndlessSilverCity", saved["CurrentKaijuTarget"]);
 			Assert.InRange((int)saved["HighScoreDistance"], 90, 100);
 			Assert.Equal(38, RunTests.Distances(lines).Last());
+		}
+	}
+
+	// The rival rule of HighScoreMgr.GetClosestHighScore, on rivals from the shipped DataHighScore (one every 500 m, up
+	// to 50 either way). Init asks for none, as the game plays it, so the test generates three beside the player's own
+	// record of 700.
+	[Collection("Core engine")]
+	public class HighScoreRivalTests : IDisposable {
+		readonly string data = HostRun.UseNewDataDir();
+
+		public void Dispose() {
+			Engine.Reset();
+			Directory.Delete(data, true);
+		}
+
+		[Fact]
+		public void TheClosestRivalIsTheNextOneAheadOfTheDistanceAndPastTheLastAPlaceholder() {
+			InProcess.BootMain();
+			GameMgr.GetUDM().SetInt("HighScoreDistance", 700);
+			HighScoreMgr hsm = GameMgr.Instance.GetHighScoreMgr();
+			Assert.True(hsm.Init());
+			// Init already put the player's own row in the list, so the generator is not asked to add it again.
+			Assert.True(hsm.GenerateOfflineHighScoreList(0, 50, 3, -1));
+			hsm.highScoreList = hsm.offlineHighScoreList;
+			HighScoreItem[] rows = hsm.highScoreList.ToArray();
+			Assert.Equal(4, rows.Length);
+			Assert.Equal("You", rows[1].name);
+			Assert.All(rows.Where(r => !r.isSelf), r => Assert.Contains(r.name, new[] { "Kenji", "Mika", "Taro" }));
+
+			Assert.Same(rows[0], hsm.GetClosestHighScore(0));
+			Assert.Same(rows[1], hsm.GetClosestHighScore(rows[0].score));
+			Assert.Same(rows[2], hsm.GetClosestHighScore(800));
+			Assert.Same(rows[3], hsm.GetClosestHighScore(rows[2].score));
+			HighScoreItem past = hsm.GetClosestHighScore(rows[3].score);
+			Assert.DoesNotContain(past, rows);
+			Assert.Equal(("Joe", 500), (past.name, past.score));
 		}
 	}
 }
