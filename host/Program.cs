@@ -60,14 +60,15 @@ namespace Host {
 			return arg.Split(' ').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).ToArray();
 		}
 
-		// "drag x1 y1 x2 y2": mouse button 0 pressed at the first screen point (over no widget), moved to the second
-		// over 10 frames, then released.
+		// "drag x1 y1 x2 y2 [x3 y3 ...]": mouse button 0 pressed at the first screen point (over no widget), moved to
+		// each next one in turn over 10 frames, then released.
 		static void Drag(float[] p) {
-			for (int i = 0; i <= 10; i++) {
-				Engine.SetMousePosition(new Vector3(p[0] + (p[2] - p[0]) * i / 10, p[1] + (p[3] - p[1]) * i / 10, 0));
-				Engine.SetMouseButton(0, true);
-				Frames(1);
-			}
+			for (int k = 2; k + 1 < p.Length; k += 2)
+				for (int i = k == 2 ? 0 : 1; i <= 10; i++) {
+					Engine.SetMousePosition(new Vector3(p[k - 2] + (p[k] - p[k - 2]) * i / 10, p[k - 1] + (p[k + 1] - p[k - 1]) * i / 10, 0));
+					Engine.SetMouseButton(0, true);
+					Frames(1);
+				}
 			Engine.SetMouseButton(0, false);
 			Frames(1);
 		}

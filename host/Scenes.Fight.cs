@@ -32,6 +32,7 @@ namespace Host {
 			Engine.RegisterScene("Robot", BuildRobot);
 			Engine.RegisterAsset("RobotMode", Engine.BuildAsset(() => {
 				GameObject robotMode = new GameObject("RobotMode");
+				MainCamera(robotMode, "Camera");
 				GameObject player = Fighter(robotMode, "Player", -3, "RobotPlayer");
 				player.GetComponent<RobotPlayer>().robotPlayerStats = new DataRobotPlayer { baseHP = 500, hpRevive = 250 };
 				// The rockets start at its shoulders and fly as copies of RocketSource.

@@ -34,6 +34,7 @@ namespace Host {
 				Box(powerUpShield, 1, 1, true);
 
 				GameObject runMode = new GameObject("RunMode");
+				MainCamera(runMode, "Camera", "CameraTracking");
 				GameObject ground = Obj("GroupGround", runMode);
 				Obj("Camera", ground, "Camera");
 				GameObject sky = Obj("GroupSky", runMode);

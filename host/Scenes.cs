@@ -74,17 +74,21 @@ namespace Host {
 			BuildScreenshots(ui);
 		}
 
-		// The data scene: its DataManager sits under GameMgr, where GameMgr looks the data components up. The main camera
-		// is the data scene's, as its ScreenshotTaker joins GameMgr's managers when enabled (GameMgr.Start has run).
+		// The data scene: its DataManager sits under GameMgr, where GameMgr looks the data components up.
 		static void BuildData() {
 			Obj("DataManager", GameObject.Find("GameMgr"), "DataEnemy", "DataPowerUp", "DataRunMode", "DataVehicleMode");
-			GameObject camera = Obj("Main Camera", null, "Camera", "CameraTracking", "ScreenshotTaker");
-			camera.tag = "MainCamera";
-			BuildScreenshotTaker(camera.GetComponent<ScreenshotTaker>());
 			BuildMenuData();
 			BuildRunData();
 			BuildFightData();
 			BuildTutorialData();
+		}
+
+		// A mode's main camera (the run's and the fight's, each found as Camera.main once its mode is active), whose
+		// ScreenshotTaker takes the mode's action shots.
+		static void MainCamera(GameObject mode, params string[] components) {
+			GameObject camera = Obj("Main Camera", mode, components);
+			camera.tag = "MainCamera";
+			BuildScreenshotTaker(camera.AddComponent<ScreenshotTaker>());
 		}
 
 		static GameObject Obj(string name, GameObject parent, params string[] components) {

@@ -1089,6 +1089,10 @@ namespace LORVINEX
 
             // Time is restored first so quitting from pause does not leave the next state frozen.
             fsm.SetState("Quit");
+
+            // The tutorial that the run started ends with it.
+            if (GetTutorialMgr () != null)
+                GetTutorialMgr ().Stop ();
         }
 
         public void OnRunPlayerDead(Notify n)
@@ -1173,6 +1177,7 @@ namespace LORVINEX
             Hashtable data = new Hashtable();
             data.Add("iswin", false);
             data.Add("gamestate", "run");
+            data.Add("isendlessmode", (object)isEndless);
             GetUIMgr().ShowUI(GetUISummaryName(), data);
 
         }

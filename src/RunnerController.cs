@@ -393,7 +393,9 @@ public class RunnerController : ALTBehaviour
     protected virtual void NotifyRunOneMeter()
     {	
         ++totalTravelDistance;
-        UserDataMgr.AddToPrefsInt(PrefsTypes.RunPlayerDistance);
+        // The run's distance is the metre reached (the runner's x), which a revive does not reset.
+        if (GetUserDataMgr() != null)
+            GetUserDataMgr().SetInt(PrefsTypes.RunPlayerDistance, prevDistance + 1);
     }
     protected virtual void UpdateBoosts()
     {
@@ -634,6 +636,9 @@ public class RunnerController : ALTBehaviour
         // Resyncs again at run start, and both buttons start released so input held during the
         // intro is dropped.
         prevDistance = GetDistance();
+        // A revived run goes on from the distance reached.
+        if (GetUserDataMgr() != null)
+            GetUserDataMgr().SetInt(PrefsTypes.RunPlayerDistance, prevDistance);
         JumpButtonReleased();
         AttackButtonReleased();
     }

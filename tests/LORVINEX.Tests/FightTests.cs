@@ -8,15 +8,16 @@ using Xunit;
 namespace LORVINEX.Tests {
 	// J09 through the host: the run of _DataCity00 (enemies at x 40 + 100k, pits at x 100 + 100k, the shield at
 	// x 60 outlasting the hazard) to the kaiju's 500 m, the transformation, the intro comic, the title card and the
-	// loadout (the tutorial fight's cards, no boost) and the fight against Triface (300 hitpoints; the robot's punch
-	// takes 100) to the stage summary.
+	// loadout (the tutorial fight's cards, no boost) and the fight against Triface (300 hitpoints) to the stage summary:
+	// the rockets' two target circles (at world (0, 0) and (0, 1), under the fight's camera) each tapped once both are
+	// up, then the robot's punches (100 each).
 	public class FightTests : IDisposable {
 		readonly string data = HostRun.NewDataDir();
 
 		public void Dispose() { Directory.Delete(data, true); }
 
 		[Fact]
-		public void ARunToTheKaijuEndsInTheFightAndThreePunchesWinIt() {
+		public void ARunToTheKaijuEndsInTheFightWhereTappedCirclesAimTheRocketsAndPunchesWinIt() {
 			HostRun.WriteUserData(data, RobotLoadoutTests.OwnedCards.Concat(new[] {
 				("RunTutorialDone", 1), ("RobotCurrentLevel", 1), ("CurrentFightLevel", 1), ("PlayerLevel", 3) }).ToArray());
 			List<string> commands = new List<string> { "wait 4", "click UICheat.OnRunState", "wait 3", "click UIFTUERunStart.OnTap" };
@@ -24,7 +25,8 @@ namespace LORVINEX.Tests {
 			for (int k = 0; k < 5; k++)
 				commands.AddRange(new[] { k == 0 ? "wait 4.55" : "wait 4.8333", "tap", "wait 7.6", "tap" });
 			commands.AddRange(new[] { "wait 16", "state", "tap", "wait 1", "state", "labels UIRobotTitleCard", "wait 5" });
-			commands.AddRange(RobotLoadoutTests.AllCards.Concat(new[] { "click UIRobotBoosts/FightButton", "wait 1", "state" }));
+			commands.AddRange(RobotLoadoutTests.AllCards.Concat(new[] { "click UIRobotBoosts/FightButton", "wait 1", "state",
+				"click UIHUDRobot.OnPlayer3Attack", "wait 1.2", "tap 640 360", "tap 640 432", "wait 4" }));
 			for (int i = 0; i < 3; i++)
 				commands.AddRange(new[] { "click UIHUDRobot.OnPlayer1Attack", "wait 4", "click GameMgr/RobotMode/Triface.GetHP" });
 			commands.AddRange(new[] { "wait 5", "state", "labels UIStageSummary" });
@@ -37,7 +39,11 @@ namespace LORVINEX.Tests {
 			// The summary (with the first summary's experience tutorial).
 			Assert.Matches("^state robot fsm Finish ui .*UIStageSummary", states[3]);
 			Assert.Contains("Triface attacks the city!", lines);
-			Assert.Equal(new[] { "GetHP -> 200", "GetHP -> 100", "GetHP -> 0" }, lines.Where(l => l.StartsWith("GetHP")));
+			Assert.Single(lines, "Swrve: event robot.Triface._AttackSRockets1 {[hits, 2]}");
+			// The rockets and the first punch took 160 at least; the last punch leaves none.
+			int[] hp = lines.Where(l => l.StartsWith("GetHP -> ")).Select(l => int.Parse(l.Substring(9))).ToArray();
+			Assert.InRange(hp[0], 0, 140);
+			Assert.Equal(0, hp.Last());
 			Assert.Contains("You defeated", lines);
 			var saved = HostRun.ReadUserData(data);
 			Assert.Equal(1, saved["RobotFinishedLevel"]);

@@ -49,16 +49,21 @@ namespace LORVINEX.Tests {
 		}
 
 		// Revived in the pit that took it (the enemy jumped, the shield power-up run out at x 100), the runner gets back
-		// up behind a short shield and runs on instead of falling again at once.
+		// up behind a short shield and runs on instead of falling again at once, its distance going on from the pit.
 		[Fact]
-		public void ARevivedRunnerIsNotTakenAgainByThePitItFellIn() {
+		public void ARevivedRunnerIsNotTakenAgainByThePitItFellInAndItsDistanceGoesOn() {
 			HostRun.WriteUserData(data, ("TotalGems", 1), ("RunTutorialDone", 1), ("RunReviveTutorialDone", 1));
 
 			string[] lines = HostRun.Lines(data, "wait 4", "click UICheat.OnRunState", "wait 3", "click UIFTUERunStart.OnTap",
-				"wait 4.55", "tap", "wait 10", "state", "click UIRevive/ReviveButton", "wait 1", "tap", "wait 2", "state");
+				"wait 4.55", "tap", "wait 10", "state", "labels UIHUD/Distance", "click UIRevive/ReviveButton", "wait 1", "tap",
+				"frames 1", "labels UIHUD/Distance", "wait 2", "state", "labels UIHUD/Distance");
 
 			Assert.Equal(new[] { "state run fsm Run ui UIHUD UIRevive", "state run fsm Run ui UIHUD" }, lines.Where(l => l.StartsWith("state ")));
 			Assert.Single(lines, "RunnerGround::OnHazardKillPlayer");
+			int[] distances = RunTests.Distances(lines);
+			Assert.InRange(distances[0], 97, 99);
+			Assert.Equal(distances[0], distances[1]);
+			Assert.InRange(distances[2], distances[0] + 14, distances[0] + 18);
 		}
 	}
 }

@@ -27,11 +27,11 @@ namespace LORVINEX.Tests {
 		public void ARunTakesShotsTheSummaryShowsOneAndSignedOutItIsNotShared() {
 			HostRun.WriteUserData(data, ("TutorialRunDone", 1), ("RunTutorialDone", 1), ("RunReviveTutorialDone", 1));
 			InProcess.BootMain();
-			ScreenshotTaker taker = GameMgr.Instance.GetScreenshotTaker();
 			FieldInfo shots = typeof(ScreenshotTaker).GetField("shotsTaken", BindingFlags.Instance | BindingFlags.NonPublic);
 
 			GameMgr.Instance.GetGameStateMgr().SetState("prerun");
 			InProcess.Seconds(3);
+			ScreenshotTaker taker = GameMgr.Instance.GetScreenshotTaker();
 			Panel<UIRunLoadout>("UIRunLoadout").OnRunBtn();
 			InProcess.Seconds(4.4f);
 			Engine.SetMouseButton(0, true);

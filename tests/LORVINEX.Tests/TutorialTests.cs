@@ -37,6 +37,18 @@ namespace LORVINEX.Tests {
 			Assert.DoesNotContain("UITutorial::Show", lines);
 			Assert.Contains("state run fsm Run ui UIHUD UIRevive", lines);
 		}
+
+		// Left for the map from the pause menu while the coins' bubble shows, the first run takes its tutorial with it:
+		// the map shows no tip and the next first run starts as the first did.
+		[Fact]
+		public void AFirstRunLeftDuringItsTutorialLeavesNoTutorialBehind() {
+			string[] lines = FirstRun("wait 2", "labels UITutorial", "click UIHUD/PauseButton", "click UIPause/WorldMapButton", "wait 4", "state",
+				"click UICheat.OnRunState", "wait 3", "state");
+
+			Assert.Contains("Collect the coins!", lines);
+			Assert.Equal(new[] { "state mainmenu ui UIWorldMap", "state run fsm PreRun ui UIFTUERunStart UIHUD" }, lines.Where(l => l.StartsWith("state ")));
+			Assert.False(HostRun.ReadUserData(data).ContainsKey("RunTutorialDone"));
+		}
 	}
 
 	[Collection("Core engine")]
