@@ -52,6 +52,7 @@ namespace Host {
 				// A kaiju's target circles, where the robot's rockets are aimed.
 				foreach (string kaiju in new[] { "Negatron", "Triface" }) {
 					GameObject targets = Obj("TargetCircleSet", Fighter(robotMode, kaiju, 3, "RobotKaiju"), "TargetCircleSet");
+					targets.transform.localPosition = Vector3.zero;
 					for (int i = 0; i < 2; i++)
 						Obj("TargetCircle", targets, "SpriteRenderer", "TargetCircle").transform.localPosition = new Vector3(0, i, 0);
 				}

@@ -9,7 +9,7 @@ namespace LORVINEX.Tests {
 	// J09 through the host: the run of _DataCity00 (enemies at x 40 + 100k, pits at x 100 + 100k, the shield at
 	// x 60 outlasting the hazard) to the kaiju's 500 m, the transformation, the intro comic, the title card and the
 	// loadout (the tutorial fight's cards, no boost) and the fight against Triface (300 hitpoints) to the stage summary:
-	// the rockets' two target circles (at world (0, 0) and (0, 1), under the fight's camera) each tapped once both are
+	// the rockets' two target circles (on the kaiju at x 3, under the fight's camera) each tapped once both are
 	// up, then the robot's punches (100 each).
 	public class FightTests : IDisposable {
 		readonly string data = HostRun.NewDataDir();
@@ -26,7 +26,7 @@ namespace LORVINEX.Tests {
 				commands.AddRange(new[] { k == 0 ? "wait 4.55" : "wait 4.8333", "tap", "wait 7.6", "tap" });
 			commands.AddRange(new[] { "wait 16", "state", "tap", "wait 1", "state", "labels UIRobotTitleCard", "wait 5" });
 			commands.AddRange(RobotLoadoutTests.AllCards.Concat(new[] { "click UIRobotBoosts/FightButton", "wait 1", "state",
-				"click UIHUDRobot.OnPlayer3Attack", "wait 1.2", "tap 640 360", "tap 640 432", "wait 4" }));
+				"click UIHUDRobot.OnPlayer3Attack", "wait 1.2", "tap 856 360", "tap 856 432", "wait 4" }));
 			for (int i = 0; i < 3; i++)
 				commands.AddRange(new[] { "click UIHUDRobot.OnPlayer1Attack", "wait 4", "click GameMgr/RobotMode/Triface.GetHP" });
 			commands.AddRange(new[] { "wait 5", "state", "labels UIStageSummary" });
