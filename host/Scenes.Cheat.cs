@@ -17,7 +17,7 @@ namespace Host {
 			// EnableDebugDisplay is set.
 			PrefsEnableGO debug = Obj("DebugDisplay", ui.Find("UIMainMenu").gameObject, "PrefsEnableGO").GetComponent<PrefsEnableGO>();
 			debug.prefName = PrefsTypes.EnableDebugDisplay;
-			debug.go = LabelledButton(debug.gameObject, "CheatButton", "Cheats", cheat, "Show").gameObject;
+			debug.go = LabelledButton(debug.gameObject, "CheatButton", "Cheats", cheat, "Toggle").gameObject;
 			debug.go.AddComponent<DisableOnGold>();
 		}
 	}

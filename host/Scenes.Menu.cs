@@ -40,13 +40,14 @@ namespace Host {
 			GlobeController gc = globe.GetComponent<GlobeController>();
 			gc.globeCamera = Obj("GlobeCamera", null, "Camera").GetComponent<Camera>();
 			gc.globeCamera.transform.position = new Vector3(0, 0, -10);
-			// The cities round the equator, Silver City facing the camera.
+			// The cities round the equator, Silver City facing the camera: each city's pivot at the globe's centre and its
+			// mesh out on the surface, the way the globe reads the direction it turns to face the camera.
 			foreach (WorldCity c in Enum.GetValues(typeof(WorldCity))) {
 				if (c == WorldCity.None) continue;
 				GameObject city = Obj(c.ToString(), globe, "Collider", "Renderer");
 				double a = (c - WorldCity.SilverCity) * Math.PI / 4;
-				city.transform.localPosition = new Vector3(0.5f * (float)Math.Sin(a), 0, -0.5f * (float)Math.Cos(a));
 				city.transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
+				city.renderer.meshBounds = new Bounds(new Vector3(5 * (float)Math.Sin(a), 0, -5 * (float)Math.Cos(a)), Vector3.one);
 				typeof(GlobeController).GetField("city" + c).SetValue(gc, city);
 			}
 			ui.transform.Find("UISettings").GetComponent<UISettings>().globeCont = gc;

@@ -149,7 +149,9 @@ namespace UnityEngine {
 	}
 
 	public class Renderer : Component {
-		internal virtual Bounds localBounds { get { return new Bounds(Vector3.zero, Vector3.one); } }
+		// The host's part: the mesh's bounds about the pivot, a unit cube on it unless set.
+		public Bounds meshBounds = new Bounds(Vector3.zero, Vector3.one);
+		internal virtual Bounds localBounds { get { return meshBounds; } }
 		public Bounds bounds {
 			get {
 				Bounds b = localBounds;

@@ -15,12 +15,14 @@ namespace LORVINEX.Tests {
 		public void MainMenuLeadsThroughTheWorldMapAndAReachedKaijuToThePreRun() {
 			string[] lines = HostRun.Lines(data, "wait 4", "click UIMainMenu.OnPlayButton", "wait 1", "state",
 				"click SuperV_Globe.GetCityVPPos 4", "drag 640 360 840 360", "click SuperV_Globe.GetCityVPPos 4",
+				"key F", "wait 2", "click SuperV_Globe.GetCityVPPos 5",
 				"click UIWorldMap.OnKaijuSelect 1", "wait 1", "labels UI Root/UIKaijuSelect", "click UI Root/UIKaijuSelect/FightButton",
 				"click UIWorldMap.OnKaijuSelect 0", "wait 1", "labels UI Root/UIKaijuSelect", "click UI Root/UIKaijuSelect/FightButton",
 				"frames 2", "state");
 
 			Assert.Contains("state mainmenu ui UIWorldMap", lines);
 			Assert.Equal(2, lines.Where(l => l.StartsWith("GetCityVPPos -> ")).Distinct().Count());
+			Assert.Equal(lines.First(l => l.StartsWith("GetCityVPPos -> ")), lines.Last(l => l.StartsWith("GetCityVPPos -> "))); // F: Technopolis faces the camera
 			Assert.Contains("keysNeeded=2 keysHave=-1", lines);
 			Assert.Single(lines, "Run to reach level 3");
 			Assert.Single(lines, "? click UI Root/UIKaijuSelect/FightButton");
