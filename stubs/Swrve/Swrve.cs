@@ -1,8 +1,12 @@
 // Stand-in for the Swrve Unity SDK (analytics and live tuning, old v3/v4 layout: SwrveComponent, SwrveSDK,
-// SwrveConfig, SwrveLog in the global namespace). Events, user updates and purchases go to the log; no
-// resources are served, so the game's own defaults apply; no message or push arrives unless a caller
-// hands one to the listeners.
+// SwrveConfig, SwrveLog in the global namespace). Events, user updates and purchases go to the log; the
+// resources that the app configures on the service are served from Swrve/SwrveResources.json beside it
+// (resource -> attribute -> value), any other resource is absent, so the game's own defaults apply; no
+// message or push arrives unless a caller hands one to the listeners.
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
 using UnityEngine;
 using Swrve;
 using Swrve.ResourceManager;
@@ -23,6 +27,7 @@ public class SwrveComponent : MonoBehaviour {
 
 	void Start() {
 		SDK.Initialised = true;
+		SDK.ResourceManager.Load(Path.Combine(AppContext.BaseDirectory, "Swrve", "SwrveResources.json"));
 		Debug.Log("Swrve: initialised game " + GameId + " user " + Config.UserId);
 	}
 }
@@ -94,6 +99,12 @@ namespace Swrve.ResourceManager {
 
 	public class SwrveResourceManager {
 		public Dictionary<string, SwrveResource> UserResources = new Dictionary<string, SwrveResource>();
+
+		internal void Load(string path) {
+			if (!File.Exists(path)) return;
+			foreach (KeyValuePair<string, Dictionary<string, string>> r in JsonSerializer.Deserialize<Dictionary<string, Dictionary<string, string>>>(File.ReadAllText(path)))
+				UserResources[r.Key] = new SwrveResource { Attributes = r.Value };
+		}
 
 		public SwrveResource GetResource(string resourceId) {
 			SwrveResource r;
