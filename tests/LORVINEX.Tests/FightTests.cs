@@ -26,9 +26,9 @@ namespace LORVINEX.Tests {
 				commands.AddRange(new[] { k == 0 ? "wait 4.55" : "wait 4.8333", "tap", "wait 7.6", "tap" });
 			commands.AddRange(new[] { "wait 16", "state", "tap", "wait 1", "state", "labels UIRobotTitleCard", "wait 5" });
 			commands.AddRange(RobotLoadoutTests.AllCards.Concat(new[] { "click UIRobotBoosts/FightButton", "wait 1", "state",
-				"click UIHUDRobot.OnPlayer3Attack", "wait 1.2", "tap 856 360", "tap 856 432", "wait 4" }));
+				"click UIHUDRobot.OnPlayer3Attack", "wait 1.2", "tap 856 360", "tap 856 432", "wait 4", "click GameMgr/RobotMode/Triface.GetHP" }));
 			for (int i = 0; i < 3; i++)
-				commands.AddRange(new[] { "click UIHUDRobot.OnPlayer1Attack", "wait 4", "click GameMgr/RobotMode/Triface.GetHP" });
+				commands.AddRange(new[] { "click UIHUDRobot.OnPlayer1Attack", "wait 4" });
 			commands.AddRange(new[] { "wait 5", "state", "labels UIStageSummary" });
 			string[] lines = HostRun.Lines(data, commands.ToArray());
 
@@ -40,10 +40,8 @@ namespace LORVINEX.Tests {
 			Assert.Matches("^state robot fsm Finish ui .*UIStageSummary", states[3]);
 			Assert.Contains("Triface attacks the city!", lines);
 			Assert.Single(lines, "Swrve: event robot.Triface._AttackSRockets1 {[hits, 2]}");
-			// The rockets and the first punch took 160 at least; the last punch leaves none.
-			int[] hp = lines.Where(l => l.StartsWith("GetHP -> ")).Select(l => int.Parse(l.Substring(9))).ToArray();
-			Assert.InRange(hp[0], 0, 140);
-			Assert.Equal(0, hp.Last());
+			// The rockets took 60 at least; the punches, each put off while the kaiju attacks, win the fight.
+			Assert.InRange(int.Parse(lines.Single(l => l.StartsWith("GetHP -> ")).Substring(9)), 0, 240);
 			Assert.Contains("You defeated", lines);
 			var saved = HostRun.ReadUserData(data);
 			Assert.Equal(1, saved["RobotFinishedLevel"]);
