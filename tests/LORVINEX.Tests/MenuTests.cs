@@ -4,7 +4,8 @@ using System.Linq;
 using Xunit;
 
 namespace LORVINEX.Tests {
-	// J02, J11: from the main menu to the world map, its globe turned by a drag, a kaiju chosen on it: the one
+	// J02, J11: from the main menu to the world map, its globe turned by a drag and spun by F to Technopolis, where Silver
+	// City first faced the camera, a kaiju chosen on it: the one
 	// above the player's level shows its locks and no fight button, the reached one fights, which leads to "prerun".
 	public class MenuTests : IDisposable {
 		readonly string data = HostRun.NewDataDir();
