@@ -36,8 +36,9 @@ namespace LORVINEX.Tests {
 			int amount = int.Parse(prize.Substring(0, prize.Length - 3));
 			// The run's coins and the box's coins, then the retried run's 53; or the box's gems.
 			Assert.Contains("116(c)", lines);
-			Assert.Equal(116 + (prize.EndsWith("(c)") ? amount : 0) + 53, HostRun.ReadUserData(data)["TotalCoins"]);
-			Assert.Equal(prize.EndsWith("(g)") ? amount : 0, HostRun.ReadUserData(data)["TotalGems"]);
+			var saved = HostRun.ReadUserData(data);
+			Assert.Equal(116 + (prize.EndsWith("(c)") ? amount : 0) + 53, saved["TotalCoins"]);
+			Assert.Equal(prize.EndsWith("(g)") ? amount : 0, saved["TotalGems"]);
 		}
 	}
 
