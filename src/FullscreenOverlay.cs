@@ -27,19 +27,19 @@ public class FullscreenOverlay : ALTBehaviour
 	// Update is called once per frame
 	void Update ()
 	{
-		// The camera is found lazily. The first frame that finds it only records the camera
-		// position.
+		// The camera is found lazily. The first frame that finds it only records where the
+		// overlay was placed, so the next frame moves it to the camera.
 		if (cam == null) {
 			if (Camera.main != null) {
 				cam = Camera.main.transform;
-				camPosPrev = cam.position;
+				camPosPrev = camPos;
 			}
 
 			return;
 		}
 
 		camPos = cam.position; // cache
-		if (camPosPrev != camPos) {
+		if (camPosPrev != camPos || prevScreenWidth != Screen.width) {
 			UpdateOverlaySize();
 		}
 	}

@@ -249,8 +249,13 @@ namespace LORVINEX
 			Vector3 currPos = new Vector3();
 			bool mouseCheck = false;
 
+			// Disabling rotation ends a drag under way, with no spin-out.
 			if (rotationEnabled == false)
+			{
+				MouseUp ();
+				deltaPos = Vector3.zero;
 				return;
+			}
 			
 			if (Input.touchCount > 0)
 			{
@@ -346,8 +351,8 @@ namespace LORVINEX
 			// if cannot find, revert to old focus city method
 			if( goAreaIndex == null )
 			{
-				// Passes the delay again, so this path waits twice before spinning.
-				SpinAndFocus( city, revolutions, duration, delay );
+				// The delay has already passed, so the old method spins at once.
+				SpinAndFocus( city, revolutions, duration, 0.0f );
 				yield break;
 			}
 

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 namespace LORVINEX.Tests {
@@ -39,6 +40,56 @@ namespace LORVINEX.Tests {
 
 			Assert.Contains("state run fsm PreRun ui UIFTUERunStart UIHUD", lines);
 			Assert.Contains("GetPlayerGO -> RunnerRedStar (UnityEngine.GameObject)", lines);
+		}
+	}
+
+	// The world map's globe and a fullscreen overlay, in this process.
+	[Collection("Core engine")]
+	public class MenuInProcessTests : IDisposable {
+		readonly string data = HostRun.UseNewDataDir();
+
+		public void Dispose() {
+			Engine.Reset();
+			Directory.Delete(data, true);
+		}
+
+		// The settings, which stop the globe's rotation, open while a drag turns it: the globe stays still.
+		[Fact]
+		public void SettingsOpenedMidDragLeaveTheGlobeStill() {
+			InProcess.BootMain();
+			UIMgr ui = GameMgr.Instance.GetUIMgr();
+			((UIMainMenu)ui.GetUIBase("UIMainMenu")).OnPlayButton();
+			InProcess.Seconds(1);
+			Transform globe = GameObject.Find("SuperV_Globe").transform;
+
+			Engine.SetMouseButton(0, true);
+			for (int x = 640; x <= 700; x += 10) {
+				Engine.SetMousePosition(new Vector3(x, 360, 0));
+				InProcess.Frames(1);
+			}
+			ui.ShowUI("UISettings");
+			Engine.SetMouseButton(0, false);
+			InProcess.Seconds(1);
+			Quaternion settled = globe.rotation;
+			InProcess.Seconds(1);
+
+			Assert.Equal(settled, globe.rotation);
+		}
+
+		// A camera away from the origin that does not move: the overlay goes to it.
+		[Fact]
+		public void AFullscreenOverlayGoesToAStillCamera() {
+			Engine.Reset();
+			GameObject cam = new GameObject("Main Camera");
+			cam.AddComponent<Camera>();
+			cam.tag = "MainCamera";
+			cam.transform.position = new Vector3(3, 2, -10);
+			GameObject overlay = new GameObject("Overlay");
+			overlay.AddComponent<SpriteRenderer>().sprite = new Sprite();
+			overlay.AddComponent<FullscreenOverlay>();
+			InProcess.Frames(3);
+
+			Assert.Equal(new Vector3(3, 2, -10), overlay.transform.position);
 		}
 	}
 }
