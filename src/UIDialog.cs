@@ -48,7 +48,7 @@ namespace LORVINEX
 
             if (yesBtn != null) {
                 yesBtn.onClick.Clear();
-                // Both yes and no always close the dialog first. Caller delegates are appended
+                // Yes, no and ok always close the dialog first. Caller delegates are appended
                 // after this, so they run after OnCancel.
                 EventDelegate evYes = new EventDelegate(this.OnCancel);
                 yesBtn.onClick.Add(evYes);
@@ -58,6 +58,12 @@ namespace LORVINEX
                 noBtn.onClick.Clear();
                 EventDelegate evNo = new EventDelegate(this.OnCancel);
                 noBtn.onClick.Add(evNo);
+            }
+
+            if (okBtn != null) {
+                okBtn.onClick.Clear();
+                EventDelegate evOk = new EventDelegate(this.OnCancel);
+                okBtn.onClick.Add(evOk);
             }
 
             bool bYesOrNo = false;
@@ -75,8 +81,6 @@ namespace LORVINEX
                 if (this.SetDelegate(param, "nodelegatelist", noBtn)) {
                     bYesOrNo = true;
                 }
-                // okBtn's onClick is never cleared, so ok delegates accumulate across repeated
-                // Show calls.
                 this.SetDelegate(param, "okdelegatelist", okBtn);
 
                 if (param.ContainsKey("dialogbody") && this.body != null) {

@@ -480,8 +480,9 @@ namespace LORVINEX {
 					GameObject.Destroy(go);
 				}
 
-				// Remove from registry
+				// Remove from registry and from the visible panels
 				uiSet.Remove(name);
+				visibleSet.Remove(go);
 
 				return true;
 			}

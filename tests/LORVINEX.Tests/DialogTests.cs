@@ -1,6 +1,9 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 namespace LORVINEX.Tests {
@@ -35,6 +38,34 @@ namespace LORVINEX.Tests {
 			Assert.True(closed > 0);
 			Assert.Equal(new[] { "OK" }, lines[..closed].Where(l => l == "OK" || l == "Yes" || l == "No"));
 			Assert.Equal(new[] { "Yes", "No" }, lines[closed..].Where(l => l == "OK" || l == "Yes" || l == "No"));
+		}
+	}
+
+	// J29 in this process: ok dialogs shown one after the other, each with its own ok delegates.
+	[Collection("Core engine")]
+	public class DialogOkTests : IDisposable {
+		readonly string data = HostRun.UseNewDataDir();
+
+		public void Dispose() {
+			Engine.Reset();
+			Directory.Delete(data, true);
+		}
+
+		[Fact]
+		public void OkRunsOnlyTheShownDialogsDelegatesAndCloses() {
+			InProcess.BootMain();
+			UIMgr ui = GameMgr.Instance.GetUIMgr();
+			int[] oks = new int[2];
+			for (int i = 0; i < 2; i++) {
+				int n = i;
+				ui.ShowOKDialog("Title", "Body", new Hashtable { { "okdelegatelist", new List<EventDelegate> { new EventDelegate(() => oks[n]++) } } });
+				InProcess.Seconds(1);
+				GameObject.Find("UI Root/UIDialog/OkBtn").SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
+				InProcess.Seconds(1);
+			}
+
+			Assert.Equal(new[] { 1, 1 }, oks);
+			Assert.False(ui.IsUIActive("UIDialog"));
 		}
 	}
 }
