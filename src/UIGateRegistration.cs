@@ -115,6 +115,11 @@ namespace LORVINEX {
 				NGUITools.SetActive(RegistrationWaiting, false);
 				NGUITools.SetActive(RegistrationVerify, true);
 				buttonSubmitVerify.isEnabled = false;
+			}else
+			{
+				// Back to the number entry, to submit again
+				NGUITools.SetActive(RegistrationWaiting, false);
+				NGUITools.SetActive(RegistrationEnter, true);
 			}
 
 		}

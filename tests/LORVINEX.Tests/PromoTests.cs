@@ -21,7 +21,8 @@ namespace LORVINEX.Tests {
 
 			Assert.Single(lines, "TorveTix: create user refused (service unavailable)");
 			Assert.Contains("state loading ui UIMainMenu UIGateRegistration_Lantevia", lines);
-			Assert.Contains("Please wait", lines);
+			// The refused number goes back to its entry, to be submitted again.
+			Assert.Equal("Submit", lines[Array.IndexOf(lines, "state loading ui UIMainMenu UIGateRegistration_Lantevia") + 1]);
 			Assert.Contains("TorveTix: verify user refused (service unavailable)", lines);
 			Assert.Contains("state loading ui UIMainMenu UIGateRegistration_Lantevia UIVerificationFailed", lines);
 			Assert.DoesNotContain(lines, l => l.StartsWith("TorveTix: subscribed"));
