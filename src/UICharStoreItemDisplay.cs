@@ -1001,7 +1001,7 @@ namespace LORVINEX
 		{
 			if (lblName == null || lblDescription == null || lblUnlockLevel == null)
 			{ return false; }
-			if (lblPriceBuy == null || lblDescription == null)
+			if (lblPriceBuy == null || lblPriceBuyUnlock == null)
 			{ return false; }
 			
 			if (buyBtnObj == null || buyUnlockBtnObj == null || selectBtnObj == null)

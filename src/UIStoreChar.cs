@@ -65,7 +65,7 @@ public class UIStoreChar : UITabbed
 		base.OnFinishedShow();
 		
 		// currTab is assumed non-null here, unlike in OnTabChanged.
-		UICharStoreItemDisplay display = currTab.group.gameObject.GetComponent<UICharStoreItemDisplay>();
+		UICharStoreItemDisplay display = currTab.group.gameObject.GetComponentInChildren<UICharStoreItemDisplay>();
 		
 		if(display != null){
 			display.InitDisplay(heroSpriteCamera);
@@ -211,7 +211,12 @@ public class UIStoreChar : UITabbed
 			}
 		}
 		
-		// If no tab matches, currTab becomes null and the showTab lookup below fails.
+		if(showTab == null)
+		{
+			Util.LogWarning("UIStoreChar: no tab holds tutorialGroupFocus; aborting");
+			return;
+		}
+		
 		prevTab = currTab;
 		currTab = showTab;
 		

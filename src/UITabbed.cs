@@ -80,9 +80,8 @@ public class UITabbed : UIBase {
 			if (tab.button == null)
 				continue;
 
-			// Setup click for each individual tab button
-			EventDelegate buttonClick = new EventDelegate(this, "OnTabButton");
-			tab.button.onClick.Add(buttonClick);
+			// Setup click for each individual tab button, once however often this is shown
+			EventDelegate.Add(tab.button.onClick, OnTabButton, false);
 
 			// Hide all tab groups except for first tab that's active
 			if (currTab == null && index == 0) {

@@ -86,4 +86,31 @@ namespace LORVINEX.Tests {
 			Assert.False(GameMgr.Instance.GetInventoryMgr().HaveCoinDoubler());
 		}
 	}
+
+	// J12: the store tutorial's notice, with a focus group that no tab holds.
+	[Collection("Core engine")]
+	public class StoreTutorialTests : IDisposable {
+		readonly string data = HostRun.UseNewDataDir();
+
+		public void Dispose() {
+			Engine.Reset();
+			Directory.Delete(data, true);
+		}
+
+		[Fact]
+		public void ATutorialFocusGroupInNoTabLeavesTheShownTab() {
+			InProcess.BootMain();
+			UIMgr ui = GameMgr.Instance.GetUIMgr();
+			ui.ShowUI("UIStoreChar");
+			InProcess.Seconds(1);
+			UIStoreChar store = (UIStoreChar)ui.GetUIBase("UIStoreChar");
+			store.storeItemTutorialFocus = GameObject.Find("UI Root/UIStoreChar/HeroesGroup/bluespade").GetComponent<UICharStoreItem>();
+			store.tutorialGroupFocus = new GameObject("OtherGroup").AddComponent<UIWidget>();
+
+			GameMgr.Instance.GetNotifyMgr().PostNotify(NotifyType.TutorialStoreOpen, null);
+			InProcess.Frames(1);
+
+			Assert.NotNull(GameObject.Find("UI Root/UIStoreChar/HeroesGroup"));
+		}
+	}
 }
