@@ -29,15 +29,17 @@ namespace LORVINEX
 
         // Initialize data from Swrve
         private void Init() {
-            // Get default data from game resource constants
+            // Get default data from game resource constants, copied so the overrides below leave
+            // them as they are; without the constants there are no prizes
             DataConstants dataConstants = GameMgr.Instance.GetDataConstants();
+            prizes = new PrizeData[0];
             if (dataConstants != null) {
-                prizes = dataConstants.prizes;
+                prizes = Array.ConvertAll(dataConstants.prizes, p => new PrizeData(p));
             }
 
             // Try to update from Swrve live variables
             try {
-                // Any failure here, such as a missing SDK, bad number format or null prizes, is
+                // Any failure here, such as a missing SDK or a bad number format, is
                 // caught below, so the defaults from DataConstants stay in effect.
                 SwrveResourceManager srm = SwrveComponent.Instance.SDK.ResourceManager;
                 SwrveResource sr = srm.GetResource(SWRVE_DAILY_REWARD_RES);
@@ -55,9 +57,6 @@ namespace LORVINEX
                             string [] words = sr.Attributes[field].Split(delimiters, System.StringSplitOptions.RemoveEmptyEntries);
                             if (words.Length > 0) {
                                 if (Util.StringCompare(words[0], "gems") == 0) {
-                                    // This writes into the array held by DataConstants itself, so
-                                    // the override also changes the defaults until they are
-                                    // reloaded.
                                     prizes[i-1].type = PrizeType.Gems;
                                 } else if (Util.StringCompare(words[0], "coins") == 0) {
                                     prizes[i-1].type = PrizeType.Coins; 
