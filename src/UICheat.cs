@@ -100,12 +100,16 @@ namespace LORVINEX
 				for (int i = 0; i < (int)fights.Length; i++)
 				{
 					DataRobotFight dataRobotFight = fights[i];
-					// Null fights get no button, so after a null entry the list position stops
-					// matching the index in the fights array.
+					// Null fights get no button but keep their place in the list, so the list
+					// position stays the index in the fights array.
 					if (!(dataRobotFight == null))
 					{
 						GameObject item = this.AddButton(string.Concat("Robot Fight ", dataRobotFight.kaijuName), new UIEventListener.VoidDelegate(this.OnRobotFight));
 						this.listRobotFight.Add(item);
+					}
+					else
+					{
+						this.listRobotFight.Add(null);
 					}
 				}
 				DataRunMode dataRunMode = GameMgr.Instance.GetDataRunMode();

@@ -34,7 +34,7 @@ namespace LORVINEX
             {
                 return;
             }
-            // Registered only once per instance; it is never removed.
+            // Registered only once per instance; it is removed at destroy.
             if (!hasAddedListener)
             {
                 nm.AddListener(NotifyType.HeroUpdated, OnChangeCharacter);
@@ -159,6 +159,15 @@ namespace LORVINEX
 
             heroLabel.text = heroItem.GetItemInfo().productName;
             return true;
+        }
+
+        void OnDestroy()
+        {
+            NotifyMgr nm = GetNotifyMgr();
+            if (hasAddedListener && nm != null)
+            {
+                nm.RemoveListener(NotifyType.HeroUpdated, OnChangeCharacter);
+            }
         }
     }
 }

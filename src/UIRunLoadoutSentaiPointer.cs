@@ -201,6 +201,7 @@ public class UIRunLoadoutSentaiPointer : ALTBehaviour
 			return;
 		}
 
+		GetSprite();
 		sprite.enabled = false;
 	}
 	
