@@ -39,7 +39,7 @@ namespace LORVINEX
 
 		private bool killIfJumpedOver = true;
 
-		private PrizeData prize;
+		private PrizeData prize = new PrizeData();
 
 		private bool killNotified;
 
@@ -141,7 +141,7 @@ namespace LORVINEX
 			{
 				goJumpTrigger = Util.Find(base.gameObject, "JumpTrigger");
 			}
-			else
+			if (goJumpTrigger != null)
 			{
 				goJumpTrigger.SetActive(killIfJumpedOver);
 			}
@@ -672,8 +672,7 @@ namespace LORVINEX
 			GameObject gameObject = (GameObject)n.data["gameobject"];
 			if (gameObject == base.gameObject)
 			{
-				HandleData();
-				OnDeath();
+				OnDeath(true);
 			}
 		}
 

@@ -1,6 +1,9 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 namespace LORVINEX.Tests {
@@ -72,6 +75,81 @@ namespace LORVINEX.Tests {
 			Assert.Contains("vehicle time's up!", lines);
 			Assert.Contains("state run fsm Run ui UIHUD", lines);
 			Assert.True(Distances(lines)[0] > 90);
+		}
+	}
+
+	// J03 in the game's own _Main, booted in this process, with the enemy's entry of the enemy data (or the enemy itself)
+	// changed before it is reached: a jump over an enemy that the data marks as not to be jumped over neither kills it
+	// nor pays its prize, one without a prize dies to the jump, and an invulnerable one hit by the vehicle's laser is
+	// neither killed nor paid for.
+	[Collection("Core engine")]
+	public class RunEnemyTests : IDisposable {
+		readonly string data = HostRun.UseNewDataDir();
+
+		public void Dispose() {
+			Engine.Reset();
+			Directory.Delete(data, true);
+		}
+
+		// From prerun into the run, the enemy's data entry changed first; the run's events are gathered.
+		List<NotifyType> StartRun(Action<InfoEnemy> change) {
+			HostRun.WriteUserData(data, ("TutorialRunDone", 1), ("RunTutorialDone", 1), ("RunReviveTutorialDone", 1));
+			InProcess.BootMain();
+			change(GameMgr.Instance.GetDataEnemy().infos[0]);
+			List<NotifyType> events = new List<NotifyType>();
+			foreach (NotifyType t in new[] { NotifyType.RunEnemyDied, NotifyType.RunPlayerDying })
+				GameMgr.Instance.GetNotifyMgr().AddListener(t, n => events.Add(n.type));
+			GameMgr.Instance.GetGameStateMgr().SetState("prerun");
+			InProcess.Seconds(3);
+			GameObject.Find("UI Root/UIRunLoadout").GetComponent<UIRunLoadout>().OnRunBtn();
+			return events;
+		}
+
+		static void Tap() {
+			Engine.SetMouseButton(0, true);
+			InProcess.Frames(1);
+			Engine.SetMouseButton(0, false);
+		}
+
+		// A double jump, clear over the enemy at x 40 and through its jump trigger.
+		static void JumpOverTheEnemy() {
+			InProcess.Seconds(4.4f);
+			Tap();
+			InProcess.Seconds(0.15f);
+			Tap();
+			InProcess.Seconds(2);
+		}
+
+		[Fact]
+		public void AJumpKillsAnEnemyOnlyIfItsDataLetsItAndOneWithoutAPrizeDiesAndCounts() {
+			List<NotifyType> events = StartRun(info => info.canJumpOver = false);
+			int coins = GameMgr.GetUDM().GetInt(PrefsTypes.CurrentCoins);
+			JumpOverTheEnemy();
+			Assert.Empty(events);
+			Assert.Equal(coins + 53, GameMgr.GetUDM().GetInt(PrefsTypes.CurrentCoins)); // the coins before the enemy
+			Assert.False(GameObject.Find("Enemy").GetComponent<Enemy>().IsDead());
+
+			events = StartRun(info => info.prize = null);
+			JumpOverTheEnemy();
+			Assert.Equal(new[] { NotifyType.RunEnemyDied }, events);
+			Assert.Equal(1, GameMgr.GetUDM().GetInt(PrefsTypes.CurrentEnemyKill));
+			Assert.True(GameObject.Find("Enemy").GetComponent<Enemy>().IsDead());
+		}
+
+		[Fact]
+		public void TheLaserNeitherKillsNorPaysForAnInvulnerableEnemy() {
+			StartRun(info => { });
+			InProcess.Seconds(1);
+			int coins = GameMgr.GetUDM().GetInt(PrefsTypes.CurrentCoins);
+			Enemy enemy = GameObject.Find("Enemy").GetComponent<Enemy>();
+			enemy.isInvulnerable = true;
+			for (int i = 0; i < 2; i++)
+				GameMgr.Instance.GetNotifyMgr().PostNotify(NotifyType.VehicleLaserHitEnemy, this, new Hashtable { { "gameobject", enemy.gameObject } });
+			InProcess.Frames(2);
+
+			Assert.False(enemy.IsDead());
+			Assert.Equal(0, GameMgr.GetUDM().GetInt(PrefsTypes.CurrentEnemyKill));
+			Assert.Equal(coins, GameMgr.GetUDM().GetInt(PrefsTypes.CurrentCoins));
 		}
 	}
 }
