@@ -172,9 +172,13 @@ namespace LORVINEX
             float camXLeft = GetMainCam().transform.position.x + xOffset;
             float camXRight = camXLeft + worldScreenWidth;
             // Fills until the next slot lies past the right edge plus lookAheadX. A generate that
-            // places nothing never advances nextPos, so the loop would not end.
+            // places nothing does not advance nextPos, so it ends the fill until the next pass.
             while ((camXRight + lookAheadX) > (transform.position.x + nextPos.x)) {
+                float prevX = nextPos.x;
                 Generate();
+                if (nextPos.x <= prevX) {
+                    break;
+                }
             }
 
             Cleanup();
@@ -280,9 +284,9 @@ namespace LORVINEX
             }
 
             goNext.transform.parent = transform;
-            // The scale multiplies the current one, so a reused object keeps growing or shrinking
-            // on every reuse.
-            Vector3 sc = goNext.transform.localScale * scale;
+            // The scale multiplies the prefab's, so a reused object does not grow or shrink on
+            // every reuse.
+            Vector3 sc = spr.transform.localScale * scale;
             goNext.transform.localScale = sc;
 
 

@@ -92,10 +92,15 @@ namespace LORVINEX
             // turn off if not visible
             if (Camera.main != null)
             {
-                // Only the right edge is checked, so shots leaving left, top or bottom stay
-                // active.
-                float right = Camera.main.transform.position.x + cameraHalfWidth;
-                if (transform.position.x > right)
+                // A shot past the right edge, or past the edge it flies toward, is turned off and
+                // returned to the pool.
+                Vector3 cam = Camera.main.transform.position;
+                float right = cam.x + cameraHalfWidth;
+                float halfHeight = Camera.main.orthographicSize;
+                if (transform.position.x > right
+                    || (direction.x < 0 && transform.position.x < cam.x - cameraHalfWidth)
+                    || (direction.y > 0 && transform.position.y > cam.y + halfHeight)
+                    || (direction.y < 0 && transform.position.y < cam.y - halfHeight))
                     gameObject.SetActive(false);
             }
         }

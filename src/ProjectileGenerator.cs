@@ -51,6 +51,10 @@ namespace LORVINEX
         /// The target parent where we create projectiles.
         /// </summary>
         private Transform targetParent;
+        /// <summary>
+        /// How many generators use each pool parent; the last of them to go destroys it.
+        /// </summary>
+        private static Dictionary<GameObject, int> poolUsers = new Dictionary<GameObject, int>();
         #endregion ============================================================================================
         
         // Use this for initialization
@@ -69,6 +73,9 @@ namespace LORVINEX
                 goParent = new GameObject(name + "_proj_parent");
                 miss = true;
             }
+            int users;
+            poolUsers.TryGetValue(goParent, out users);
+            poolUsers[goParent] = users + 1;
             targetParent = goParent.transform;
             if (targetParent == null)
             {
@@ -131,10 +138,11 @@ namespace LORVINEX
         /// </summary>
         private void OnDestroy()
         {
-            if (goParent != null)
+            if (goParent != null && --poolUsers[goParent] == 0)
             {
-                // The pool parent is not a child of this object, so it is destroyed here to avoid
-                // leaving orphaned projectiles.
+                // The pool parent is not a child of this object, so the last generator using it
+                // destroys it here to avoid leaving orphaned projectiles.
+                poolUsers.Remove(goParent);
                 Destroy(goParent);
             }
         }

@@ -345,7 +345,9 @@ public class RunnerController : ALTBehaviour
         Physics2D.raycastsHitTriggers = true;
 
 		// Fills at most SECTION_RC_SIZE (10) hits from the runner's position straight upward; hits
-		// beyond that are not seen.
+		// beyond that are not seen. The buffer is cleared first, so no hit of an earlier cast is
+		// read again.
+		System.Array.Clear(sectionRCResult, 0, sectionRCResult.Length);
 		Physics2D.RaycastNonAlloc(transform.position, Vector2.up, sectionRCResult);		
 		
 		foreach (RaycastHit2D r in sectionRCResult)
@@ -686,10 +688,10 @@ public class RunnerController : ALTBehaviour
         {
             animHelper.PowerUpRemoved(powerUpName);
         }
+        Util.Log("ResetPowerUp " + powerUpName);
         powerUpName = string.Empty;
         powerUpTime = 0f;
         powerUpGo = null;
-        Util.Log("ResetPowerUp " + powerUpName);
         NotifyPowerUpChanged();
     }
     public virtual void SetPowerUp(string p, float duration)
@@ -711,7 +713,7 @@ public class RunnerController : ALTBehaviour
 		
         if (p == powerUpName)
         {
-            powerUpTime = duration;
+            powerUpTime = duration * GetBoostPowerUpTimeMult();
             AnimatorHelper animHelperSame = goPlayerSprite.GetComponent<AnimatorHelper>();
             if (animHelperSame != null)
             {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Threading.Tasks;
 using LORVINEX;
 using UnityEngine;
 using Xunit;
@@ -165,6 +166,85 @@ namespace LORVINEX.Tests {
 
 			Assert.True(cam.position.x > 30);
 			Assert.Single(posted, NotifyType.RunGenerateFinished);
+		}
+
+		// A section over the runner that its check hit once and that then goes (turned off, as a used section is) is not
+		// reported again from that earlier check's hits.
+		[Fact]
+		public void ASectionNoLongerOverTheRunnerIsNotReportedAgain() {
+			List<string> sections = new List<string>();
+			GameMgr.Instance.GetNotifyMgr().AddListener(NotifyType.CurrentSectionChanged, n => sections.Add((string)n.data["name"]));
+			GameObject overhead = new GameObject("Overhead");
+			overhead.tag = "Section";
+			overhead.transform.position = new Vector3(0, 8, 0);
+			BoxCollider2D box = overhead.AddComponent<BoxCollider2D>();
+			box.size = new Vector2(1000, 2);
+			box.isTrigger = true;
+			InProcess.Seconds(1.5f);
+			Assert.Contains("Overhead", sections);
+
+			overhead.SetActive(false);
+			sections.Clear();
+			InProcess.Seconds(2);
+			Assert.NotEmpty(sections);
+			Assert.DoesNotContain("Overhead", sections);
+		}
+
+		// The vehicle's guns: of two guns of one name, which share one pool, the one left still fires once the other is
+		// gone; its shot, flying back to the left, is turned off for reuse once it leaves the view.
+		[Fact]
+		public void ASharedPoolOutlivesOneOfItsGunsAndAShotLeavingTheViewIsTurnedOff() {
+			GameObject shot = Engine.BuildAsset(() => {
+				GameObject go = new GameObject("Shot");
+				go.AddComponent<Projectile>().direction = new Vector2(-1, 0);
+				go.GetComponent<Projectile>().speed = 20;
+				go.AddComponent<Rigidbody2D>();
+				return go;
+			});
+			ProjectileGenerator[] guns = new ProjectileGenerator[2];
+			for (int i = 0; i < 2; i++) {
+				guns[i] = Child(runner, "Gun").AddComponent<ProjectileGenerator>();
+				guns[i].source = shot;
+				guns[i].initCount = 2;
+				guns[i].manualFire = true;
+			}
+			Engine.Step(DT);
+			UnityEngine.Object.Destroy(guns[0].gameObject);
+			Engine.Step(DT);
+
+			guns[1].Fire();
+			Engine.Step(DT);
+			GameObject pool = GameObject.Find("Gun_proj_parent");
+			Assert.NotNull(pool);
+			GameObject fired = null;
+			foreach (Transform t in pool.transform)
+				if (t.gameObject.activeSelf)
+					fired = t.gameObject;
+			Assert.NotNull(fired);
+			InProcess.Seconds(1);
+			Assert.False(fired.activeSelf);
+		}
+
+		// Sprites along the run: a generator whose one sprite has no prefab places nothing and the run goes on (the frames
+		// run on a worker, so that a fill that never ends fails instead of hanging); recycled sprites keep their
+		// prefab's scale times the scaling range.
+		[Fact]
+		public void RandomSpritesGoOnPastAMissingPrefabAndKeepTheirScaleWhenReused() {
+			GameObject tile = Engine.BuildAsset(() => new GameObject("Tile"));
+			GenerateRandomObjects missing = new GameObject("Missing").AddComponent<GenerateRandomObjects>();
+			missing.sprites = new[] { new GenerateRandomObjects.RandomSprite() };
+			GenerateRandomObjects tiles = new GameObject("Tiles").AddComponent<GenerateRandomObjects>();
+			tiles.sprites = new[] { new GenerateRandomObjects.RandomSprite { sprite = tile, frequency = 1 } };
+			tiles.scaling = new MinMaxF(2, 2);
+			foreach (GenerateRandomObjects g in new[] { missing, tiles }) {
+				g.spaces = new GenerateRandomObjects.Spacing[0];
+				g.prefTypeDisable = "RunSprites";
+			}
+
+			Assert.True(Task.Run(() => InProcess.Seconds(6)).Wait(TimeSpan.FromSeconds(60)));
+			Assert.True(tiles.transform.childCount > 10);
+			foreach (Transform t in tiles.transform)
+				Assert.Equal(2, t.localScale.x, 3);
 		}
 	}
 }
