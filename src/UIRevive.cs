@@ -266,8 +266,9 @@ namespace LORVINEX {
 
 		public void OnSkip() {
 			if (GetUserDataMgr() != null) {
-				// Skipping, including by Escape, is ignored until the tutorial flag is 1.
-				if (GetUserDataMgr().GetInt("RunReviveTutorialDone", 0) == 0) {
+				// Skipping, including by Escape, is ignored until the tutorial is finished: its flag
+				// is 1, or the tutorial is disabled.
+				if (!finishedReviveTutorial && GetUserDataMgr().GetInt("RunReviveTutorialDone", 0) == 0) {
 					return;
 				}
 			}

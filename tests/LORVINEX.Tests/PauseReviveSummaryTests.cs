@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 namespace LORVINEX.Tests {
@@ -64,6 +65,39 @@ namespace LORVINEX.Tests {
 			Assert.InRange(distances[0], 97, 99);
 			Assert.Equal(distances[0], distances[1]);
 			Assert.InRange(distances[2], distances[0] + 14, distances[0] + 18);
+		}
+	}
+
+	// J07 in the game's own _Main, booted in this process, with the revive tutorial disabled in DataTutorialConfig: its
+	// done flag is never set, yet the tutorial counts as finished, so the first revive screen can be skipped to the
+	// summary.
+	[Collection("Core engine")]
+	public class ReviveSkipTests : IDisposable {
+		readonly string data = HostRun.UseNewDataDir();
+
+		public void Dispose() {
+			Engine.Reset();
+			Directory.Delete(data, true);
+		}
+
+		[Fact]
+		public void WithTheReviveTutorialDisabledTheReviveScreenCanBeSkipped() {
+			HostRun.WriteUserData(data, ("TutorialRunDone", 1), ("RunTutorialDone", 1));
+			InProcess.BootMain();
+			foreach (DataTutorialConfig.Info info in Resources.Load<DataTutorialConfig>("DataTutorialConfig").tutorials)
+				if (info.prefsName == "_DataRunReviveTutorial")
+					info.enabled = false;
+			GameMgr.Instance.GetGameStateMgr().SetState("prerun");
+			InProcess.Seconds(3);
+			GameObject.Find("UI Root/UIRunLoadout").GetComponent<UIRunLoadout>().OnRunBtn();
+			InProcess.Seconds(8);
+			UIMgr ui = GameMgr.Instance.GetUIMgr();
+			Assert.True(ui.IsUIActive("UIRevive"));
+
+			GameObject.Find("UI Root/UIRevive").GetComponent<UIRevive>().OnSkip();
+			InProcess.Seconds(1);
+			Assert.True(ui.IsUIActive("UIStageSummary"));
+			Assert.Equal(0, GameMgr.GetUDM().GetInt("RunReviveTutorialDone"));
 		}
 	}
 }
