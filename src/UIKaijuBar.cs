@@ -182,12 +182,12 @@ public class UIKaijuBar : ALTBehaviour {
             {
                 Util.LogWarning("UIKaijuBar: First run!");
 
-                kaijuSprite.atlas = defaultKaijuSprite.atlas;
+                kaijuSprite.atlas = defaultKaijuAtlas;
                 kaijuSprite.spriteName = defaultSpriteName;
 
-                // Uses the sprite's own atlas for the shadow too, so both show the same default
-                // sprite.
-                kaijuSpriteShadow.atlas = defaultKaijuSprite.atlas;
+                // Uses the sprite's default atlas for the shadow too, so both show the same
+                // default sprite.
+                kaijuSpriteShadow.atlas = defaultKaijuAtlas;
                 kaijuSpriteShadow.spriteName = defaultSpriteName;
                 kaijuSpriteShadow.color = kaijuSpriteShadowColor;
             }
@@ -228,7 +228,7 @@ public class UIKaijuBar : ALTBehaviour {
             hsMgr.Init();
             currPlayerTarget = hsMgr.GetSelfHighScoreItem();
 
-            Util.LogWarning("CurrPlayerTarget = " + currPlayerTarget.ToString());
+            Util.LogWarning("CurrPlayerTarget = " + (currPlayerTarget != null ? currPlayerTarget.ToString() : "none"));
             SetNewPlayerGoalEndless(currPlayerTarget);
         }
 
@@ -326,7 +326,7 @@ public class UIKaijuBar : ALTBehaviour {
                 hasNotified = true;
                 Util.LogWarning("END OF DISTANCE");
             }
-            else
+            else if (isEndlessMode)
             {
                 if (!hasNewHighScore)
                 {
