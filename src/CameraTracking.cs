@@ -68,6 +68,7 @@ public class CameraTracking : ALTBehaviour {
 			focusBoundingBox = focusObject.GetComponent<BoundingBox>();
 		}
 
+		GetNotifyMgr().RemoveListener(NotifyType.RunEndReached, OnPlayerEndReached);
 		GetNotifyMgr().AddListener(NotifyType.RunEndReached, OnPlayerEndReached);
 
 	} // Init()
@@ -88,6 +89,7 @@ public class CameraTracking : ALTBehaviour {
 
 		if (notifyMgr != null) {
 			notifyMgr.RemoveListener(NotifyType.RunPlayerChanged, OnPlayerChanged);
+			notifyMgr.RemoveListener(NotifyType.RunEndReached, OnPlayerEndReached);
 		}
 
 	} // OnDisable()

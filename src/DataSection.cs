@@ -295,7 +295,7 @@ namespace LORVINEX {
 				}
 
 				if (!foundGroup) {
-					int index = Random.Range(0, groups.Count + 1);
+					int index = Random.Range(0, groups.Count);
 
 					for (int i = 0; i < groups.Count; ++i) {
 						GroupData gd = groups[(index + i) % groups.Count];
@@ -374,7 +374,7 @@ namespace LORVINEX {
 			int activated = 0;
 			while (activated < obstacles.Count && (diffLeft > 0 || enabledCount <= 0)) {
 				bool found = false;
-				int index = Random.Range(0, obstacles.Count + 1);
+				int index = Random.Range(0, obstacles.Count);
 
 				for (int i = 0; i < obstacles.Count; ++i) {
 					ObstacleData od = obstacles[(index + i) % obstacles.Count];
@@ -544,7 +544,7 @@ namespace LORVINEX {
 			public ObstacleData(GameObject _go, float _diff, ObjType type) {
 				this.go = _go;
 				this.diff = _diff;
-				this.type = ObjType.None;
+				this.type = type;
 			}
 		}
 	}

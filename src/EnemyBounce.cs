@@ -51,7 +51,7 @@ namespace LORVINEX
 
 		public void OnTweenUpdate(float y)
 		{
-			Vector2 position = base.transform.localPosition;
+			Vector3 position = base.transform.localPosition;
 			position.y = y;
 			base.transform.localPosition = position;
 		}
@@ -70,7 +70,7 @@ namespace LORVINEX
 		{
 			// Puts the enemy back at its resting height so re-enabling does not start it
 			// mid-bounce.
-			Vector2 position = base.transform.localPosition;
+			Vector3 position = base.transform.localPosition;
 			position.y = startY;
 			base.transform.localPosition = position;
 		}

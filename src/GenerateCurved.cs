@@ -129,7 +129,7 @@ public class GenerateCurved : MonoBehaviour
 	/// </summary>
 	public void DrawCurve()
 	{
-		if (points.Length < 3) 
+		if (points.Length < 4) 
 			return;
 
 		pointsLocal = (Vector3[])points.Clone();

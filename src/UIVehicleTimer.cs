@@ -233,8 +233,9 @@ namespace LORVINEX
             AddAnalyticsPayload(payload, (Hashtable)n.data);
             nm.PostNotify(NotifyType.VehicleDamage, this, payload);
 
-            // Setting hasNotifiedDone stops Update from posting VehicleEndReached again.
-            if(currentTime <= 0.0f) {
+            // Setting hasNotifiedDone stops Update and later hits from posting VehicleEndReached
+            // again.
+            if(currentTime <= 0.0f && !hasNotifiedDone) {
                 if(runnerController != null && n.data.ContainsKey("name")) {
                     runnerController.TrackRunDeath(n.data["name"] as string);
                 }
@@ -261,7 +262,7 @@ namespace LORVINEX
             AddAnalyticsPayload(payload, (Hashtable)n.data);
             nm.PostNotify(NotifyType.VehicleDamage, this, payload);
 
-            if(currentTime <= 0.0f) {
+            if(currentTime <= 0.0f && !hasNotifiedDone) {
                 if(runnerController != null && n.data.ContainsKey("name")) {
                     runnerController.TrackRunDeath(n.data["name"] as string);
                 }
