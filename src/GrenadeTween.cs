@@ -35,8 +35,8 @@ namespace LORVINEX
 		// Update is called once per frame
 		void Update ()
 		{
-			// OnComplete runs every frame once the end is reached, until the object is destroyed
-			// 0.1 s later.
+			// OnComplete runs once the end is reached: it hides the object (destroyed 0.1 s later)
+			// or stops these updates.
 			if( currentPercentage >= 1.0f ) 
 			{
 				OnComplete();
@@ -50,8 +50,12 @@ namespace LORVINEX
 			Util.Log( GetType().Name + "::" + System.Reflection.MethodBase.GetCurrentMethod().Name );
 			if(destroyOnEnd)
 			{
-				gameObject.SetActive(true);
+				gameObject.SetActive(false);
 				Destroy( gameObject, 0.1f );
+			}
+			else
+			{
+				enabled = false;
 			}
 
 			Hashtable param = new Hashtable();

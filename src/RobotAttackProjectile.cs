@@ -37,13 +37,13 @@ namespace LORVINEX
             public float multiplier = 1.0f;
         }
         /// <summary>
-        /// Filled by CreateProjectileSet or OnTargetsDone and emptied only in GetTargets, so a new
-        /// set must start through GetInput.
+        /// Filled by CreateProjectileSet or OnTargetsDone and emptied in GetTargets or InstantFire,
+        /// where a new set starts.
         /// </summary>
         protected List<ProjectileData> spawnProjectiles = new List<ProjectileData>();
         /// <summary>
         /// Counts projectiles that finished their tween. IsWaiting holds the attack until this
-        /// reaches maxCount.
+        /// reaches the set's count.
         /// </summary>
         private int projectileCount = 0;
         /// <summary>
@@ -110,6 +110,12 @@ namespace LORVINEX
             // instead of adding more projectiles.
             targetsDone = true;
 
+            // A new set, as GetTargets starts one.
+            hitProjectiles.Clear();
+            missProjectiles.Clear();
+            spawnProjectiles.Clear();
+            projectileCount = 0;
+
             CreateProjectileSet();
         }
 
@@ -148,8 +154,8 @@ namespace LORVINEX
         {
             Util.Log(this.GetType().Name + "::" + System.Reflection.MethodBase.GetCurrentMethod().Name);
 
-            // Without a target fighter no projectiles are queued, so IsWaiting stays true until
-            // maxCount projectiles report done.
+            // Without a target fighter no projectiles are queued, so IsWaiting waits for no
+            // projectile.
             if (goTarget == null) return;
             RobotFighter rf = goTarget.GetComponent<RobotFighter>();
             if (rf == null) return;
@@ -177,9 +183,9 @@ namespace LORVINEX
 
         public virtual void LaunchProjectiles()
         {
-            // Once maxCount projectiles are launched, later calls return early so a set is not
+            // Once the set's projectiles are launched, later calls return early so a set is not
             // fired twice.
-            if (hitProjectiles.Count + missProjectiles.Count == maxCount)
+            if (hitProjectiles.Count + missProjectiles.Count >= spawnProjectiles.Count)
             {
                 // Done with launching projectiles
                 return;
@@ -216,9 +222,9 @@ namespace LORVINEX
          */
         public override bool IsWaiting()
         {
-            // Also true while fewer than maxCount projectiles have finished. If any fail to spawn
-            // or report done, the attack keeps waiting.
-            return base.IsWaiting() || projectileCount < maxCount;
+            // Also true while fewer projectiles than the set holds have finished. If any fail to
+            // spawn or report done, the attack keeps waiting.
+            return base.IsWaiting() || projectileCount < spawnProjectiles.Count;
         }
 
 

@@ -77,9 +77,8 @@ namespace LORVINEX.Tests {
 			InProcess.Seconds(0.6f);
 		}
 
-		[Fact]
-		public void OneAttackRunsAtATimeDamageLowersTheHitpointsARepairStopsAtTheMaximumAShieldHalvesOneHitALossOffersTheReviveAndTheRevivedRobotIsUnhurtAWhile() {
-			UnityEngine.Random.seed = 1; // the kaiju's choices, so that its next hit after the revive comes within the robot's unhurt time
+		// Triface's fight with the owned cards (the HUD's buttons in the loadout's colour order), to its start.
+		GSRobot Fight(params string[] cards) {
 			InProcess.BootMain();
 			NotifyMgr notify = GameMgr.Instance.GetNotifyMgr();
 			bool fighting = false;
@@ -87,13 +86,12 @@ namespace LORVINEX.Tests {
 			notify.AddListener(NotifyType.RobotAttackStart, n => attacks.Add("start " + ((GameObject)n.data["gameobject"]).name));
 			notify.AddListener(NotifyType.RobotAttackDone, n => attacks.Add("done " + ((GameObject)n.data["gameobject"]).name));
 			GameMgr.GetUDM().SetInt("RobotCurrentLevel", 1);
-			GameMgr.GetUDM().SetInt("_AttackSPunch1", 1);
-			GameMgr.GetUDM().SetInt("_AttackSHeal1", 1);
-			GameMgr.GetUDM().SetInt("_AttackSShield1", 1);
+			foreach (string card in cards)
+				GameMgr.GetUDM().SetInt(card, 1);
 			GameMgr.Instance.GetGameStateMgr().SetState("prerobot");
 			InProcess.Seconds(3);
 			notify.PostNotify(NotifyType.UIComicsClicked, null);
-			// The loadout: the two owned cards into their slots, no boost.
+			// The loadout: the owned cards into their slots, no boost.
 			Until(() => GameMgr.Instance.GetUIMgr().IsUIActive("UIRobotLoadout"));
 			UIRobotLoadout loadout = GameObject.Find("UI Root/UIRobotLoadout").GetComponent<UIRobotLoadout>();
 			foreach (AttackDragDropItem card in loadout.GetComponentsInChildren<AttackDragDropItem>()) card.OnClick();
@@ -101,7 +99,13 @@ namespace LORVINEX.Tests {
 			InProcess.Frames(2);
 			GameObject.Find("UI Root/UIRobotBoosts").GetComponent<UIRobotBoosts>().OnFightBtn();
 			Until(() => fighting);
-			GSRobot fight = (GSRobot)GameMgr.Instance.GetGameStateMgr().GetCurrentState();
+			return (GSRobot)GameMgr.Instance.GetGameStateMgr().GetCurrentState();
+		}
+
+		[Fact]
+		public void OneAttackRunsAtATimeDamageLowersTheHitpointsARepairStopsAtTheMaximumAShieldHalvesOneHitALossOffersTheReviveAndTheRevivedRobotIsUnhurtAWhile() {
+			UnityEngine.Random.seed = 1; // the kaiju's choices, so that its next hit after the revive comes within the robot's unhurt time
+			GSRobot fight = Fight("_AttackSPunch1", "_AttackSHeal1", "_AttackSShield1");
 			Hitpoints player = fight.GetPlayerGO().GetComponent<Hitpoints>(), kaiju = fight.GetKaijuGO().GetComponent<Hitpoints>();
 			UIHUDRobot hud = GameObject.Find("UI Root/UIHUDRobot").GetComponent<UIHUDRobot>();
 
@@ -143,6 +147,46 @@ namespace LORVINEX.Tests {
 			GameObject.Find("UI Root/UIRevive").GetComponent<UIRevive>().OnRevive();
 			NextKaijuHit();
 			Assert.Equal(250, player.GetHP());
+		}
+
+		// The damage the kaiju takes: the grenade's two throws (80 each), then a rocket from the robot's one spawn (60).
+		[Fact]
+		public void AGrenadeReportsItsLandingOnceWhetherItsCopyIsDestroyedOrStaysAndARobotWithOneRocketSpawnFiresOneRocket() {
+			UnityEngine.Random.seed = 1;
+			GSRobot fight = Fight("_AttackSRockets1", "_AttackSGrenade1");
+			int landings = 0;
+			List<int> damage = new List<int>();
+			GameMgr.Instance.GetNotifyMgr().AddListener(NotifyType.GrenadeTweenDone, n => landings++);
+			GameMgr.Instance.GetNotifyMgr().AddListener(NotifyType.RobotDoDamage, n => {
+				if ((GameObject)n.data["target"] == fight.GetKaijuGO()) damage.Add((int)n.data["damage"]);
+			});
+			UIHUDRobot hud = GameObject.Find("UI Root/UIHUDRobot").GetComponent<UIHUDRobot>();
+
+			// The grenade, its copy destroyed at the path's end; then one whose copy stays there.
+			hud.OnPlayer2Attack();
+			Until(() => Done("Player") == 1);
+			InProcess.Seconds(3);
+			Assert.Equal(1, landings);
+			fight.GetPlayerGO().transform.Find("GrenadeSource").GetComponent<GrenadeTween>().destroyOnEnd = false;
+			hud.OnPlayer2Attack();
+			Until(() => Done("Player") == 2);
+			InProcess.Seconds(1);
+			Assert.Equal(2, landings);
+
+			// The rockets from the one spawn left, both circles tapped.
+			UnityEngine.Object.Destroy(fight.GetPlayerGO().transform.Find("RocketSpawn2").gameObject);
+			InProcess.Seconds(3);
+			hud.OnPlayer1Attack();
+			InProcess.Seconds(1.2f);
+			foreach (float y in new[] { 360f, 432f }) {
+				Engine.SetMousePosition(new Vector3(856, y, 0));
+				Engine.SetMouseButton(0, true);
+				InProcess.Frames(1);
+				Engine.SetMouseButton(0, false);
+				InProcess.Frames(1);
+			}
+			Until(() => Done("Player") == 3);
+			Assert.Equal(new[] { 80, 80, 60 }, damage);
 		}
 	}
 }
