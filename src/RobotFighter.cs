@@ -88,6 +88,7 @@ namespace LORVINEX
 		public virtual void Update()
 		{			
 			fsm.Update();
+			UpdateAnimation();
 			
 			CheckHPDepleted();
 		}

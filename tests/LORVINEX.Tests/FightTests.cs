@@ -149,9 +149,10 @@ namespace LORVINEX.Tests {
 			Assert.Equal(250, player.GetHP());
 		}
 
-		// The damage the kaiju takes: the grenade's two throws (80 each), then a rocket from the robot's one spawn (60).
+		// The robot's own attacks and moves: the grenade's two throws (80 each), each landing reported once, whether its
+		// copy is destroyed at the path's end or stays there; a rocket from the robot's one spawn (60); a queued animation.
 		[Fact]
-		public void AGrenadeReportsItsLandingOnceWhetherItsCopyIsDestroyedOrStaysAndARobotWithOneRocketSpawnFiresOneRocket() {
+		public void AGrenadeLandsOnceARobotWithOneRocketSpawnFiresOneRocketAndAQueuedAnimationSetPlays() {
 			UnityEngine.Random.seed = 1;
 			GSRobot fight = Fight("_AttackSRockets1", "_AttackSGrenade1");
 			int landings = 0;
@@ -187,6 +188,12 @@ namespace LORVINEX.Tests {
 			}
 			Until(() => Done("Player") == 3);
 			Assert.Equal(new[] { 80, 80, 60 }, damage);
+
+			// The set starts once the robot is idle.
+			RobotFighter robot = fight.GetPlayerGO().GetComponent<RobotFighter>();
+			robot.PlayAnimationSet(new[] { "Win" });
+			Until(() => Util.IsAnimationPlaying(robot.gameObject, "Win"));
+			Assert.True(Util.IsAnimationPlaying(robot.gameObject, "Win"));
 		}
 	}
 }
