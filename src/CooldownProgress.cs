@@ -39,10 +39,9 @@ namespace LORVINEX
 		}
 
 		/// <summary>
-		/// Only OnEnable is a Unity message name; this method is not called by Unity when the
-		/// object is disabled.
+		/// Removes what OnEnable added, so a disabled or destroyed button gets no more updates.
 		/// </summary>
-		private void Disable()
+		private void OnDisable()
 		{
 			NotifyMgr notifyMgr = GetNotifyMgr();
 			if (notifyMgr != null)
