@@ -64,16 +64,16 @@ namespace LORVINEX
 			{
 				return;
 			}
-			// The multiplier is stored even when the target is gone, but without a target the
-			// attack never starts and play stays paused.
+			// The multiplier is stored and play unpaused even when the target is gone, but without
+			// a target the attack never starts.
 			rangeFactor = (float)n.data["multiplier"];
-			if (goTarget == null)
-			{
-				return;
-			}
 			if (isPlayer)
 			{
 				UnpauseGame();
+			}
+			if (goTarget == null)
+			{
+				return;
 			}
 			isAttacking = true;
 		}
