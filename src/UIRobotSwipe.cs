@@ -39,6 +39,7 @@ public class UIRobotSwipe : UIBase {
 			// select random if not specified
 			int index = Random.Range(0, directions.Length);
 			ShowSet(new string[]{directions[index]});
+			total = 1;
 			return;
 		}
 
