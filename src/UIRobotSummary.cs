@@ -44,8 +44,8 @@ public class UIRobotSummary : UIWinLose {
 
 		base.Show(param);
 
-		// A reward card is only taken on a win; a previous reward stays set otherwise until
-		// OnRewardX clears it.
+		// A reward card is only taken on a win; each showing drops the previous one.
+		reward = null;
 		if (isWin && param != null && param.ContainsKey("rewardcard")) {
 			reward = (InfoRobotAttack)param["rewardcard"];
 			if (cardDisplay != null) {
