@@ -41,9 +41,8 @@ namespace LORVINEX
                 DataEffectOverTime dataEOT = tf.GetComponent<DataEffectOverTime>();
                 if (dataEOT != null && dataEOT.info != null)
                 {
-                    // Add throws on a duplicate effect name and stops the rest of the loop, unlike
-                    // the attack handling above.
-                    eotSet.Add(dataEOT.info.name, dataEOT.info);
+                    // As with attacks above, a later effect of the same name replaces the earlier one.
+                    eotSet[dataEOT.info.name] = dataEOT.info;
                 }
             }
         }

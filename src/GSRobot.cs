@@ -201,6 +201,9 @@ namespace LORVINEX
 
 			GetNotifyMgr().RemoveListener(NotifyType.LevelUpRewardUIClosed, OnLevelUpRewardUIClose);
 
+			GetNotifyMgr().RemoveListener(NotifyType.RobotKaijuWin, OnKaijuWin);
+			GetNotifyMgr().RemoveListener(NotifyType.RobotPlayerWin, OnPlayerWin);
+
 			// Forcibly save when quitting
 			GameMgr.GetUDM().Save();
 
@@ -959,9 +962,8 @@ namespace LORVINEX
 				Analytics.EventAddData("distancetravelled", GameMgr.GetUDM().GetInt("RunLevelTargetDistance", 0).ToString());
 				Analytics.EventAddData("totaltimeinlevel", GetRunTimeElapsed().ToString());
 				Analytics.EventAddData("elapsedtime", timeElapsed.ToString());
-				// This concatenates text rather than adding: run time 30 and fight time 12.5 gives
-				// "3012.5".
-				Analytics.EventAddData("alltime", GetRunTimeElapsed().ToString() + timeElapsed);
+				// The run's time plus the fight's: run time 30 and fight time 12.5 gives "42.5".
+				Analytics.EventAddData("alltime", (GetRunTimeElapsed() + timeElapsed).ToString());
 				Analytics.EventDataEnd();
 
 				if(isFirstTimeFinished)
