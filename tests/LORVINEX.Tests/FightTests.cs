@@ -153,7 +153,7 @@ namespace LORVINEX.Tests {
 		// copy is destroyed at the path's end or stays there; a rocket from the robot's one spawn (60); a queued animation.
 		[Fact]
 		public void AGrenadeLandsOnceARobotWithOneRocketSpawnFiresOneRocketAndAQueuedAnimationSetPlays() {
-			UnityEngine.Random.seed = 1;
+			UnityEngine.Random.seed = 1; // the kaiju's choices and the circles' order
 			GSRobot fight = Fight("_AttackSRockets1", "_AttackSGrenade1");
 			int landings = 0;
 			List<int> damage = new List<int>();
