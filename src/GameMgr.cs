@@ -68,6 +68,7 @@ namespace LORVINEX {
 			}
 			else {
 				Destroy(this.gameObject);
+				return;
 			}
 			AppsFlyer.setAppsFlyerKey("YOUR_APPSFLYER_DEV_KEY");
 			AppsFlyer.trackAppLaunch();
@@ -499,8 +500,8 @@ namespace LORVINEX {
 		private void CancelLocalNotification() {
 			AndroidJNI.AttachCurrentThread();
 
-			AndroidJavaClass classActivity = new AndroidJavaClass ("com.altitude.localnotification.Main");
-			classActivity.CallStatic ("cancelAll");
+			using (AndroidJavaClass classActivity = new AndroidJavaClass ("com.altitude.localnotification.Main"))
+				classActivity.CallStatic ("cancelAll");
 		}
 
 		private void DoLocalNotification() {
@@ -530,8 +531,8 @@ namespace LORVINEX {
 
 			AndroidJNI.AttachCurrentThread();
 
-			AndroidJavaClass classActivity = new AndroidJavaClass ("com.altitude.localnotification.Main");
-			classActivity.CallStatic ("create", sec, title, text);
+			using (AndroidJavaClass classActivity = new AndroidJavaClass ("com.altitude.localnotification.Main"))
+				classActivity.CallStatic ("create", sec, title, text);
 		}
 
 		#region public methods

@@ -149,36 +149,44 @@ namespace LORVINEX
 			string delimiter = ";";
 
 			// AppendText creates the file if it is missing and adds to its end. Lines from earlier
-			// flushes stay until SendToServer empties the file.
-			using (StreamWriter sw = File.AppendText(path))
+			// flushes stay until SendToServer empties the file. A failed write is logged, and the
+			// buffered entries are dropped so later adds still have room.
+			try
 			{
-				for (int i = 0; i < count; ++i)
+				using (StreamWriter sw = File.AppendText(path))
 				{
-					StringBuilder sb = new StringBuilder(512);
-					Entry e = entries[i];
+					for (int i = 0; i < count; ++i)
+					{
+						StringBuilder sb = new StringBuilder(512);
+						Entry e = entries[i];
 
-					// writes in expected order for the server
-					sb.Append(e.user);
-					// DateTime.Now has local kind, so K appends the local UTC offset.
-					sb.Append(delimiter).Append(e.dateTime.ToString(timeFormat));
-					sb.Append(delimiter).Append(e.delta.ToString());
-					sb.Append(delimiter).Append(e.balance.ToString());
-					sb.Append(delimiter).Append(e.itemCode);
-					// Values must not contain the delimiter, because nothing here escapes it. A
-					// stray semicolon shifts every later column.
-					sb.Append(delimiter).Append(e.eventCode).Append("/").Append(e.description);
-					sb.Append(delimiter).Append(e.realMoneyCurrency);
-					sb.Append(delimiter).Append(e.realMoneyAmount);
+						// writes in expected order for the server
+						sb.Append(e.user);
+						// DateTime.Now has local kind, so K appends the local UTC offset.
+						sb.Append(delimiter).Append(e.dateTime.ToString(timeFormat));
+						sb.Append(delimiter).Append(e.delta.ToString());
+						sb.Append(delimiter).Append(e.balance.ToString());
+						sb.Append(delimiter).Append(e.itemCode);
+						// Values must not contain the delimiter, because nothing here escapes it. A
+						// stray semicolon shifts every later column.
+						sb.Append(delimiter).Append(e.eventCode).Append("/").Append(e.description);
+						sb.Append(delimiter).Append(e.realMoneyCurrency);
+						sb.Append(delimiter).Append(e.realMoneyAmount);
 
-					if (string.IsNullOrEmpty(e.extras))
-						sb.Append(delimiter).Append(extrasStr);
-					else
-						sb.Append(delimiter).Append(e.extras);
+						if (string.IsNullOrEmpty(e.extras))
+							sb.Append(delimiter).Append(extrasStr);
+						else
+							sb.Append(delimiter).Append(e.extras);
 
-					string line = sb.ToString();
-					Util.LogDebug("Flush " + line);
-					sw.WriteLine(line);
+						string line = sb.ToString();
+						Util.LogDebug("Flush " + line);
+						sw.WriteLine(line);
+					}
 				}
+			}
+			catch (Exception ex)
+			{
+				Util.LogWarning("The file could not be written: " + ex.Message);
 			}
 
 			// reset the counter
@@ -213,8 +221,7 @@ namespace LORVINEX
 
 			Util.Log("read string " + readText);
 
-			readText.Trim();
-            if (String.IsNullOrEmpty(readText))
+            if (String.IsNullOrEmpty(readText.Trim()))
                 return;
 
 			AltitudePlatformMgr.Instance.apiSendLog(readText);

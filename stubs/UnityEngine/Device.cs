@@ -188,8 +188,9 @@ namespace UnityEngine {
 		public static int AttachCurrentThread() { Console.WriteLine("AndroidJNI.AttachCurrentThread"); return 0; }
 	}
 
-	public class AndroidJavaObject {
+	public class AndroidJavaObject : IDisposable {
 		internal string className;
+		public void Dispose() { }
 		public void CallStatic(string methodName, params object[] args) {
 			Console.WriteLine("AndroidJavaObject.CallStatic " + className + "." + methodName + "(" + string.Join(", ", args) + ")");
 		}

@@ -100,6 +100,35 @@ namespace LORVINEX.Tests {
 			Assert.Equal("", File.ReadAllText(file));
 		}
 
+		// A log write that fails (here the log's path is taken by a folder) drops that flush's entries; the later
+		// ones are flushed once the write goes through again.
+		[Fact]
+		public void AFailedLogWriteLeavesRoomForTheLaterTransactions() {
+			string file = Path.Combine(data, Transactions.FILENAME_LOG);
+			Directory.CreateDirectory(file);
+			for (int i = 0; i < 64; i++)
+				Transactions.Add(new Transactions.Entry { eventCode = "lost" });
+			Directory.Delete(file);
+			Transactions.Add(new Transactions.Entry { eventCode = "kept" });
+			Transactions.FlushToFile();
+
+			Assert.Equal(new[] { "kept/" }, File.ReadAllLines(file).Select(l => l.Split(';')[5]));
+		}
+
+		// A second GameMgr, as a reload of _Main brings, destroys itself and leaves the live one as it was: its
+		// buffered transactions are kept.
+		[Fact]
+		public void ASecondGameMgrLeavesTheLiveOneAndItsBufferedTransactions() {
+			GameMgr live = GameMgr.Instance;
+			Transactions.Add(new Transactions.Entry { itemCode = "gem", eventCode = "dreward" });
+			Application.LoadLevel("_Main");
+			InProcess.Seconds(1);
+			Transactions.FlushToFile();
+
+			Assert.Same(live, GameMgr.Instance);
+			Assert.Equal(new[] { "gem;dreward/" }, File.ReadAllLines(Path.Combine(data, Transactions.FILENAME_LOG)).Select(l => l.Split(';')[4] + ";" + l.Split(';')[5]));
+		}
+
 		[Fact]
 		public void AMessagePausesTheGameItsStoreActionOpensTheStoreAndAPushOpensItsLink() {
 			SwrveSDK sdk = SwrveComponent.Instance.SDK;
