@@ -47,7 +47,7 @@ namespace LORVINEX
 		{
       string swrveResourceName = "DataLevelRewards.4";
 			var resourceManager = SwrveComponent.Instance.SDK.ResourceManager;
-			var swrveResource = resourceManager.GetResource(swrveResourceName);
+			var swrveResource = resourceManager != null ? resourceManager.GetResource(swrveResourceName) : null;
 
 			string[] seps = { ",", "\n" };
 

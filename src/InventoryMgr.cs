@@ -179,9 +179,10 @@ namespace LORVINEX {
 						AddItem(tempItemToAdd.GetIAPID(), false, false);
 						// Sentai outfits are equipped without deselecting others, so several
 						// default skins can stay equipped at once. SelectItem deselects by
-						// sentaiSkinPref, not by type, for this type.
+						// sentaiSkinPref, not by type, for this type. Every other type keeps one
+						// selected item.
 						bool isASentaiSkin = si.type == ResourcesStore.Type.IAP_SentaiOutfit;
-						SelectItem(GetItem(tempItemToAdd.GetIAPID()).GetIAPID(), isASentaiSkin);
+						SelectItem(GetItem(tempItemToAdd.GetIAPID()).GetIAPID(), !isASentaiSkin);
 						doSave = true;
 					}
 				}

@@ -87,9 +87,10 @@ namespace LORVINEX.Tests {
 		}
 	}
 
-	// J12: the store tutorial's notice, with a focus group that no tab holds.
+	// J12: the store's rules in-process: the tutorial's notice with a focus group that no tab holds; the unlocked
+	// defaults, granted when the inventory loads first (here after the save data's reset), of two heroes one selected.
 	[Collection("Core engine")]
-	public class StoreTutorialTests : IDisposable {
+	public class StoreRuleTests : IDisposable {
 		readonly string data = HostRun.UseNewDataDir();
 
 		public void Dispose() {
@@ -111,6 +112,17 @@ namespace LORVINEX.Tests {
 			InProcess.Frames(1);
 
 			Assert.NotNull(GameObject.Find("UI Root/UIStoreChar/HeroesGroup"));
+		}
+
+		[Fact]
+		public void OfTwoUnlockedDefaultHeroesOneIsSelected() {
+			InProcess.BootMain();
+			Resources.Load<ResourcesStore>("Store").infos.Find(i => i.idIAP == "com.altitude.lorvinex.bluespade").isUnlocked = true;
+			GameMgr.GetUDM().ResetSaveData();
+
+			var heroes = GameMgr.Instance.GetInventoryMgr().GetInventoryList(ResourcesStore.Type.IAP_Char);
+			Assert.Equal(2, heroes.Count);
+			Assert.Single(heroes, h => h.IsCurrentlySelected());
 		}
 	}
 }

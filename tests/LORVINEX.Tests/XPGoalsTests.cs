@@ -79,6 +79,21 @@ namespace LORVINEX.Tests {
 			Assert.True(GSRobot.GetDataRobotMode().GetAttack("_AttackSShield1").IsOwnedByPlayer());
 		}
 
+		// Before the live-tuning service has its resource manager, a level-up's reward is the asset's, and reading it
+		// fails nowhere.
+		[Fact]
+		public void WithoutTheLiveTuningResourceManagerALevelUpGrantsTheAssetsRewardQuietly() {
+			SwrveComponent.Instance.SDK.ResourceManager = null;
+			StringWriter log = new StringWriter();
+			TextWriter console = Console.Out;
+			Console.SetOut(log);
+			try { GameMgr.GetUDM().LevelUp(); }
+			finally { Console.SetOut(console); }
+
+			Assert.Equal(500, GameMgr.GetUDM().GetInt("TotalCoins"));
+			Assert.DoesNotContain("unable to load level rewards from swrve", log.ToString());
+		}
+
 		[Fact]
 		public void AGoalCompletesOncePostsItsEventsOnceAndIsNotCountedAtTheNextLevel() {
 			UserDataMgr udm = GameMgr.GetUDM();
