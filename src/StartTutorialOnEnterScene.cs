@@ -30,8 +30,8 @@ public class StartTutorialOnEnterScene : ALTBehaviour
         tutorialStarted = false;
         isInCamera = false;
 
-        // This runs before Start on first enable, so the coroutine checks tutorialDone while it is
-        // still false.
+        // This runs before Start on first enable, so the coroutine's first check sees tutorialDone
+        // still false; the start in view checks it again once Start has read the flag.
         StartCoroutine(CheckIsInMainCamera());
     }
 
@@ -144,7 +144,7 @@ public class StartTutorialOnEnterScene : ALTBehaviour
             }
 
             // Fires only on the change from out of view to in view, and at most once per enable.
-            if(prev != isInCamera && isInCamera && !tutorialStarted)
+            if(prev != isInCamera && isInCamera && !tutorialStarted && !tutorialDone)
             {
                 GetTutorialMgr().StartTutorial(tutorialName);
                 tutorialStarted = true;

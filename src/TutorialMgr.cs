@@ -261,8 +261,8 @@ namespace LORVINEX
 			bool addSuccess = false;
 			foreach(GameObject go in tutorialObjects) {
 				// Matching stops at the first holder with this name, and a holder already in the
-				// queue is not added again.
-				if (go.name == name) {
+				// queue is not added again. A holder destroyed by a scene change is skipped.
+				if (go != null && go.name == name) {
 					if(tutorialQueue.Contains(go))
 					{
 						Util.LogWarning("TutorialMgr: did not add " + name + " because it's already enqueued!");

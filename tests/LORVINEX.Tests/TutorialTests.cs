@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -72,6 +73,26 @@ namespace LORVINEX.Tests {
 			InProcess.Frames(3);
 
 			Assert.False(GameMgr.Instance.GetTutorialMgr().IsActive());
+		}
+
+		// An object that starts a tutorial as it comes into the main camera starts none when the player's saved flag
+		// says that tutorial is done.
+		[Fact]
+		public void AnObjectComingIntoViewStartsNoTutorialThatIsSavedAsDone() {
+			InProcess.BootMain();
+			GameMgr.GetUDM().SetInt("SightTutorialDone", 1);
+			GameObject go = new GameObject("SightTrigger");
+			go.SetActive(false);
+			StartTutorialOnEnterScene trigger = go.AddComponent<StartTutorialOnEnterScene>();
+			foreach (var f in new[] { ("tutorialName", "_DataSightTutorial"), ("prefsTypeFlag", "SightTutorialDone") })
+				typeof(StartTutorialOnEnterScene).GetField(f.Item1, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(trigger, f.Item2);
+			GameObject cam = new GameObject("Main Camera");
+			cam.tag = "MainCamera";
+			cam.AddComponent<Camera>().orthographicSize = 5;
+			go.SetActive(true);
+			InProcess.Seconds(0.5f);
+
+			Assert.NotEqual("_DataSightTutorial", GameMgr.Instance.GetTutorialMgr().currentTutorialName);
 		}
 	}
 }
