@@ -99,6 +99,7 @@ public class SkinController : ALTBehaviour
         }
 
         string prevSetName = null;
+        string minionSetName = null;
 
         if(runnerRef == null)
         {
@@ -111,13 +112,13 @@ public class SkinController : ALTBehaviour
         {
             if(set.SkinType == SkinType.MinionSkin)
             {
-                // The minion name is only read while currentSetName is still null. currentSetName
-                // carries across loop passes, so a minion set that comes after another set keeps
-                // that set's name.
-                if(currentSetName == null)
+                // The minion name is read once, at the first minion set, and kept for the later
+                // ones, so a player or trail set before it does not lend its name.
+                if(minionSetName == null)
                 {
-                    currentSetName = skinMgr.CurrentMinionSetName;
+                    minionSetName = skinMgr.CurrentMinionSetName;
                 }
+                currentSetName = minionSetName;
 
                 // Minion sets never use a previous-trail name, so prevSetName is set to a
                 // non-empty value. This stops the reset of PreviousRunnerTrail below.
@@ -173,7 +174,7 @@ public class SkinController : ALTBehaviour
                     if(isPlayerSkin && runnerRef != null)
                     {
                         runnerObj = part;
-                        runnerAnimator = part.GetComponent<Animator>();
+                        runnerAnimator = part != null ? part.GetComponent<Animator>() : null;
                     }
                 }
 
@@ -198,8 +199,7 @@ public class SkinController : ALTBehaviour
             {                
                 foreach(var part in set.SkinParts)
                 {
-                    // Parts are not null-checked here, unlike the other branches.
-                    if(!part.activeSelf)
+                    if(part == null || !part.activeSelf)
                     {
                         continue;
                     }

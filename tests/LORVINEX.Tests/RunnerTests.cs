@@ -246,5 +246,23 @@ namespace LORVINEX.Tests {
 			foreach (Transform t in tiles.transform)
 				Assert.Equal(2, t.localScale.x, 3);
 		}
+
+		// A skin set with an empty part slot, as a scene with a missing reference has: the previous trail's set still
+		// hides its other parts, and the worn player skin still shows its own.
+		[Fact]
+		public void ASkinSetWithAnEmptyPartSlotStillShowsAndHidesItsOtherParts() {
+			GameMgr.Instance.GetSkinMgr().PreviousRunnerTrail = "Fire";
+			GameObject flame = Child(runner, "Flame"), suit = Child(runner, "Suit");
+			suit.SetActive(false);
+			SkinController skins = runner.AddComponent<SkinController>();
+			typeof(SkinController).GetField("skinSet", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(skins, new[] {
+				new DataSkinSet { SetName = "Fire", SkinType = SkinType.Trail, SkinParts = new GameObject[] { null, flame } },
+				new DataSkinSet { SetName = "RedDefault", SkinType = SkinType.PlayerSkin, SkinParts = new GameObject[] { null, suit } },
+			});
+			InProcess.Frames(1);
+
+			Assert.False(flame.activeSelf);
+			Assert.True(suit.activeSelf);
+		}
 	}
 }
