@@ -116,6 +116,9 @@ namespace LORVINEX {
 		}
 		
 		public void RestartBGMusic() {
+			if ( asBGMusic == null ) {
+				return;
+			}
 			asBGMusic.Stop();
 			asBGMusic.Play();
 		}

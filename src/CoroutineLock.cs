@@ -2,18 +2,25 @@ using UnityEngine;
 
 namespace LORVINEX {
 	/// <summary>
-	/// Static flag shared by all instances: set on construction, cleared on finalization.
+	/// Static flag shared by all instances: set on construction, cleared when the last holder
+	/// still alive is disposed (a using block ends).
 	/// </summary>
-	public class CoroutineLock {
+	public class CoroutineLock : System.IDisposable {
 
 		public static bool isLocked = false;
+		private static int holders = 0;
+		private bool disposed = false;
 
 		public CoroutineLock() {
+			holders++;
 			isLocked = true;
 		}
 
-		~CoroutineLock() {
-			isLocked = false;
+		public void Dispose() {
+			if (disposed)
+				return;
+			disposed = true;
+			isLocked = --holders > 0;
 		}
 
 	}

@@ -87,8 +87,8 @@ namespace LORVINEX
 
                 for (int i = 0; i < percentageResource.Attributes.Count; ++i)
                 {
-                    // Entries are read by index, so PercentageID0, PercentageID1, and so on land
-                    // at matching array slots. A gap leaves that slot null.
+                    // Entries are read by index, PercentageID0, PercentageID1 and so on, and fill
+                    // the array in that order, so a gap in the numbering leaves no slot empty.
                     string prizeTypeString = PERCENTAGE_ID + i;
 
                     // if we find out our prize index was here
@@ -108,7 +108,7 @@ namespace LORVINEX
                         newPrize.weight = float.Parse(values[0], CultureInfo.InvariantCulture);
                         newPrize.type = (PrizeType)int.Parse(values[1]);
 
-                        mysteryBox.prizes[i] = newPrize;
+                        mysteryBox.prizes[totalPrizes] = newPrize;
                         totalPrizes++;
                     }
                 }
@@ -148,6 +148,7 @@ namespace LORVINEX
                     prize.values = new WeightAmount[prizeTypeResource.Attributes.Count - 5];
 
                     Debug.LogError("Found " + prize.values.Length);
+                    int totalValues = 0;
                     for (int j = 0; j < prizeTypeResource.Attributes.Count; ++j)
                     {
                         // Same indexed layout as above: ChanceValue0 and up, each "weight amount".
@@ -159,9 +160,10 @@ namespace LORVINEX
                             string[] values = prizeValue.Split(stringSeparators, StringSplitOptions.RemoveEmptyEntries);
 
                             Debug.LogError(valueTypeString + " : " + values[0] + ", " + values[1]);
-                            prize.values[j] = new WeightAmount();
-                            prize.values[j].weight = float.Parse(values[0], CultureInfo.InvariantCulture);
-                            prize.values[j].amount = int.Parse(values[1]);
+                            prize.values[totalValues] = new WeightAmount();
+                            prize.values[totalValues].weight = float.Parse(values[0], CultureInfo.InvariantCulture);
+                            prize.values[totalValues].amount = int.Parse(values[1]);
+                            totalValues++;
                         }
                     }
                 }

@@ -267,11 +267,6 @@ namespace LORVINEX {
 			if (invMgr == null)
 				return false;
 
-			if (selfHighScoreItem == null) {
-				selfHighScoreItem = new HighScoreItem();
-				selfHighScoreItem.isSelf = true;
-			}
-			
 			// update icon name: looks at userdatamgr Current used skin; gets associated iconName (i.e LORVINEX_CharIconIdle_RedStar)
 			string usedSkin = udm.GetString("CurrentRunnerGround", "RedStar");
 			DataInventoryItem currentlyUsedItem = invMgr.GetCurrentlyUsedItem(ResourcesStore.Type.IAP_Char);
@@ -282,6 +277,10 @@ namespace LORVINEX {
 			if (itemInfo == null)
 				return false;
 			
+			if (selfHighScoreItem == null) {
+				selfHighScoreItem = new HighScoreItem();
+				selfHighScoreItem.isSelf = true;
+			}
 			
 			// update other fields
 			selfHighScoreItem.scoreType = HighScoreItem.HighScoreType.Offline;

@@ -130,15 +130,18 @@ namespace LORVINEX{
 		}
 
 		void OnDisable(){
+			// The texture and render target of this enable are freed here; OnEnable makes new ones.
+			if(textureOverlay!=null){
+				UnityEngine.Object.Destroy(textureOverlay);
+			}
+			if(rt!=null){
+				UnityEngine.Object.Destroy(rt);
+			}
+
 			if(notifyMgr==null){
 				return;
 			}
 			isRunning = false;
-
-			// The RenderTexture is not freed here.
-			if(textureOverlay!=null){
-				UnityEngine.Object.Destroy(textureOverlay);
-			}
 
 			notifyMgr.RemoveListener(NotifyType.RunPlayerStartRun, this.OnEnableScreenshot);
 			notifyMgr.RemoveListener(NotifyType.RobotStartFight, this.OnEnableScreenshot);

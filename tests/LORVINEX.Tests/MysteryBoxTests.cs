@@ -68,5 +68,21 @@ namespace LORVINEX.Tests {
 			Assert.InRange(draws.Count(d => d.StartsWith("Coins")), 270, 330);
 			Assert.InRange(draws.Count(d => d == "Coins 100"), 120, 180);
 		}
+
+		// Tables whose numbered entries skip an index (PercentageID0 and 3, ChanceValue0, 2 and 3) still give each entry.
+		[Fact]
+		public void TablesThatSkipAnIndexStillGiveEachOfTheirPrizes() {
+			var resources = SwrveComponent.Instance.SDK.ResourceManager.UserResources;
+			foreach (var (table, id) in new[] { ("MysteryBoxPercentages", "PercentageID"), ("GemsPercentages", "ChanceValue") }) {
+				var attributes = resources[table].Attributes;
+				attributes[id + "3"] = attributes[id + "1"];
+				attributes.Remove(id + "1");
+			}
+			UnityEngine.Random.seed = 1;
+			string[] draws = Enumerable.Range(0, 400).Select(i => DataBoxPrize.GetRandomPrize()).Select(p => p.type + " " + p.amount).ToArray();
+
+			Assert.Equal(new[] { "Gems 1", "Gems 3", "Gems 5" }, draws.Where(d => d.StartsWith("Gems")).Distinct().OrderBy(d => d, StringComparer.Ordinal));
+			Assert.InRange(draws.Count(d => d.StartsWith("Coins")), 270, 330);
+		}
 	}
 }

@@ -54,6 +54,23 @@ namespace LORVINEX.Tests {
 			Assert.Equal(0, GameMgr.GetUDM().GetInt("TotalGems"));
 		}
 
+		// Each enable makes the shots' render target; the disable frees it, and the next enable makes a new one.
+		[Fact]
+		public void ADisabledScreenshotTakerFreesItsRenderTarget() {
+			InProcess.BootMain();
+			GameMgr.Instance.GetGameStateMgr().SetState("prerun");
+			InProcess.Seconds(3);
+			ScreenshotTaker taker = GameMgr.Instance.GetScreenshotTaker();
+			FieldInfo rt = typeof(ScreenshotTaker).GetField("rt", BindingFlags.Instance | BindingFlags.NonPublic);
+			Texture first = (Texture)rt.GetValue(taker);
+			taker.enabled = false;
+			InProcess.Frames(1);
+			taker.enabled = true;
+
+			Assert.True(first == null);
+			Assert.True(rt.GetValue(taker) as Texture != null);
+		}
+
 		[Fact]
 		public void TheShareRewardIsGivenWhenTheShareCountReachesItsRequirementAndNotOnTheNextShare() {
 			InProcess.BootMain();
