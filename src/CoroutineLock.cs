@@ -3,7 +3,7 @@ using UnityEngine;
 namespace LORVINEX {
 	/// <summary>
 	/// Static flag shared by all instances: set on construction, cleared when the last holder
-	/// still alive is disposed (a using block ends).
+	/// still alive is disposed (a using block ends), or finalized if it never was.
 	/// </summary>
 	public class CoroutineLock : System.IDisposable {
 
@@ -21,6 +21,10 @@ namespace LORVINEX {
 				return;
 			disposed = true;
 			isLocked = --holders > 0;
+		}
+
+		~CoroutineLock() {
+			Dispose();
 		}
 
 	}
