@@ -13,7 +13,7 @@ namespace LORVINEX
         /// <summary>
         /// Seconds between recalculations of the camera half width.
         /// </summary>
-        private const float DIST_FROM_CAM = 10;
+        private const float HALF_WIDTH_INTERVAL = 10;
         
         #endregion ============================================================================================
         
@@ -124,11 +124,11 @@ namespace LORVINEX
         private IEnumerator CheckForOffscreen()
         {
             // Half width is recomputed on every pass in case the screen size or ortho size
-            // changes; the wait uses DIST_FROM_CAM as seconds.
+            // changes.
             while (gameObject.activeSelf)
             {
                 ComputeCameraHalfWidth();
-                yield return new WaitForSeconds(DIST_FROM_CAM);
+                yield return new WaitForSeconds(HALF_WIDTH_INTERVAL);
             }
             yield return null;
         }
