@@ -214,9 +214,9 @@ namespace LORVINEX
 				localBounds.min = min;
 				localBounds.max = max;
 			}
-			foreach (Transform item in t)
+			foreach (Transform child in t)
 			{
-				GetBoundsRecursive(item);
+				GetBoundsRecursive(child);
 			}
 		}
 
@@ -227,12 +227,12 @@ namespace LORVINEX
 			{
 				return true;
 			}
-			RunnerController component = playerGO.GetComponent<RunnerController>();
-			if (component != null)
+			RunnerController runner = playerGO.GetComponent<RunnerController>();
+			if (runner != null)
 			{
 				// After this addition, distance equals the enemy's own x position rounded toward
 				// zero; for x = 37.8 it is 37.
-				int distance = component.GetTotalTravelDistance();
+				int distance = runner.GetTotalTravelDistance();
 				int positionX = (int)base.transform.position.x;
 				distance += positionX - distance;
 				if (minDistance > distance)
@@ -430,8 +430,8 @@ namespace LORVINEX
 					HandleData();
 				}
 				// Colliders are disabled first so the dying enemy cannot hit the player again.
-				Collider2D[] componentsInChildren = base.gameObject.GetComponentsInChildren<Collider2D>();
-				foreach (Collider2D childCollider in componentsInChildren)
+				Collider2D[] childColliders = base.gameObject.GetComponentsInChildren<Collider2D>();
+				foreach (Collider2D childCollider in childColliders)
 				{
 					childCollider.enabled = false;
 				}
@@ -491,13 +491,13 @@ namespace LORVINEX
 				// it.
 				if (movement != null && movement.enabled)
 				{
-					Collider2D[] componentsInChildren = GetComponentsInChildren<Collider2D>();
-					foreach (Collider2D collider2D in componentsInChildren)
+					Collider2D[] childColliders = GetComponentsInChildren<Collider2D>();
+					foreach (Collider2D childCollider in childColliders)
 					{
-						if (!collider2D.isTrigger)
+						if (!childCollider.isTrigger)
 						{
-							collider2D.isTrigger = true;
-							modifiedColliders.Add(collider2D);
+							childCollider.isTrigger = true;
+							modifiedColliders.Add(childCollider);
 						}
 					}
 				}
@@ -526,7 +526,7 @@ namespace LORVINEX
 
 		private void KillWithHeadstart(Collider2D col)
 		{
-			if ((bool)col && (bool)col.gameObject && col.gameObject.tag == "HeadstartCollider")
+			if (col && col.gameObject && col.gameObject.tag == "HeadstartCollider")
 			{
 				OnDeath(true);
 			}
@@ -554,10 +554,10 @@ namespace LORVINEX
 			if (!(goJumpTrigger == null))
 			{
 				Util.Log(GetType().Name + "::" + MethodBase.GetCurrentMethod().Name);
-				GameObject gameObject = (GameObject)n.data["gameobject"];
+				GameObject jumpedTrigger = (GameObject)n.data["gameobject"];
 				// Reacts only to a jump over this enemy's own trigger; prize is paid, then death
 				// without a second payout.
-				if (gameObject == goJumpTrigger)
+				if (jumpedTrigger == goJumpTrigger)
 				{
 					jumpTriggered = true;
 					HandleData();
@@ -631,13 +631,13 @@ namespace LORVINEX
 			{
 				return;
 			}
-			GameObject gameObject = (GameObject)n.data["gameobject"];
-			if (gameObject == base.gameObject)
+			GameObject pitVictim = (GameObject)n.data["gameobject"];
+			if (pitVictim == base.gameObject)
 			{
-				Collider2D[] componentsInChildren = base.gameObject.GetComponentsInChildren<Collider2D>();
-				foreach (Collider2D collider2D in componentsInChildren)
+				Collider2D[] childColliders = base.gameObject.GetComponentsInChildren<Collider2D>();
+				foreach (Collider2D childCollider in childColliders)
 				{
-					collider2D.enabled = false;
+					childCollider.enabled = false;
 				}
 				collidedWithPit = true;
 				if (movement != null)
@@ -669,8 +669,8 @@ namespace LORVINEX
 			{
 				return;
 			}
-			GameObject gameObject = (GameObject)n.data["gameobject"];
-			if (gameObject == base.gameObject)
+			GameObject hitObject = (GameObject)n.data["gameobject"];
+			if (hitObject == base.gameObject)
 			{
 				OnDeath(true);
 			}
