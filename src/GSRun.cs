@@ -826,8 +826,8 @@ namespace LORVINEX
                 if(rc != null)
                 {
                     Util.Log("Add RunnerController");
-                    data.Add("controller", (object)rc);
-                    data.Add("runnerplane", (object)rc.GetRunnerPlane());
+                    data.Add("controller", rc);
+                    data.Add("runnerplane", rc.GetRunnerPlane());
 
                 }
             }
@@ -1177,7 +1177,7 @@ namespace LORVINEX
             Hashtable data = new Hashtable();
             data.Add("iswin", false);
             data.Add("gamestate", "run");
-            data.Add("isendlessmode", (object)isEndless);
+            data.Add("isendlessmode", isEndless);
             GetUIMgr().ShowUI(GetUISummaryName(), data);
 
         }
@@ -1187,9 +1187,9 @@ namespace LORVINEX
         {
             // Show summary
             Hashtable data = new Hashtable();
-            data.Add("iswin", (object)false);
+            data.Add("iswin", false);
             data.Add("gamestate", "run");
-            data.Add("isendlessmode", (object)isEndless);
+            data.Add("isendlessmode", isEndless);
 
             UserDataMgr udm = GetUserDataMgr();
             if(udm == null)
@@ -1832,7 +1832,7 @@ namespace LORVINEX
                 }
             }
 
-            if((int)p == (int)RunnerPlane.Ground) {
+            if(p == RunnerPlane.Ground) {
                 charName = GameMgr.GetUDM().GetString("CurrentRunnerGround", DEFAULT_RUNNER_NAME);
             } else if(p == RunnerPlane.Sky) {
                 charName = GameMgr.GetUDM().GetString("CurrentRunnerSky", DEFAULT_VEHICLE_NAME);
@@ -1916,8 +1916,8 @@ namespace LORVINEX
             {
                 Hashtable data = new Hashtable();
                 data.Add("name", charName);
-                data.Add("controller", (object)rControl);
-                data.Add("runnerplane", (object)p);
+                data.Add("controller", rControl);
+                data.Add("runnerplane", p);
                 nm.PostNotify(NotifyType.RunPlayerChanged, this, data);
             }
 

@@ -29,7 +29,7 @@ namespace LORVINEX
 				ht.Add( "name", col.gameObject.name );
 				// Both the name and the object are sent so listeners such as PlaySoundOnNotify can
 				// match the exact object.
-				ht.Add( "gameobject", (object)col.gameObject );
+				ht.Add( "gameobject", col.gameObject );
 				
 				notifyMgr.PostNotify( NotifyType.RunPlayerJumpOverEnemy, this, ht );
 			}

@@ -230,7 +230,7 @@ namespace LORVINEX
             currentTime -= damage;
 
             Hashtable payload = new Hashtable();
-            AddAnalyticsPayload(payload, (Hashtable)n.data);
+            AddAnalyticsPayload(payload, n.data);
             nm.PostNotify(NotifyType.VehicleDamage, this, payload);
 
             // Setting hasNotifiedDone stops Update and later hits from posting VehicleEndReached
@@ -259,7 +259,7 @@ namespace LORVINEX
             currentTime -= damage;
 
             Hashtable payload = new Hashtable();
-            AddAnalyticsPayload(payload, (Hashtable)n.data);
+            AddAnalyticsPayload(payload, n.data);
             nm.PostNotify(NotifyType.VehicleDamage, this, payload);
 
             if(currentTime <= 0.0f && !hasNotifiedDone) {
