@@ -30,7 +30,7 @@ namespace LORVINEX
         bool firstRun = true; // tell if gamerun state is run for the first time
 
         GameObject goPlayer; // player vehicle, relative to origin 0,0,0,
-        GameObject goFirstPlayer; // the frst defined runner
+        GameObject goFirstPlayer; // the runner named DEFAULT_RUNNER_NAME
         GameObject goCamera;
 
         GameObject goPreRunCamera; // pre run camera;
