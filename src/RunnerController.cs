@@ -488,7 +488,7 @@ public class RunnerController : ALTBehaviour
     }
     public virtual Vector2 GetCurrentPosition()
     {
-        return (Vector2)transform.position;
+        return transform.position;
     }
 
     public virtual bool SupportLeftRightInput()
