@@ -180,9 +180,9 @@ namespace LORVINEX {
 				// paid for.
 				data.Add ("isad", true);
 
-				GameStateMgr yeah = GetGameStateMgr ();
-				if (yeah != null) {
-					data.Add ("state", yeah.GetCurrentStateName ());
+				GameStateMgr stateMgr = GetGameStateMgr ();
+				if (stateMgr != null) {
+					data.Add ("state", stateMgr.GetCurrentStateName ());
 				}
 
 				NotifyMgr n = GetNotifyMgr ();
@@ -248,14 +248,14 @@ namespace LORVINEX {
 				Hashtable data = new Hashtable();
 				data.Add("coins", costCoins);
 				data.Add("gems", costGems);
-				GameStateMgr yeah = GetGameStateMgr();
-				if (yeah != null) {
-					data.Add("state", yeah.GetCurrentStateName());
+				GameStateMgr stateMgr = GetGameStateMgr();
+				if (stateMgr != null) {
+					data.Add("state", stateMgr.GetCurrentStateName());
 				}
 				if (costGems != 0)
-					Analytics.Purchase("Revive." + yeah.GetCurrentStateName(), "gems", costGems, 1);
+					Analytics.Purchase("Revive." + stateMgr.GetCurrentStateName(), "gems", costGems, 1);
 				else if (costCoins != 0)
-					Analytics.Purchase("Revive." + yeah.GetCurrentStateName(), "coin", costCoins, 1);
+					Analytics.Purchase("Revive." + stateMgr.GetCurrentStateName(), "coin", costCoins, 1);
 				n.PostNotify(NotifyType.PlayerRevive, this, data);
 			}
 
