@@ -67,10 +67,10 @@ public class UIKaijuBar : ALTBehaviour {
         }
         if (kaijuSprite == null)
         {
-            Transform temp_KaijuSprite;
-            temp_KaijuSprite = transform.FindChild("KaijuSprite");
-            if (temp_KaijuSprite == null) return;
-            kaijuSprite = temp_KaijuSprite.GetComponent<UISprite>();
+            Transform kaijuSpriteChild;
+            kaijuSpriteChild = transform.FindChild("KaijuSprite");
+            if (kaijuSpriteChild == null) return;
+            kaijuSprite = kaijuSpriteChild.GetComponent<UISprite>();
             if (kaijuSprite == null) return;
         }
         if(kaijuSpriteShadow == null)
@@ -367,7 +367,7 @@ public class UIKaijuBar : ALTBehaviour {
         // clamps to 1.
         if (slider && maxDistance != 0)
         {
-            float progress = (float)currDistance / (float)maxDistance;
+            float progress = (float)currDistance / maxDistance;
             slider.value = Mathf.Clamp(progress, 0.0f, 1.0f);
         }
         else
