@@ -22,8 +22,8 @@ namespace LORVINEX
 			delay -= Time.deltaTime;
 			if (!(delay > 0f))
 			{
-				Transform transform = Camera.main.transform;
-				if (transform.position.x > base.transform.position.x + xDistFromCam)
+				Transform camTransform = Camera.main.transform;
+				if (camTransform.position.x > base.transform.position.x + xDistFromCam)
 				{
 					StartCoroutine(DestroyFromPoolWait(0.1f));
 				}
