@@ -140,26 +140,26 @@ namespace LORVINEX {
 				return 0;
 			}
 
-			float temp = 0;
+			float total = 0;
 
 			Enemy[] enemies = go.GetComponentsInChildren<Enemy>(true);
 			GenerateEnemy[] genEnemy = go.GetComponentsInChildren<GenerateEnemy>(true);
 			HazardBlock[] hazards = go.GetComponentsInChildren<HazardBlock>(true);
 			RoadPit[] pits = go.GetComponentsInChildren<RoadPit>(true);
 			if (enemies != null && enemies.Length > 0) {
-				temp += GetDiff(ObjType.Enemy) * enemies.Length;
+				total += GetDiff(ObjType.Enemy) * enemies.Length;
 			}
 			if (genEnemy != null && genEnemy.Length > 0) {
-				temp += GetDiff(ObjType.Enemy) * genEnemy.Length;
+				total += GetDiff(ObjType.Enemy) * genEnemy.Length;
 			}
 			if (hazards != null && hazards.Length > 0) {
-				temp += GetDiff(ObjType.Hazard) * hazards.Length;
+				total += GetDiff(ObjType.Hazard) * hazards.Length;
 			}
 			if (pits != null && pits.Length > 0) {
-				temp += GetDiff(ObjType.Pit) * pits.Length;
+				total += GetDiff(ObjType.Pit) * pits.Length;
 			}
 
-			return temp;
+			return total;
 		}
 
 		private void AddChildrenToObstacles(GameObject go) {

@@ -298,9 +298,9 @@ public class UIHUD : UIBase {
 		if (!n.data.ContainsKey("name"))
 			return;
 
-		string ItemName = (string)n.data["name"];
+		string itemName = (string)n.data["name"];
 
-		if (Util.StringCompare(ItemName, "ItemMysteryBox", false) == 0 || Util.StringCompare(ItemName, "ItemVMMysteryBox", false) == 0)
+		if (Util.StringCompare(itemName, "ItemMysteryBox", false) == 0 || Util.StringCompare(itemName, "ItemVMMysteryBox", false) == 0)
 			NotifAdd(notifMysteryBoxText);
 	}
 
@@ -339,8 +339,8 @@ public class UIHUD : UIBase {
 				continue;
 			
 			// disable the blinking that happens when powerup is close to expire
-			TweenAlpha[] tweens1 = child.gameObject.GetComponents<TweenAlpha>();
-			foreach (TweenAlpha tween in tweens1) {
+			TweenAlpha[] alphaTweens = child.gameObject.GetComponents<TweenAlpha>();
+			foreach (TweenAlpha tween in alphaTweens) {
 				// Group 99 marks the expiry-blink tweens added below. Removing them stops the old
 				// blink from carrying over.
 				if (tween.tweenGroup != 99)
