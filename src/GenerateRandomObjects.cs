@@ -316,8 +316,7 @@ namespace LORVINEX
                     }
                     totalFrequency += spr.frequency;
                 }
-                int numMin = 0;
-                int num = UnityEngine.Random.Range(numMin, totalFrequency);
+                int num = UnityEngine.Random.Range(0, totalFrequency);
 
                 totalFrequency = 0;
 
