@@ -36,20 +36,19 @@ public class UIGoalsCheckItem : ALTBehaviour {
             return;
         }
 
-        // The variable names are swapped relative to the child names: goTotal is the "Subtotal"
-        // node and shows current, while goSubtotal is the "Total" node and shows total.
-        GameObject goTotal = Util.Find(goIncomplete, NAME_CURRENT);
-        GameObject goSubtotal = Util.Find(goIncomplete, NAME_TOTAL);
+        // The "Subtotal" child shows current and the "Total" child shows total.
+        GameObject goCurrent = Util.Find(goIncomplete, NAME_CURRENT);
+        GameObject goTotal = Util.Find(goIncomplete, NAME_TOTAL);
 
-        if (goTotal != null) {
-            UILabel lbl = goTotal.GetComponent<UILabel>();
+        if (goCurrent != null) {
+            UILabel lbl = goCurrent.GetComponent<UILabel>();
             if (lbl != null) {
                 lbl.text = current.ToString();
             }
         }
 
-        if (goSubtotal != null) {
-            UILabel lbl = goSubtotal.GetComponent<UILabel>();
+        if (goTotal != null) {
+            UILabel lbl = goTotal.GetComponent<UILabel>();
             if (lbl != null) {
                 lbl.text = total.ToString();
             }
