@@ -33,13 +33,12 @@ namespace LORVINEX
 			{
 				return null;
 			}
-			UICharStoreItem[] array = this.groupItems;
-			for (int i = 0; i < (int)array.Length; i++)
+			for (int i = 0; i < this.groupItems.Length; i++)
 			{
-				UICharStoreItem uICharStoreItem = array[i];
-				if (uICharStoreItem.iapID == iapID)
+				UICharStoreItem groupItem = this.groupItems[i];
+				if (groupItem.iapID == iapID)
 				{
-					return uICharStoreItem;
+					return groupItem;
 				}
 			}
 			return null;
@@ -72,13 +71,12 @@ namespace LORVINEX
 			{
 				this.Init();
 			}
-			UICharStoreItem[] array = this.groupItems;
-			for (int i = 0; i < (int)array.Length; i++)
+			for (int i = 0; i < this.groupItems.Length; i++)
 			{
-				UICharStoreItem uICharStoreItem = array[i];
-				if (uICharStoreItem.iapID != item.iapID)
+				UICharStoreItem groupItem = this.groupItems[i];
+				if (groupItem.iapID != item.iapID)
 				{
-					uICharStoreItem.OnDeselect();
+					groupItem.OnDeselect();
 				}
 			}
 		}
