@@ -85,17 +85,17 @@ namespace LORVINEX
 			base.Show(param);
 			// Hides every child whose name contains "Comics", so the comic from the previous show
 			// is not still visible.
-			foreach (Transform transforms in base.transform)
+			foreach (Transform child in base.transform)
 			{
-				if (transforms == null)
+				if (child == null)
 				{
 					continue;
 				}
-				if (transforms.name.IndexOf(COMICS_NAME) < 0)
+				if (child.name.IndexOf(COMICS_NAME) < 0)
 				{
 					continue;
 				}
-				NGUITools.SetActive(transforms.gameObject, false);
+				NGUITools.SetActive(child.gameObject, false);
 			}
 			if (this.widgetContinue != null)
 			{
@@ -111,8 +111,8 @@ namespace LORVINEX
 				}
 				if (param.ContainsKey("WaitGenerate"))
 				{
-					bool flag = (bool)param["WaitGenerate"];
-					if (flag)
+					bool waitGenerate = (bool)param["WaitGenerate"];
+					if (waitGenerate)
 					{
 						this.isGenerateFinished = false;
 					}
@@ -134,7 +134,7 @@ namespace LORVINEX
 				return;
 			}
 			DataComics.Info[] comicsInfo = inventoryMgr.GetComicsInfo().ToArray();
-			for (int i = 0; i < (int)comicsInfo.Length; i++)
+			for (int i = 0; i < comicsInfo.Length; i++)
 			{
 				DataComics.Info info = comicsInfo[i];
 				if (this.comicsIndex == info.index)
@@ -165,24 +165,24 @@ namespace LORVINEX
 		/// </summary>
 		public void OnTweenEnd()
 		{
-			UITweener uITweener = UITweener.current;
-			if (uITweener == null)
+			UITweener finished = UITweener.current;
+			if (finished == null)
 			{
 				return;
 			}
-			int num = -1;
+			int index = -1;
 			for (int i = 0; i < this.tweens.Count; i++)
 			{
-				UITweener uITweener1 = this.tweens[i];
-				if (uITweener1 == uITweener)
+				UITweener tween = this.tweens[i];
+				if (tween == finished)
 				{
-					num = i;
+					index = i;
 					break;
 				}
 			}
-			if (num >= 0)
+			if (index >= 0)
 			{
-				this.tweens.RemoveAt(num);
+				this.tweens.RemoveAt(index);
 			}
 		}
 
@@ -195,13 +195,13 @@ namespace LORVINEX
 			this.tweens.Clear();
 			NGUITools.SetActive(go, true);
 			UITweener[] components = go.GetComponents<UITweener>();
-			for (int i = 0; i < (int)components.Length; i++)
+			for (int i = 0; i < components.Length; i++)
 			{
-				UITweener uITweener = components[i];
-				uITweener.ResetToBeginning();
-				uITweener.Play(true);
-				EventDelegate.Add(uITweener.onFinished, new EventDelegate.Callback(this.OnTweenEnd), true);
-				this.tweens.Add(uITweener);
+				UITweener tween = components[i];
+				tween.ResetToBeginning();
+				tween.Play(true);
+				EventDelegate.Add(tween.onFinished, new EventDelegate.Callback(this.OnTweenEnd), true);
+				this.tweens.Add(tween);
 			}
 			this.fsm.SetState("Tween", false);
 		}
@@ -212,7 +212,7 @@ namespace LORVINEX
 		/// </summary>
 		public void StartNextPanel()
 		{
-			bool flag = false;
+			bool started = false;
 			foreach (GameObject panel in this.panels)
 			{
 				if (panel.activeSelf)
@@ -220,10 +220,10 @@ namespace LORVINEX
 					continue;
 				}
 				this.StartTweens(panel);
-				flag = true;
+				started = true;
 				break;
 			}
-			if (!flag)
+			if (!started)
 			{
 				this.fsm.SetState("Done", false);
 			}
@@ -234,8 +234,8 @@ namespace LORVINEX
 			this.panels.Clear();
 			this.tweens.Clear();
 			// Builds names like "Comics007" from index 7.
-			string str = string.Format("{0}{1,0:D3}", COMICS_NAME, index);
-			this.current = Util.Find(base.gameObject, str);
+			string comicName = string.Format("{0}{1,0:D3}", COMICS_NAME, index);
+			this.current = Util.Find(base.gameObject, comicName);
 			if (this.current == null)
 			{
 				return;
@@ -243,14 +243,14 @@ namespace LORVINEX
 			// The parent's tweens start before the panels are listed and hidden, so that no panel
 			// shows during them.
 			this.StartTweens(this.current);
-			foreach (Transform transforms in this.current.transform)
+			foreach (Transform child in this.current.transform)
 			{
-				if (transforms == null || transforms.gameObject == null)
+				if (child == null || child.gameObject == null)
 				{
 					continue;
 				}
-				this.panels.Add(transforms.gameObject);
-				NGUITools.SetActive(transforms.gameObject, false);
+				this.panels.Add(child.gameObject);
+				NGUITools.SetActive(child.gameObject, false);
 			}
 		}
 
