@@ -47,12 +47,12 @@ namespace LORVINEX
 			// it no buttons are added.
 			if (this.goGrid != null && this.grid != null)
 			{
-				UIWidget component = this.buttonSource.GetComponent<UIWidget>();
-				if (component != null)
+				UIWidget buttonWidget = this.buttonSource.GetComponent<UIWidget>();
+				if (buttonWidget != null)
 				{
 					// Two pixels of spacing on each axis, so a 100x30 button gives 102x32 cells.
-					this.grid.cellWidth = (float)(component.width + 2);
-					this.grid.cellHeight = (float)(component.height + 2);
+					this.grid.cellWidth = buttonWidget.width + 2;
+					this.grid.cellHeight = buttonWidget.height + 2;
 				}
 				this.AddButton("Use Red Star", new UIEventListener.VoidDelegate(this.OnRedStar));
 				this.AddButton("Use Blue Spade", new UIEventListener.VoidDelegate(this.OnBlueSpade));
@@ -97,7 +97,7 @@ namespace LORVINEX
 				// Fight buttons are stored in order so OnRobotFight can turn a clicked button back
 				// into its list position.
 				DataRobotFight[] fights = GSRobot.GetFights();
-				for (int i = 0; i < (int)fights.Length; i++)
+				for (int i = 0; i < fights.Length; i++)
 				{
 					DataRobotFight dataRobotFight = fights[i];
 					// Null fights get no button but keep their place in the list, so the list
@@ -115,25 +115,24 @@ namespace LORVINEX
 				DataRunMode dataRunMode = GameMgr.Instance.GetDataRunMode();
 				if (dataRunMode)
 				{
-					int length = (int)dataRunMode.infos.Length;
-					for (int j = 0; j < length; j++)
+					for (int j = 0; j < dataRunMode.infos.Length; j++)
 					{
 						// One button per episode index, from 0 to infos.Length - 1; OnPlayRun
 						// saves the clicked position as CurrentEpisode.
-						GameObject gameObject = this.AddButton(string.Concat("Play Run Ep ", j), new UIEventListener.VoidDelegate(this.OnPlayRun));
-						this.listPlayRun.Add(gameObject);
+						GameObject button = this.AddButton(string.Concat("Play Run Ep ", j), new UIEventListener.VoidDelegate(this.OnPlayRun));
+						this.listPlayRun.Add(button);
 					}
 				}
 
-				UIMgr uIMgr = this.GetUIMgr();
-				if (uIMgr != null)
+				UIMgr uiMgr = this.GetUIMgr();
+				if (uiMgr != null)
 				{
 					// The button text carries the UI name after "Show ", and OnShowUI takes the
 					// name back out of that label.
-					foreach (string name in uIMgr.uiSet.Keys)
+					foreach (string name in uiMgr.uiSet.Keys)
 					{
-						GameObject gameObject1 = this.AddButton(string.Concat("Show ", name), new UIEventListener.VoidDelegate(this.OnShowUI));
-						this.listShowUI.Add(gameObject1);
+						GameObject button = this.AddButton(string.Concat("Show ", name), new UIEventListener.VoidDelegate(this.OnShowUI));
+						this.listShowUI.Add(button);
 					}
 				}
 				this.AddButton("Clear Saved Inventory Strings", new UIEventListener.VoidDelegate(this.OnResetCharStorePurchases));
@@ -195,17 +194,16 @@ namespace LORVINEX
 				return null;
 			}
 			NGUITools.SetActive(child, true);
-			UIEventListener uIEventListener = UIEventListener.Get(child);
-			uIEventListener.onClick += onClick;
+			UIEventListener.Get(child).onClick += onClick;
 			// The label is found by the child name "Label"; without it the button still works but
 			// has no text.
-			Transform transforms = child.transform.Find("Label");
-			if (transforms && transforms.gameObject)
+			Transform labelTransform = child.transform.Find("Label");
+			if (labelTransform && labelTransform.gameObject)
 			{
-				UILabel component = transforms.gameObject.GetComponent<UILabel>();
-				if (component)
+				UILabel label = labelTransform.gameObject.GetComponent<UILabel>();
+				if (label)
 				{
-					component.text = text;
+					label.text = text;
 				}
 			}
 			return child;
@@ -238,10 +236,10 @@ namespace LORVINEX
 				return;
 			}
 			Debug.Log("gsmgr player");
-			Hitpoints component = playerGO.GetComponent<Hitpoints>();
-			if (component != null)
+			Hitpoints hitpoints = playerGO.GetComponent<Hitpoints>();
+			if (hitpoints != null)
 			{
-				component.AddHP(-9999);
+				hitpoints.AddHP(-9999);
 			}
 		}
 
@@ -265,10 +263,10 @@ namespace LORVINEX
 			{
 				return;
 			}
-			Hitpoints component = kaijuGO.GetComponent<Hitpoints>();
-			if (component != null)
+			Hitpoints hitpoints = kaijuGO.GetComponent<Hitpoints>();
+			if (hitpoints != null)
 			{
-				component.AddHP(-9999);
+				hitpoints.AddHP(-9999);
 			}
 		}
 
@@ -350,10 +348,10 @@ namespace LORVINEX
 			{
 				if (this.listPlayRun[i] == go)
 				{
-					UIMgr uIMgr = this.GetUIMgr();
-					if (uIMgr != null)
+					UIMgr uiMgr = this.GetUIMgr();
+					if (uiMgr != null)
 					{
-						uIMgr.HideActiveUI();
+						uiMgr.HideActiveUI();
 					}
 					GameMgr.GetUDM().SetInt("CurrentEpisode", i);
 					break;
@@ -371,27 +369,27 @@ namespace LORVINEX
 			{
 				return;
 			}
-			Transform transforms = go.transform.Find("Label");
-			if (!transforms)
+			Transform labelTransform = go.transform.Find("Label");
+			if (!labelTransform)
 			{
 				return;
 			}
-			if (!transforms.gameObject)
+			if (!labelTransform.gameObject)
 			{
 				return;
 			}
-			UILabel component = transforms.gameObject.GetComponent<UILabel>();
-			if (!component)
+			UILabel label = labelTransform.gameObject.GetComponent<UILabel>();
+			if (!label)
 			{
 				return;
 			}
 			// Replace removes every "Show " in the text, not only the prefix.
-			string str = component.text.Replace("Show ", string.Empty);
-			UIMgr uIMgr = this.GetUIMgr();
-			if (uIMgr != null)
+			string uiName = label.text.Replace("Show ", string.Empty);
+			UIMgr uiMgr = this.GetUIMgr();
+			if (uiMgr != null)
 			{
-				uIMgr.HideActiveUI();
-				uIMgr.ShowUI(str);
+				uiMgr.HideActiveUI();
+				uiMgr.ShowUI(uiName);
 			}
 		}
 
@@ -473,10 +471,10 @@ namespace LORVINEX
 			{
 				if (this.listRobotFight[i] == go)
 				{
-					UIMgr uIMgr = this.GetUIMgr();
-					if (uIMgr != null)
+					UIMgr uiMgr = this.GetUIMgr();
+					if (uiMgr != null)
 					{
-						uIMgr.HideActiveUI();
+						uiMgr.HideActiveUI();
 					}
 					GameMgr.GetUDM().SetInt("RobotCurrentLevel", i);
 					this.GetGameStateMgr().SetState("prerobot");
