@@ -215,16 +215,16 @@ namespace LORVINEX
 			if (dragDistance <= dragThreshold)
 				return;
 			
-			Vector3 yAxis = new Vector3 ();
+			Vector3 rotationAxis = new Vector3 ();
 			// Swapping and negating the screen delta gives a rotation axis. Horizontal drags turn
 			// about Y and vertical drags about X, so the globe follows the finger.
-			yAxis.x = deltaPos.y;	
-			yAxis.y = -deltaPos.x;			
-			yAxis *= dragGlobeMult;
+			rotationAxis.x = deltaPos.y;	
+			rotationAxis.y = -deltaPos.x;			
+			rotationAxis *= dragGlobeMult;
 			
 			if (isMouseDown)
 			{
-				transform.Rotate (yAxis, UnityEngine.Space.World);
+				transform.Rotate (rotationAxis, UnityEngine.Space.World);
 			}
 			else
 			{
@@ -233,7 +233,7 @@ namespace LORVINEX
 					Hashtable param = new Hashtable();				
 					// On release, the last frame's delta becomes a short eased spin-out. Clearing
 					// deltaPos afterwards fires it only once per release.
-					param.Add("amount", yAxis/360);
+					param.Add("amount", rotationAxis/360);
 					param.Add("time", 0.5f);
 					param.Add("easetype", "easeOutBack");
 					param.Add("space", UnityEngine.Space.World);
@@ -495,18 +495,18 @@ namespace LORVINEX
 			Ray ray = globeCamera.ScreenPointToRay (screen);
 			childHit = null;
 
-			bool t = false;
+			bool hitGlobe = false;
 			// Only the nearest child hit along the ray is kept as childHit.
 			float closest = 10000;
-			RaycastHit[] hit = Physics.RaycastAll (ray, RAYCAST_DIST);
-			foreach (RaycastHit h in hit)
+			RaycastHit[] hits = Physics.RaycastAll (ray, RAYCAST_DIST);
+			foreach (RaycastHit h in hits)
 			{
 				if (h.collider == null)
 					continue;
 
 				if (h.collider.gameObject == gameObject)
 				{
-					t = true;
+					hitGlobe = true;
 				}
 				else
 				{
@@ -528,7 +528,7 @@ namespace LORVINEX
 			}
 			// True only if the globe's own collider was hit; hitting just a child city does not
 			// start a drag.
-			return t;
+			return hitGlobe;
 		}
 	}
 }
