@@ -112,18 +112,18 @@ namespace LORVINEX
 			{
 				return false;
 			}
-			string SPRITE_NAME_PLAYER = null;
+			string spriteChildName = null;
 			// A null name or any name containing "Default" uses the shared "PlayerSprite" child.
 			// Any other name must match a skin child under the hero root exactly.
 			if(  spriteName == null || 
 			     spriteName.Contains(SKIN_DEFAULT_SUBSTRING))
 			{
-				SPRITE_NAME_PLAYER = "PlayerSprite";
+				spriteChildName = "PlayerSprite";
 			}
 			else{
-				SPRITE_NAME_PLAYER = spriteName;
+				spriteChildName = spriteName;
 			}
-			Transform find_result = heroRoot.FindChild(SPRITE_NAME_PLAYER);
+			Transform find_result = heroRoot.FindChild(spriteChildName);
 			if(find_result == null)
 			{
 				return false;

@@ -104,8 +104,8 @@ public class UIKaijuSelect : UIBase {
             return;
         }
 
-        UIWidget keyObject_UIWidget = keyObject.GetComponent<UIWidget>();
-        if(keyObject_UIWidget == null)
+        UIWidget keyWidget = keyObject.GetComponent<UIWidget>();
+        if(keyWidget == null)
         {
             return;
         }
@@ -119,8 +119,8 @@ public class UIKaijuSelect : UIBase {
         // apart.
         Util.DeleteAllChildren(locksGrid.gameObject);
         locksGrid.Reposition();
-        locksGrid.cellWidth = keyObject_UIWidget.width+2.0f;
-        locksGrid.cellHeight = keyObject_UIWidget.height;
+        locksGrid.cellWidth = keyWidget.width+2.0f;
+        locksGrid.cellHeight = keyWidget.height;
 
         int currentLevel = GameMgr.GetUDM().GetInt("PlayerLevel", 0);
         int prevLevel = 0;

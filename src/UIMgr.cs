@@ -64,18 +64,18 @@ namespace LORVINEX {
 
 		public bool IsTransitionActive() {
 			for (int i = 0; i < visibleSet.Count; ++i) {
-				GameObject GO = visibleSet [i];
+				GameObject g = visibleSet [i];
 
-				if (GO == null) {
+				if (g == null) {
 					continue;
 				}
 
-				UIBase UI = GO.GetComponent<UIBase> ();
-				if (UI == null) {
+				UIBase uib = g.GetComponent<UIBase> ();
+				if (uib == null) {
 					continue;
 				}
 
-				if (UI.IsHiding () || UI.IsShowing ()) {
+				if (uib.IsHiding () || uib.IsShowing ()) {
 					return true;
 				}
 			}

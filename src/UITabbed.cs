@@ -154,10 +154,10 @@ public class UITabbed : UIBase {
 		if (currTab != null && currTab.group != null) {
 
 			// Stack the tab's child panels above this panel
-			UIPanel currTabPanel = GetComponent<UIPanel>();
+			UIPanel parentPanel = GetComponent<UIPanel>();
 			// A UIPanel is required on this object. Child panels get consecutive depths above it;
 			// for example, a depth of 10 with three child panels gives 11, 12 and 13.
-			int parentPanelDepth = currTabPanel.depth;
+			int parentPanelDepth = parentPanel.depth;
 			int index = 1;
 			UIPanel[] childPanels = currTab.group.GetComponentsInChildren<UIPanel>();
 			foreach (UIPanel childPanel in childPanels) {
