@@ -62,14 +62,14 @@ namespace LORVINEX
 		/// </summary>
 		public void Populate( DataLevelRewards.Info info, float elementScale, Color tint, float milestoneProgress )
 		{
-			Vector3 xyz = new Vector3( elementScale + xScaleCorrection, elementScale, 0 );
+			Vector3 scale = new Vector3( elementScale + xScaleCorrection, elementScale, 0 );
 			
-			icon.transform.localScale = xyz;
+			icon.transform.localScale = scale;
 			
 			// optional
 			if( orangeBurst != null )
 			{
-				orangeBurst.transform.localScale = xyz;
+				orangeBurst.transform.localScale = scale;
 			}
 			
 			icon.atlas = info.GetAtlas();

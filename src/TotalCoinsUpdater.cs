@@ -17,7 +17,7 @@ namespace LORVINEX{
 		// Main Methods-
 		//--------------------------------------------------------------
 		void Start () {
-			label = (UILabel) gameObject.GetComponent<UILabel>();
+			label = gameObject.GetComponent<UILabel>();
 		}
 		
 		void Update () {

@@ -251,27 +251,25 @@ namespace LORVINEX
 
 			heroSprites = new List<HeroSpriteContainer>();
 
-			foreach (ResourcesStore.Info infos in store.infos)
+			foreach (ResourcesStore.Info info in store.infos)
 			{
-				int k = 0;
-				
-				if (infos.type == ResourcesStore.Type.IAP_Char || infos.type == ResourcesStore.Type.IAP_SentaiOutfit)
+				if (info.type == ResourcesStore.Type.IAP_Char || info.type == ResourcesStore.Type.IAP_SentaiOutfit)
 				{
 					if (heroSpriteCamera == null) { return false; }
-					HeroSpriteContainer hsc = new HeroSpriteContainer(infos, heroSpriteCamera);
+					HeroSpriteContainer hsc = new HeroSpriteContainer(info, heroSpriteCamera);
 					if (hsc == null) { return false; }
 					heroSprites.Add(hsc);
 					
 					GameObject heroGO = hsc.GetSpriteInstance();
 					if (heroGO == null) { continue; }
 				}
-				else if (infos.type == ResourcesStore.Type.IAP_MinionOutfit)
+				else if (info.type == ResourcesStore.Type.IAP_MinionOutfit)
 				{
 					if (minionSprite == null)
 					{
 						if (heroSpriteCamera == null) { return false; }
 						
-						minionSprite = new HeroSpriteContainer(infos, heroSpriteCamera);
+						minionSprite = new HeroSpriteContainer(info, heroSpriteCamera);
 						if (minionSprite == null) { return false; }
 
 						Util.LogWarning("Init minion in hero sprite camera");
@@ -707,10 +705,10 @@ namespace LORVINEX
 			PositionHeroSprite(animatedSprite, Vector3.zero);
 		}
 		
-		void PositionHeroSprite(HeroSpriteContainer spriteGP, Vector3 offset)
+		void PositionHeroSprite(HeroSpriteContainer spriteContainer, Vector3 offset)
 		{
 			if (heroSpriteCamera == null) { return; }
-			if (spriteGP == null) { return; }
+			if (spriteContainer == null) { return; }
 			
 			Vector3 screenPosSnapshot = portraitObj.transform.position;
 			if (UICamera.currentCamera != null && heroSpriteCamera != null)
@@ -721,8 +719,8 @@ namespace LORVINEX
 				screenPosSnapshot = heroSpriteCamera.ViewportToWorldPoint(screenPosSnapshot);
 			}
 			
-			spriteGP.SetPosition(screenPosSnapshot, offset);
-			spriteGP.SetScale(this.heroSpriteRescale);
+			spriteContainer.SetPosition(screenPosSnapshot, offset);
+			spriteContainer.SetScale(this.heroSpriteRescale);
 		}
 
 		/// <summary>

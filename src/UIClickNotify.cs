@@ -19,11 +19,11 @@ namespace LORVINEX
 		
 		public void OnClick()
 		{
-			Hashtable hashtables = new Hashtable();
-			hashtables.Add("name", base.gameObject.name);
-			hashtables.Add("gameobject", base.gameObject);
-			this.GetNotifyMgr().PostNotify(this.notifyType, this, hashtables);
-			Util.Log(string.Concat("posted notify ", hashtables.ToString()));
+			Hashtable data = new Hashtable();
+			data.Add("name", base.gameObject.name);
+			data.Add("gameobject", base.gameObject);
+			this.GetNotifyMgr().PostNotify(this.notifyType, this, data);
+			Util.Log(string.Concat("posted notify ", data.ToString()));
 		}
 	}
 }

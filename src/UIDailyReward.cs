@@ -120,7 +120,7 @@ namespace LORVINEX
                 }
 
                 // Set the header texts
-                GameObject GO_Prize = Util.Find( w.gameObject, "CoinsIncomplete" );
+                GameObject goPrize = Util.Find( w.gameObject, "CoinsIncomplete" );
                 GameObject dayIncomplete = Util.Find(w.gameObject, "DayIncomplete");
                 GameObject dayComplete = Util.Find(w.gameObject, "DayComplete");
 
@@ -148,11 +148,11 @@ namespace LORVINEX
                 }
 
                 // Set coins text
-                if (GO_Prize != null) {
+                if (goPrize != null) {
                     // Widgets beyond the prize count keep whatever prize text the prefab has.
                     if (prizeDay-1 < prizes.Length) {
                         PrizeData prize = prizes[prizeDay-1];
-                        UILabel textPrize = GO_Prize.GetComponent<UILabel>();
+                        UILabel textPrize = goPrize.GetComponent<UILabel>();
                         if (textPrize != null) {
                             textPrize.text = prize.ToString();
                         }

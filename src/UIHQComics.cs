@@ -127,7 +127,7 @@ namespace LORVINEX
             foreach (DataComics.Info dc in invMgr.GetComicsInfo()) {
 
                 // Instantiate the prefab
-                GameObject goButton = NGUITools.AddChild(this.buttonGrid, this.buttonSlotPrefab) as GameObject;
+                GameObject goButton = NGUITools.AddChild(this.buttonGrid, this.buttonSlotPrefab);
                 if (goButton == null) {
                     continue;
                 }

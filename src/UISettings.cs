@@ -316,8 +316,7 @@ public class UISettings : UIBase
 	/// </summary>
 	public void OnGooglePlayAchievements()
 	{
-		bool loggedIn = false;
-        loggedIn = GPHelper.IsLoggedIn();
+		bool loggedIn = GPHelper.IsLoggedIn();
 	
 		if(loggedIn){
 			GooglePlayGames.PlayGamesPlatform.Instance.ShowAchievementsUI();
