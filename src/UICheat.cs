@@ -54,46 +54,46 @@ namespace LORVINEX
 					this.grid.cellWidth = buttonWidget.width + 2;
 					this.grid.cellHeight = buttonWidget.height + 2;
 				}
-				this.AddButton("Use Red Star", new UIEventListener.VoidDelegate(this.OnRedStar));
-				this.AddButton("Use Blue Spade", new UIEventListener.VoidDelegate(this.OnBlueSpade));
-				this.AddButton("Use Pink Heart", new UIEventListener.VoidDelegate(this.OnPinkHeart));
-				this.AddButton("Use Yellow Diamond", new UIEventListener.VoidDelegate(this.OnYellowDiamond));
-				this.AddButton("Use Green Clover", new UIEventListener.VoidDelegate(this.OnGreenClover));
-				this.AddButton("Use Default Skin", new UIEventListener.VoidDelegate(this.OnDefaultSkin));
-				this.AddButton("Use Cowboy Skin", new UIEventListener.VoidDelegate(this.OnCowboySkin));
-				this.AddButton("Use RedDefaultTrail", new UIEventListener.VoidDelegate(this.OnRedDefaultTrail));
-				this.AddButton("Use RedRainbowTrail", new UIEventListener.VoidDelegate(this.OnRedRainbowTrail));
-				this.AddButton("Use RedSymbolTrail", new UIEventListener.VoidDelegate(this.OnRedSymbolTrail));
-				this.AddButton("Use Default Red Skin", new UIEventListener.VoidDelegate(this.OnRedDefaultSkin));
-				this.AddButton("Use Default Blue Skin", new UIEventListener.VoidDelegate(this.OnBlueDefaultSkin));
-				this.AddButton("Use Default Pink Skin", new UIEventListener.VoidDelegate(this.OnPinkDefaultSkin));
-				this.AddButton("Unlock Red_V2 Skin", new UIEventListener.VoidDelegate(this.OnRedV2Skin));
-				this.AddButton("Unlock Blue_V2 Skin", new UIEventListener.VoidDelegate(this.OnBlueV2Skin));
-				this.AddButton("Unlock Pink_V2 Skin", new UIEventListener.VoidDelegate(this.OnPinkV2Skin));
-				this.AddButton("Use Jet", new UIEventListener.VoidDelegate(this.OnJet));
-				this.AddButton("Use Lion", new UIEventListener.VoidDelegate(this.OnLion));
-				this.AddButton("Use Eagle", new UIEventListener.VoidDelegate(this.OnEagle));
-				this.AddButton("Use Bike", new UIEventListener.VoidDelegate(this.OnBike));
-				this.AddButton("Use Tank", new UIEventListener.VoidDelegate(this.OnTank));
-				this.AddButton("Robo-V Instant Win", new UIEventListener.VoidDelegate(this.OnRobotPlayerWin));
-				this.AddButton("Robo-V Instant Lose", new UIEventListener.VoidDelegate(this.OnRobotPlayerLose));
-				this.AddButton("Toggle Goals Debug", new UIEventListener.VoidDelegate(this.OnGoalsDebug));
-				this.AddButton("Add Gems 10", new UIEventListener.VoidDelegate(this.OnAddGems10));
-				this.AddButton("Add Gems 100", new UIEventListener.VoidDelegate(this.OnAddGems100));
-				this.AddButton("Sub Gems 10", new UIEventListener.VoidDelegate(this.OnSubGems10));
-				this.AddButton("Sub Gems 100", new UIEventListener.VoidDelegate(this.OnSubGems100));
-				this.AddButton("Add Coins 100", new UIEventListener.VoidDelegate(this.OnAddCoins100));
-				this.AddButton("Add Coins 1000", new UIEventListener.VoidDelegate(this.OnAddCoins1000));
-				this.AddButton("Sub Coins 100", new UIEventListener.VoidDelegate(this.OnSubCoins100));
-				this.AddButton("Sub Coins 1000", new UIEventListener.VoidDelegate(this.OnSubCoins1000));
-				this.AddButton("Main Menu State", new UIEventListener.VoidDelegate(this.OnMainMenuState));
-				this.AddButton("Run State", new UIEventListener.VoidDelegate(this.OnRunState));
-				this.AddButton("Level Up", new UIEventListener.VoidDelegate(this.OnLevelUp));
-				this.AddButton("Level Down", new UIEventListener.VoidDelegate(this.OnLevelDown));
-				this.AddButton("Gain Exp", new UIEventListener.VoidDelegate(this.OnGainExtraXP));
-				this.AddButton("Toggle Debug Display", new UIEventListener.VoidDelegate(this.OnToggleDebugDisplay));
+				this.AddButton("Use Red Star", this.OnRedStar);
+				this.AddButton("Use Blue Spade", this.OnBlueSpade);
+				this.AddButton("Use Pink Heart", this.OnPinkHeart);
+				this.AddButton("Use Yellow Diamond", this.OnYellowDiamond);
+				this.AddButton("Use Green Clover", this.OnGreenClover);
+				this.AddButton("Use Default Skin", this.OnDefaultSkin);
+				this.AddButton("Use Cowboy Skin", this.OnCowboySkin);
+				this.AddButton("Use RedDefaultTrail", this.OnRedDefaultTrail);
+				this.AddButton("Use RedRainbowTrail", this.OnRedRainbowTrail);
+				this.AddButton("Use RedSymbolTrail", this.OnRedSymbolTrail);
+				this.AddButton("Use Default Red Skin", this.OnRedDefaultSkin);
+				this.AddButton("Use Default Blue Skin", this.OnBlueDefaultSkin);
+				this.AddButton("Use Default Pink Skin", this.OnPinkDefaultSkin);
+				this.AddButton("Unlock Red_V2 Skin", this.OnRedV2Skin);
+				this.AddButton("Unlock Blue_V2 Skin", this.OnBlueV2Skin);
+				this.AddButton("Unlock Pink_V2 Skin", this.OnPinkV2Skin);
+				this.AddButton("Use Jet", this.OnJet);
+				this.AddButton("Use Lion", this.OnLion);
+				this.AddButton("Use Eagle", this.OnEagle);
+				this.AddButton("Use Bike", this.OnBike);
+				this.AddButton("Use Tank", this.OnTank);
+				this.AddButton("Robo-V Instant Win", this.OnRobotPlayerWin);
+				this.AddButton("Robo-V Instant Lose", this.OnRobotPlayerLose);
+				this.AddButton("Toggle Goals Debug", this.OnGoalsDebug);
+				this.AddButton("Add Gems 10", this.OnAddGems10);
+				this.AddButton("Add Gems 100", this.OnAddGems100);
+				this.AddButton("Sub Gems 10", this.OnSubGems10);
+				this.AddButton("Sub Gems 100", this.OnSubGems100);
+				this.AddButton("Add Coins 100", this.OnAddCoins100);
+				this.AddButton("Add Coins 1000", this.OnAddCoins1000);
+				this.AddButton("Sub Coins 100", this.OnSubCoins100);
+				this.AddButton("Sub Coins 1000", this.OnSubCoins1000);
+				this.AddButton("Main Menu State", this.OnMainMenuState);
+				this.AddButton("Run State", this.OnRunState);
+				this.AddButton("Level Up", this.OnLevelUp);
+				this.AddButton("Level Down", this.OnLevelDown);
+				this.AddButton("Gain Exp", this.OnGainExtraXP);
+				this.AddButton("Toggle Debug Display", this.OnToggleDebugDisplay);
 
-				this.AddButton("Reset iOS Game Center Achievements", new UIEventListener.VoidDelegate(this.ResetGameCenterSandboxData));
+				this.AddButton("Reset iOS Game Center Achievements", this.ResetGameCenterSandboxData);
 				// Fight buttons are stored in order so OnRobotFight can turn a clicked button back
 				// into its list position.
 				DataRobotFight[] fights = GSRobot.GetFights();
@@ -104,7 +104,7 @@ namespace LORVINEX
 					// position stays the index in the fights array.
 					if (!(dataRobotFight == null))
 					{
-						GameObject item = this.AddButton(string.Concat("Robot Fight ", dataRobotFight.kaijuName), new UIEventListener.VoidDelegate(this.OnRobotFight));
+						GameObject item = this.AddButton(string.Concat("Robot Fight ", dataRobotFight.kaijuName), this.OnRobotFight);
 						this.listRobotFight.Add(item);
 					}
 					else
@@ -119,7 +119,7 @@ namespace LORVINEX
 					{
 						// One button per episode index, from 0 to infos.Length - 1; OnPlayRun
 						// saves the clicked position as CurrentEpisode.
-						GameObject button = this.AddButton(string.Concat("Play Run Ep ", j), new UIEventListener.VoidDelegate(this.OnPlayRun));
+						GameObject button = this.AddButton(string.Concat("Play Run Ep ", j), this.OnPlayRun);
 						this.listPlayRun.Add(button);
 					}
 				}
@@ -131,14 +131,14 @@ namespace LORVINEX
 					// name back out of that label.
 					foreach (string name in uiMgr.uiSet.Keys)
 					{
-						GameObject button = this.AddButton(string.Concat("Show ", name), new UIEventListener.VoidDelegate(this.OnShowUI));
+						GameObject button = this.AddButton(string.Concat("Show ", name), this.OnShowUI);
 						this.listShowUI.Add(button);
 					}
 				}
-				this.AddButton("Clear Saved Inventory Strings", new UIEventListener.VoidDelegate(this.OnResetCharStorePurchases));
-				this.AddButton("Clear player offline high score", new UIEventListener.VoidDelegate(this.OnClearHighScore));
+				this.AddButton("Clear Saved Inventory Strings", this.OnResetCharStorePurchases);
+				this.AddButton("Clear player offline high score", this.OnClearHighScore);
 
-				this.AddButton("Reset Save Data", new UIEventListener.VoidDelegate(this.OnResetSaveData));
+				this.AddButton("Reset Save Data", this.OnResetSaveData);
 			}
 			// Reset and reposition after adding children so the grid lays out the new buttons and
 			// the scroll view starts at the top.

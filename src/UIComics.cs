@@ -45,10 +45,10 @@ namespace LORVINEX
 
 		private void Awake()
 		{
-			this.fsm.AddState("Init", new FSMStateEventDg(this.InitEnter), new FSMStateEventDg(this.InitUpdate), null, true);
-			this.fsm.AddState("Wait", new FSMStateEventDg(this.WaitEnter), new FSMStateEventDg(this.WaitUpdate), null, false);
-			this.fsm.AddState("Tween", new FSMStateEventDg(this.TweenEnter), new FSMStateEventDg(this.TweenUpdate), null, false);
-			this.fsm.AddState("Done", new FSMStateEventDg(this.DoneEnter), new FSMStateEventDg(this.DoneUpdate), null, false);
+			this.fsm.AddState("Init", this.InitEnter, this.InitUpdate, null, true);
+			this.fsm.AddState("Wait", this.WaitEnter, this.WaitUpdate, null, false);
+			this.fsm.AddState("Tween", this.TweenEnter, this.TweenUpdate, null, false);
+			this.fsm.AddState("Done", this.DoneEnter, this.DoneUpdate, null, false);
 			// Runs in Awake, so changes to panelDelay after Awake do not affect the delay.
 			this.delay.SetLimit(this.panelDelay);
 		}
@@ -63,8 +63,8 @@ namespace LORVINEX
 			NotifyMgr notifyMgr = this.GetNotifyMgr();
 			if (notifyMgr != null)
 			{
-				notifyMgr.AddListener(NotifyType.RunGenerateFinished, new NotifyMgr.NotifyDelegate(this.OnGenerateFinished));
-				notifyMgr.AddListener(NotifyType.RobotGenerateFinished, new NotifyMgr.NotifyDelegate(this.OnGenerateFinished));
+				notifyMgr.AddListener(NotifyType.RunGenerateFinished, this.OnGenerateFinished);
+				notifyMgr.AddListener(NotifyType.RobotGenerateFinished, this.OnGenerateFinished);
 			}
 		}
 
@@ -75,8 +75,8 @@ namespace LORVINEX
 			{
 				// A new delegate built from the same method and target is equal to the one added,
 				// so this removes the earlier listener.
-				notifyMgr.RemoveListener(NotifyType.RunGenerateFinished, new NotifyMgr.NotifyDelegate(this.OnGenerateFinished));
-				notifyMgr.RemoveListener(NotifyType.RobotGenerateFinished, new NotifyMgr.NotifyDelegate(this.OnGenerateFinished));
+				notifyMgr.RemoveListener(NotifyType.RunGenerateFinished, this.OnGenerateFinished);
+				notifyMgr.RemoveListener(NotifyType.RobotGenerateFinished, this.OnGenerateFinished);
 			}
 		}
 
@@ -200,7 +200,7 @@ namespace LORVINEX
 				UITweener tween = components[i];
 				tween.ResetToBeginning();
 				tween.Play(true);
-				EventDelegate.Add(tween.onFinished, new EventDelegate.Callback(this.OnTweenEnd), true);
+				EventDelegate.Add(tween.onFinished, this.OnTweenEnd, true);
 				this.tweens.Add(tween);
 			}
 			this.fsm.SetState("Tween", false);
