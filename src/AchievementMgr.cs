@@ -32,9 +32,8 @@ namespace LORVINEX
         /// </summary>
         public bool IsLevelComplete(int level = -1)
         {
-            bool retVal = true;
             bool atLeastOneValid = false;
-            bool atLeastOneInvalid = false;
+            bool atLeastOneIncomplete = false;
 
             foreach (DataAchievement da in activeList) {
                 // Hidden achievements never block completion and are never listed.
@@ -49,14 +48,14 @@ namespace LORVINEX
                 atLeastOneValid = true;
 
                 if (!da.IsCompleted()) {
-                    atLeastOneInvalid = true;
+                    atLeastOneIncomplete = true;
                     break;
                 }
             }
 
             // True only if at least one visible valid goal exists and all of them are complete; a
             // level with no valid goals counts as incomplete.
-            if ((atLeastOneInvalid) || (atLeastOneValid != retVal)) {
+            if (atLeastOneIncomplete || !atLeastOneValid) {
                 return false;
             }
 
@@ -66,7 +65,7 @@ namespace LORVINEX
     
         public DataAchievement[] GetCurrentList ()
         {
-            List<DataAchievement> dataAcheive = new List<DataAchievement>();
+            List<DataAchievement> currentList = new List<DataAchievement>();
 
             foreach (DataAchievement da in activeList) {
                 if (da.hidden == true) {
@@ -78,10 +77,10 @@ namespace LORVINEX
                 }
 
                 Util.Log("Current achievements " + da.name);
-                dataAcheive.Add(da);
+                currentList.Add(da);
             }
 
-            return dataAcheive.ToArray();
+            return currentList.ToArray();
         }
 
         public void OnComplete(Notify n)
@@ -99,7 +98,7 @@ namespace LORVINEX
                 return string.Empty;
             }
 
-            string retVar = string.Empty;
+            string debugText = string.Empty;
 
             // Unlike the other loops this skips null entries and includes hidden achievements in
             // the debug text.
@@ -112,10 +111,10 @@ namespace LORVINEX
                     continue;
                 }
                 
-                retVar += ( da.GetDebugString() + "\n");
+                debugText += ( da.GetDebugString() + "\n");
             }
 
-            return retVar;
+            return debugText;
         }
 	}
 }
