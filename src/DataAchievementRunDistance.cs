@@ -15,7 +15,7 @@ namespace LORVINEX
             GameObject playerGO = GameMgr.Instance.GetPlayerGO();
             if (playerGO == null) return;
 
-            RunnerController rc = playerGO.GetComponent<RunnerController>() as RunnerController;
+            RunnerController rc = playerGO.GetComponent<RunnerController>();
             if (rc == null) return;
 
             debugTrackValue = rc.GetDistance();
