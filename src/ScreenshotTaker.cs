@@ -14,10 +14,6 @@ namespace LORVINEX{
 		public int priority;
 	}
 
-	//--------------------------------------------------------------
-	// Main Methods-
-	//--------------------------------------------------------------
-
 	public class ScreenshotTaker : ALTBehaviour{
 
 		//--------------------------------------------------------------
@@ -63,8 +59,6 @@ namespace LORVINEX{
 		private NotifyMgr notifyMgr;
 		private bool isRunning = false;
 
-		private byte[] imageBin;
-
 		//--------------------------------------------------------------
 		// Main Methods-
 		//--------------------------------------------------------------
@@ -73,7 +67,7 @@ namespace LORVINEX{
 			udm = GetUserDataMgr();
 
 			if(udm!=null){
-				prevDistance = udm.GetInt("RunPlayerDistance", 0);
+				prevDistance = udm.GetInt(PrefsTypes.RunPlayerDistance, 0);
 			}
 
 			if(maxInterval>0){
@@ -91,11 +85,11 @@ namespace LORVINEX{
 			
 			// Height over width, so capping the width keeps the shape: at 1920x1080 with maxWidth
 			// 1280 the capture becomes 1280x720; maxHeight is not applied.
-			float aRatio = (float)height/(float)width;
+			float aspectRatio = (float)height/width;
 			
 			if(width>maxWidth){
 				width = maxWidth;
-				height = (int)(aRatio*width);
+				height = (int)(aspectRatio*width);
 			}
 			
 			// The texture and render target are sized once when the component is enabled, so a
@@ -122,10 +116,10 @@ namespace LORVINEX{
 			
 			// Every configured notification except Null can start a capture; OnDisable removes the
 			// same list, so the array must not change while the component is enabled.
-			foreach(InfoScreenshotNotif i in notifs){
-				if(i.notif == NotifyType.Null)
+			foreach(InfoScreenshotNotif info in notifs){
+				if(info.notif == NotifyType.Null)
 					continue;
-				notifyMgr.AddListener(i.notif, this.OnScreenshotEvent);
+				notifyMgr.AddListener(info.notif, this.OnScreenshotEvent);
 			}
 		}
 
@@ -152,10 +146,10 @@ namespace LORVINEX{
 				return;
 			}
 			
-			foreach(InfoScreenshotNotif i in notifs){
-				if(i.notif == NotifyType.Null)
+			foreach(InfoScreenshotNotif info in notifs){
+				if(info.notif == NotifyType.Null)
 					continue;
-				notifyMgr.RemoveListener(i.notif, this.OnScreenshotEvent);
+				notifyMgr.RemoveListener(info.notif, this.OnScreenshotEvent);
 			}
 		}
 		
@@ -191,7 +185,7 @@ namespace LORVINEX{
 			if(udm==null)
 				return;
 			// Captures are only allowed once the tutorial run is done.
-			this.isRunning = (udm.GetInt("TutorialRunDone", 0)!=0);
+			this.isRunning = (udm.GetInt(PrefsTypes.TutorialRunDone, 0)!=0);
 			isLocked = false; // unlock it back down!
 
 			shotsTaken = 0;
@@ -253,9 +247,7 @@ namespace LORVINEX{
 			
 			// Encodes the current texture as it is; GetScreenshotTexture must be called first to
 			// copy rt into it.
-			imageBin = textureOverlay.EncodeToJPG(quality);
-			
-			return imageBin;
+			return textureOverlay.EncodeToJPG(quality);
 		}
 
 		public Texture2D GetScreenshotTexture(){
@@ -276,7 +268,7 @@ namespace LORVINEX{
 			if(minDistance + maxDistance <= 0)
 				return false;
 			
-			currDistance = udm.GetInt("RunPlayerDistance", 0);
+			currDistance = udm.GetInt(PrefsTypes.RunPlayerDistance, 0);
 			
 			// The target only grows; each time it is reached it moves further by a new random step
 			// between minDistance and maxDistance.
