@@ -83,14 +83,14 @@ namespace LORVINEX
 			}
 
 			// set the load scenes here.
-			GameObject gmMgr = GameMgr.Instance.gameObject;
-			if (gmMgr != null)
+			GameObject gameMgrGO = GameMgr.Instance.gameObject;
+			if (gameMgrGO != null)
 			{
 				// Adds a new SceneLoader every time a state with a scene is entered.
-				var sceneLoad = gmMgr.AddComponent<SceneLoader>();
+				var sceneLoader = gameMgrGO.AddComponent<SceneLoader>();
 
-				sceneLoad.scenes = new string[1];
-				sceneLoad.scenes[0] = sceneName;
+				sceneLoader.scenes = new string[1];
+				sceneLoader.scenes[0] = sceneName;
 			}
 
 			Util.Log("LoadScene " + sceneName);
@@ -102,8 +102,8 @@ namespace LORVINEX
 		/// </summary>
 		protected virtual void PostLoadScene()
 		{
-			GameObject[] go = GameObject.FindGameObjectsWithTag("Root");
-			foreach (GameObject item in go)
+			GameObject[] roots = GameObject.FindGameObjectsWithTag("Root");
+			foreach (GameObject item in roots)
 			{
 				if (item == null)
 				{

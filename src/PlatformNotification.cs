@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 
 public class PlatformNotification
 {
@@ -17,11 +16,6 @@ public class PlatformNotification
     public string timestamp;
     public Type type;
     #endregion Public Fields 
-
-    #region Static Fields (1) 
-
-    private static Dictionary<string, int> ld;
-    #endregion Static Fields 
 
     #region Properties (1) 
     #region Remaining Time (get) 
