@@ -42,7 +42,7 @@ public class SkinController : ALTBehaviour
             return false;
         }
 
-        if(string.Equals(setName, "Default"))
+        if(string.Equals(setName, StringConstants.SkinNameDefault))
         {
             success = true;
             deactivateAll = true;
@@ -122,7 +122,7 @@ public class SkinController : ALTBehaviour
 
                 // Minion sets never use a previous-trail name, so prevSetName is set to a
                 // non-empty value. This stops the reset of PreviousRunnerTrail below.
-                prevSetName = "Default";
+                prevSetName = StringConstants.SkinNameDefault;
             }
             else if(set.SkinType == SkinType.Trail)
             {
@@ -136,10 +136,10 @@ public class SkinController : ALTBehaviour
 
             if(string.IsNullOrEmpty(currentSetName))
             {
-                currentSetName = "Default";
+                currentSetName = StringConstants.SkinNameDefault;
             }
 
-            bool isDefault = currentSetName == "Default";
+            bool isDefault = currentSetName == StringConstants.SkinNameDefault;
 
             // A minion set on "Default" is skipped entirely, so its parts stay as placed in the
             // scene.
@@ -152,7 +152,7 @@ public class SkinController : ALTBehaviour
             // stored as "Default" so later comparisons have a value.
             if(string.IsNullOrEmpty(prevSetName) && isDefault)
             {
-                skinMgr.PreviousRunnerTrail = "Default";
+                skinMgr.PreviousRunnerTrail = StringConstants.SkinNameDefault;
             }
 
             bool isPlayerSkin = set.SkinType == SkinType.PlayerSkin;

@@ -27,7 +27,7 @@ namespace LORVINEX
 		/// The pool must keep at least one entry. On an empty list Random.Range(0, 0) yields 0, and
 		/// the indexer throws.
 		/// </summary>
-		private System.Collections.Generic.List<string> equippedMinionSkins = new System.Collections.Generic.List<string>{"Default"};
+		private System.Collections.Generic.List<string> equippedMinionSkins = new System.Collections.Generic.List<string>{StringConstants.SkinNameDefault};
 		public string PreviousMinionSetName
 		{
 			get{ return previousMinionSetName; }
@@ -64,35 +64,34 @@ namespace LORVINEX
 		/// </summary>
 		public string GetCurrentRunnerSkin(SentaiSkinPref sentai)
 		{
-			UserDataMgr uDM = GameMgr.GetUDM();
-			if(uDM == null)
+			UserDataMgr udm = GameMgr.GetUDM();
+			if(udm == null)
 				return null;
 
 			string skinPrefsName = null;
 			string defaultSkin = null;
-			string skin = null;
 
 			switch(sentai)
 			{
 			case SentaiSkinPref.RedSkin:
 				skinPrefsName = PrefsTypes.RedSkin;
-				defaultSkin = "RedDefault";
+				defaultSkin = StringConstants.SkinRedDefault;
 				break;
 			case SentaiSkinPref.BlueSkin:
 				skinPrefsName = PrefsTypes.BlueSkin;
-				defaultSkin = "BlueDefault";
+				defaultSkin = StringConstants.SkinBlueDefault;
 				break;
 			case SentaiSkinPref.PinkSkin:
 				skinPrefsName = PrefsTypes.PinkSkin;
-				defaultSkin = "PinkDefault";
+				defaultSkin = StringConstants.SkinPinkDefault;
 				break;
 			case SentaiSkinPref.GreenSkin:
 				skinPrefsName = PrefsTypes.GreenSkin;
-				defaultSkin = "GreenDefault";
+				defaultSkin = StringConstants.SkinGreenDefault;
 				break;
 			case SentaiSkinPref.YellowSkin:
 				skinPrefsName = PrefsTypes.YellowSkin;
-				defaultSkin = "YellowDefault";
+				defaultSkin = StringConstants.SkinYellowDefault;
 				break;
 			default:
 				break;
@@ -101,9 +100,7 @@ namespace LORVINEX
 			if(string.IsNullOrEmpty(skinPrefsName) || string.IsNullOrEmpty(defaultSkin))
 				return null;
 
-			skin = uDM.GetString(skinPrefsName, defaultSkin);
-			
-			return skin;
+			return udm.GetString(skinPrefsName, defaultSkin);
 		}
 
 		/// <summary>
@@ -112,8 +109,8 @@ namespace LORVINEX
 		/// </summary>
 		public void SetCurrentRunnerSkin(SentaiSkinPref sentai, string setName)
 		{
-			UserDataMgr uDM = GameMgr.GetUDM();
-			if(uDM == null)
+			UserDataMgr udm = GameMgr.GetUDM();
+			if(udm == null)
 				return;
 
 			string skinPrefsName = null;
@@ -123,23 +120,23 @@ namespace LORVINEX
 			{
 			case SentaiSkinPref.RedSkin:
 				skinPrefsName = PrefsTypes.RedSkin;
-				defaultSkin = "RedDefault";
+				defaultSkin = StringConstants.SkinRedDefault;
 				break;
 			case SentaiSkinPref.BlueSkin:
 				skinPrefsName = PrefsTypes.BlueSkin;
-				defaultSkin = "BlueDefault";
+				defaultSkin = StringConstants.SkinBlueDefault;
 				break;
 			case SentaiSkinPref.PinkSkin:
 				skinPrefsName = PrefsTypes.PinkSkin;
-				defaultSkin = "PinkDefault";
+				defaultSkin = StringConstants.SkinPinkDefault;
 				break;
 			case SentaiSkinPref.GreenSkin:
 				skinPrefsName = PrefsTypes.GreenSkin;
-				defaultSkin = "GreenDefault";
+				defaultSkin = StringConstants.SkinGreenDefault;
 				break;
 			case SentaiSkinPref.YellowSkin:
 				skinPrefsName = PrefsTypes.YellowSkin;
-				defaultSkin = "YellowDefault";
+				defaultSkin = StringConstants.SkinYellowDefault;
 				break;
 			default:
 				break;
@@ -151,23 +148,23 @@ namespace LORVINEX
 			if(string.IsNullOrEmpty(skinName))
 				skinName = defaultSkin;
 			
-			uDM.SetString(skinPrefsName, skinName);
+			udm.SetString(skinPrefsName, skinName);
 
 			Util.LogWarning("Set sentai skin " + skinName);
 		}
 
 		// use this when something like a purchase has been made and you equip a minion skin naow
 		// by default, the minion skin pool only has "Default"
-		public void EquipMinionSkin(string n)
+		public void EquipMinionSkin(string skinName)
 		{
 			// Duplicates are allowed, and each copy adds weight to the random pick.
 			// UnequipMinionSkin removes only the first match.
-			equippedMinionSkins.Add(n);
+			equippedMinionSkins.Add(skinName);
 		}
 
-		public void UnequipMinionSkin(string n)
+		public void UnequipMinionSkin(string skinName)
 		{
-			equippedMinionSkins.Remove(n);
+			equippedMinionSkins.Remove(skinName);
 		}
 
 		#region manage trails
@@ -177,7 +174,7 @@ namespace LORVINEX
 			{
 				// Requires GameMgr.GetUDM() to be non-null. Every get reads storage again, so the
 				// field only caches the last read.
-				currentRunnerTrail = GameMgr.GetUDM().GetString(PrefsTypes.CurrentPlayerTrail,  "Default");
+				currentRunnerTrail = GameMgr.GetUDM().GetString(PrefsTypes.CurrentPlayerTrail,  StringConstants.SkinNameDefault);
 				return currentRunnerTrail;
 			}
 			set
@@ -197,7 +194,7 @@ namespace LORVINEX
 		public string PreviousRunnerTrail
 		{
 			get{ 
-				previousRunnerTrail = GameMgr.GetUDM().GetString(PrefsTypes.PreviousPlayerTrail, "Default");
+				previousRunnerTrail = GameMgr.GetUDM().GetString(PrefsTypes.PreviousPlayerTrail, StringConstants.SkinNameDefault);
 				return previousRunnerTrail; 
 			}
 			set{ 
