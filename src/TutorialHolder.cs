@@ -15,25 +15,25 @@ namespace LORVINEX
                 GetTutorialMgr().RegisterTutorialHolder(gameObject);
             }
 
-            TutorialStep lastChild = null;
-            foreach (Transform go in transform)
+            TutorialStep previousStep = null;
+            foreach (Transform child in transform)
             {
-                TutorialStep ts = go.GetComponent<TutorialStep>();
-                if (ts == null)
+                TutorialStep step = child.GetComponent<TutorialStep>();
+                if (step == null)
                 {
                     continue;
                 }
 
-                if (lastChild != null)
+                if (previousStep != null)
                 {
                     // A step marked isLast gets no next step, which splits the chain there.
-                    if (!lastChild.info.isLast)
+                    if (!previousStep.info.isLast)
                     {
-                        lastChild.SetNext(ts);
+                        previousStep.SetNext(step);
                     }
                 }
 
-                lastChild = ts;
+                previousStep = step;
             }
         }
     }

@@ -80,7 +80,7 @@ namespace LORVINEX
 			// starts.
 			currentTutorialName = name;
 
-			TutorialStep tHolder = null;
+			TutorialStep step = null;
 			foreach (GameObject go in tutorialObjects) {
 				if (go == null)
 					continue;
@@ -90,8 +90,8 @@ namespace LORVINEX
 					// The first child carrying a TutorialStep is taken. The outer loop keeps
 					// going, so a later match can still replace it.
 					foreach (Transform childTrans in go.transform) {
-						tHolder = childTrans.GetComponent<TutorialStep>();
-						if (tHolder != null) {
+						step = childTrans.GetComponent<TutorialStep>();
+						if (step != null) {
 							break;
 						}
 					}
@@ -100,14 +100,14 @@ namespace LORVINEX
 				// otherwise search for the object in the children and send a tut step!
 				GameObject target = Util.Find(go, name);
 				if (target != null) {
-					tHolder = target.GetComponent<TutorialStep>();
-					if (tHolder != null) {
+					step = target.GetComponent<TutorialStep>();
+					if (step != null) {
 						break;
 					}
 				}
 			}
 
-			if (tHolder == null)
+			if (step == null)
 				return;
 			
 			// Exit runs before the new Enter. This only happens when ignoreQueue forces a start
@@ -115,7 +115,7 @@ namespace LORVINEX
 			if (currStep != null)
 				currStep.Exit();
 			
-			currStep = tHolder;
+			currStep = step;
 			currStep.Enter();
 		}
 

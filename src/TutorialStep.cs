@@ -278,9 +278,9 @@ namespace LORVINEX {
 				}
 
 				if (buttonGO != null) {
-					UIButton butt = buttonGO.GetComponent<UIButton>();
-					if (butt != null) {
-						buttonToWait = butt;
+					UIButton button = buttonGO.GetComponent<UIButton>();
+					if (button != null) {
+						buttonToWait = button;
 					}
 				}
 			}
@@ -326,21 +326,21 @@ namespace LORVINEX {
 				return;
 			}
 
-			string uiName = string.Empty;
-			GameObject parentGO = this.gameObject;
-			if (parentGO != null) {
-				uiName = parentGO.name;
+			string stepName = string.Empty;
+			GameObject stepGO = this.gameObject;
+			if (stepGO != null) {
+				stepName = stepGO.name;
 			}
 
 			if (info.giveCoins != 0) {
 				udm.AddCoins(info.giveCoins);
-				Util.LogWarning(uiName + ": " + info.giveCoins + " coins was added");
+				Util.LogWarning(stepName + ": " + info.giveCoins + " coins was added");
 			}
 
 			if (info.giveGems != 0) {
 				// giveGems may be negative, which passes a negative amount to EarnedGems.
 				udm.EarnedGems(info.giveGems, "TutorialStep gems", "TutorialStep");
-				Util.LogWarning(uiName + ": " + info.giveGems + " gems were added");
+				Util.LogWarning(stepName + ": " + info.giveGems + " gems were added");
 			}
 		}
 	}

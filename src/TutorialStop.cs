@@ -21,12 +21,12 @@ namespace LORVINEX {
 				return;
 			}
 
-			GameObject go = GameMgr.Instance.GetPlayerGO();
-			if (go == null) {
+			GameObject playerGO = GameMgr.Instance.GetPlayerGO();
+			if (playerGO == null) {
 				return;
 			}
 
-			if (other.gameObject != go) {
+			if (other.gameObject != playerGO) {
 				return;
 			}
 
