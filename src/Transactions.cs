@@ -5,8 +5,6 @@ using System.Text;
 
 using UnityEngine;
 
-using Int64 = System.Int64;
-
 using ALTMiniJSON;
 
 namespace LORVINEX
@@ -203,21 +201,21 @@ namespace LORVINEX
 			string readText = string.Empty;
 
 			string fileLocation = Path.Combine(Application.persistentDataPath, FILENAME_LOG);
-			byte[] val = null;
+			byte[] bytes = null;
 			try
 			{
-				using (BinaryReader b = new BinaryReader(File.Open(fileLocation, FileMode.Open)))
+				using (BinaryReader reader = new BinaryReader(File.Open(fileLocation, FileMode.Open)))
 				{
-					Int64 length = b.BaseStream.Length;
+					Int64 length = reader.BaseStream.Length;
 					// The cast to int limits one read to int.MaxValue bytes.
-					val = b.ReadBytes((int)length);
+					bytes = reader.ReadBytes((int)length);
 				}
 			} catch (Exception e) {
                 Util.LogWarning("The file could not be read: " + e.Message);
                 return;
 			}
 
-			readText = Encoding.UTF8.GetString(val);
+			readText = Encoding.UTF8.GetString(bytes);
 
 			Util.Log("read string " + readText);
 
