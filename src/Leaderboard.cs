@@ -24,9 +24,9 @@ namespace LORVINEX
 			Bounds b = scrollViewUI.bounds;
 			
 			// Snaps the panel back inside its clip area at whole pixels, so it opens in bounds.
-			Vector3 co = scrollPanelUI.CalculateConstrainOffset (b.min, b.max);
+			Vector3 offset = scrollPanelUI.CalculateConstrainOffset (b.min, b.max);
 			
-			Vector3 vNew = scrollPanelGO.transform.localPosition + co;
+			Vector3 vNew = scrollPanelGO.transform.localPosition + offset;
 			vNew.x = Mathf.Round (vNew.x);
 			vNew.y = Mathf.Round (vNew.y);
 			maxY = vNew.y;
