@@ -56,10 +56,10 @@ public class StartTutorialOnEnterScene : ALTBehaviour
     /// </summary>
     private void ComputeBounds()
     {
-        var p = this.transform.position;
+        var position = this.transform.position;
         this.transform.position = Vector3.zero;
         GetBoundsRecursive(this.transform);
-        this.transform.position = p;
+        this.transform.position = position;
     }
 
     /// <summary>
