@@ -36,9 +36,9 @@ public class ALTPushEvent : Swrve.ISwrvePushNotificationListener
         else if (notificationJson.ContainsKey("store_page")) {
             // Built-in default id, used only when the PlayerSettings asset is not found.
             string bundleId = "com.example.lorvinex";
-            DataPlayerSettings dps = Resources.Load<DataPlayerSettings>("PlayerSettings");
-            if (dps != null) {
-                bundleId = dps.GetBundleIdentifier();
+            DataPlayerSettings playerSettings = Resources.Load<DataPlayerSettings>("PlayerSettings");
+            if (playerSettings != null) {
+                bundleId = playerSettings.GetBundleIdentifier();
             }
             OpenURL("market://details?id=" + bundleId);
         }
