@@ -193,7 +193,7 @@ namespace LORVINEX {
 					return false;
 			}
 
-			int playerHighScoreItemIndex = 0;
+			int lastBaseScore = 0;
 
 			int infoCount = offlinePlayerList.Length;
 			DataHighScore.OfflineScoreInfo personInfo;
@@ -225,9 +225,8 @@ namespace LORVINEX {
 					generatedCount++;
 					
 					if (generatedCount == amount) {
-						// Despite its name, this holds the last row's base score, which is the
-						// upper bound for inserting self.
-						playerHighScoreItemIndex = currScore;
+						// The last row's base score is the upper bound for inserting self.
+						lastBaseScore = currScore;
 					}
 					currScore += highScoreData.offlineScoreGenInterval;
 				}
@@ -235,7 +234,7 @@ namespace LORVINEX {
 
 			// Self is inserted only when the given score falls between scoreBase and that last
 			// base score.
-			if (playerHighScore >= scoreBase && playerHighScore <= playerHighScoreItemIndex) {
+			if (playerHighScore >= scoreBase && playerHighScore <= lastBaseScore) {
 				Util.LogWarning ("HighScoreMgr: added self to offline list!");
 				offlineHighScoreList.Add (selfHighScoreItem);
 			}
@@ -343,8 +342,7 @@ namespace LORVINEX {
 			if (highScoreList == null)
 				return null;
 
-			List<HighScoreItem> retList = highScoreList;
-			return retList;
+			return highScoreList;
 		}
 
 		/// <summary>
