@@ -38,9 +38,9 @@ namespace LORVINEX {
 		private DataLevelRewards dataLevelRewards;
 		private DataScreenshotRewards dataScreenshotRewards;
 
-		public InventoryMgr(ResourcesStore storeConstructor) {
+		public InventoryMgr(ResourcesStore storeArg) {
 
-			if(ReloadStore(storeConstructor)) {
+			if(ReloadStore(storeArg)) {
 				Util.Log("InventoryMgr: Successfully instantiated!");
 
 				NotifyMgr nm = GameMgr.Instance.GetNotifyMgr();
@@ -559,11 +559,11 @@ namespace LORVINEX {
 			}
 			DataInventoryItem dii = GetItem(iapID);
 			if(willDeselectOthersOfSameType) {
-				bool isAnswerToOr = false, checkOr = false;
+				bool isSameSentai = false, isSentaiOutfit = false;
 				// Sentai outfits only compete with outfits of the same sentaiSkinPref. Every other
 				// type keeps a single selected item.
-				checkOr = (dii.GetItemType() == ResourcesStore.Type.IAP_SentaiOutfit);
-				if(!checkOr) {
+				isSentaiOutfit = (dii.GetItemType() == ResourcesStore.Type.IAP_SentaiOutfit);
+				if(!isSentaiOutfit) {
 					foreach(DataInventoryItem d in inventory) {
 						//ignore stuff that's definitely not the same
 						if(d.GetItemType() != dii.GetItemType()) {
@@ -580,9 +580,9 @@ namespace LORVINEX {
 						if(d.GetItemType() != dii.GetItemType()) {
 							continue;
 						}
-						isAnswerToOr = (dii.GetItemType() == ResourcesStore.Type.IAP_SentaiOutfit) && 
+						isSameSentai = (dii.GetItemType() == ResourcesStore.Type.IAP_SentaiOutfit) && 
 							(d.GetItemInfo().sentaiSkinPref == dii.GetItemInfo().sentaiSkinPref);
-						if(isAnswerToOr) {
+						if(isSameSentai) {
 							d.isSelected = false;
 						}
 					}
