@@ -8,9 +8,9 @@ namespace LORVINEX
 		{
 			Util.Log("GSMainMenu::Enter");
 
-			GameObject globe = GameMgr.Instance.gameObject;
+			GameObject goGameMgr = GameMgr.Instance.gameObject;
 			// Returning here skips both the listener and the world map.
-			if (!globe) return;
+			if (!goGameMgr) return;
 
 			// listeners for globe / menu rotation focus
 			if (GetNotifyMgr() != null) {
@@ -25,10 +25,10 @@ namespace LORVINEX
 
 		public void SpinToSilverCity(Notify n)
 		{
-			GameObject temp = GameObject.Find("SuperV_Globe");
-			if (temp == null) return;
+			GameObject globe = GameObject.Find("SuperV_Globe");
+			if (globe == null) return;
 			
-			GlobeController gc = temp.GetComponent<GlobeController>() as GlobeController;
+			GlobeController gc = globe.GetComponent<GlobeController>();
 			if (gc == null) return;
 			
 			gc.SpinAndFocus(WorldCity.SilverCity, 2.0f, 1.0f, 0.0f);
