@@ -49,9 +49,7 @@ namespace LORVINEX
 			// this notification will always have a named member progress
 			if( n.data.ContainsKey( "progress" ) )
 			{
-				var f = (float)n.data["progress"];
-				
-				progBar.value = f;
+				progBar.value = (float)n.data["progress"];
 			}
 		}
 	}

@@ -67,8 +67,6 @@ namespace LORVINEX
 		/// </summary>
 		private void CheckResolution()
 		{
-			// The local copy shadows the field; only the field keeps the level between checks.
-			int currQuality = this.currQuality;
 			int nextQuality = 2;
 
 			int pixelCount = Screen.width * Screen.height;
