@@ -45,7 +45,7 @@ namespace LORVINEX {
 
 			// BG Music
 			goBGMusic = GameObject.Find("BGMusicSource");
-			if ( (bool)goBGMusic == true ) {
+			if ( goBGMusic ) {
 				asBGMusic = goBGMusic.GetComponent<AudioSource>();
 				origVolBGMusic = asBGMusic.volume;
 				goBGMusic.transform.parent = goParent.transform;
@@ -53,7 +53,7 @@ namespace LORVINEX {
 
 			// Sting
 			goSting = GameObject.Find("StingSource");
-			if ( (bool)goSting == true ) {
+			if ( goSting ) {
 				asSting = goSting.GetComponent<AudioSource>();
 				origVolSting = asSting.volume;
 				goSting.transform.parent = goParent.transform;
