@@ -50,13 +50,13 @@ public class ConfigSetting : ALTBehaviour
             return;
 
         // Settings apply in order, so the last action wins.
-        foreach (Setting i in settings)
+        foreach (Setting setting in settings)
         {
             // Debug entries are never applied.
-            if (i.version == VersionType.Debug) //always active for debug
+            if (setting.version == VersionType.Debug) //always active for debug
                 continue;
 
-            CheckConfig(i);
+            CheckConfig(setting);
         }
     }
 
