@@ -59,20 +59,20 @@ namespace LORVINEX
 			// reads "03" and the twelfth reads "12".
 			for (int i = 1; i <= infoSet.Count; i++)
 			{
-				string nextItemKeyString = i.ToString();
+				string rewardKey = i.ToString();
 				if (i < 10)
 				{
-					nextItemKeyString = "0" + nextItemKeyString;
+					rewardKey = "0" + rewardKey;
 				}
 
-				if (swrveResource.Attributes.ContainsKey(nextItemKeyString))
+				if (swrveResource.Attributes.ContainsKey(rewardKey))
 				{
-					string rewardValue = swrveResource.Attributes[nextItemKeyString];
+					string rewardAttribute = swrveResource.Attributes[rewardKey];
 
 					// Each attribute must give at least four fields split by commas or newlines:
 					// name, description, reward type number, value. If there are fewer, the index
 					// fails. A text that is not a number makes int.Parse throw.
-					var fields = rewardValue.Split(seps, System.StringSplitOptions.RemoveEmptyEntries);
+					var fields = rewardAttribute.Split(seps, System.StringSplitOptions.RemoveEmptyEntries);
 
 					string locName = fields[0];
 					string locDesc = fields[1];
