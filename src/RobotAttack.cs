@@ -92,8 +92,8 @@ namespace LORVINEX
             name = infoAttack.name;
             cooldown.SetLimit(infoAttack.baseCooldown * infoMult.multCooldown);
             // Results truncate toward zero, e.g. 7 damage times 1.5 gives 10.
-            damage = (int)((float)infoAttack.baseDamage * infoMult.multDamage);
-            heal = (int)((float)infoAttack.baseHeal * infoMult.multHeal);
+            damage = (int)(infoAttack.baseDamage * infoMult.multDamage);
+            heal = (int)(infoAttack.baseHeal * infoMult.multHeal);
             // A negative multiplier tellDelay means the attack's own delay is used.
             tellDelay = (infoMult.tellDelay < 0) ? infoAttack.tellDelay : infoMult.tellDelay;
         }
@@ -236,9 +236,9 @@ namespace LORVINEX
                 behaviour = behav;
 
                 // listen for the attack finishing
-                NotifyMgr concept = GameMgr.Instance.GetNotifyMgr();
-                if (concept != null)
-                    concept.AddListener(NotifyType.RobotAttackDone, new NotifyMgr.NotifyDelegate(OnAttackDone));
+                NotifyMgr notifyMgr = GameMgr.Instance.GetNotifyMgr();
+                if (notifyMgr != null)
+                    notifyMgr.AddListener(NotifyType.RobotAttackDone, new NotifyMgr.NotifyDelegate(OnAttackDone));
             }
             else
                 isActive = false;

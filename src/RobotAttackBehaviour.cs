@@ -227,7 +227,7 @@ namespace LORVINEX
 			{
 				// For example owner bonus 3 plus a range value of 4.6 gives 7; the sum is
 				// truncated, not rounded.
-				float total = (float)owner.GetAddDamage() + infoAttack.GetRangeValue(infoAttack.infoDamageRange, rangeFactor);
+				float total = owner.GetAddDamage() + infoAttack.GetRangeValue(infoAttack.infoDamageRange, rangeFactor);
 				return (int)total;
 			}
 			return 0;
@@ -404,7 +404,7 @@ namespace LORVINEX
 			hashtable.Add("amount", moveDelta);
 			hashtable.Add("easeType", "easeInOutCubic");
 			hashtable.Add("oncomplete", "OnForwardComplete");
-			hashtable.Add("time", 0.5f);
+			hashtable.Add("time", DASH_DURATION);
 			iTween.MoveBy(base.gameObject, hashtable);
 		}
 		
@@ -422,7 +422,7 @@ namespace LORVINEX
 			Hashtable hashtable = new Hashtable();
 			hashtable.Add("easeType", "easeInOutCubic");
 			hashtable.Add("oncomplete", "OnReturnComplete");
-			hashtable.Add("time", 0.5f);
+			hashtable.Add("time", DASH_DURATION);
 			// The return targets the fighter's reset position; without a RobotFighter it undoes
 			// moveDelta instead.
 			RobotFighter fighter = GetComponent<RobotFighter>();
@@ -451,8 +451,7 @@ namespace LORVINEX
 		
 		public virtual bool IsWaiting()
 		{
-			bool flag = true;
-			return Util.IsAnimationPlaying(base.gameObject, infoAttack.animName + "Action") == flag;
+			return Util.IsAnimationPlaying(base.gameObject, infoAttack.animName + "Action");
 		}
 		
 		public void PostAddEffectOverTime()
@@ -472,14 +471,14 @@ namespace LORVINEX
 		{
 			// For example damage 10 plus add 5 with a multiplier of 1.5 gives 22.5, truncated to
 			// 22.
-			float result = (float)(this.damage + GetDamageAdd());
+			float result = this.damage + GetDamageAdd();
 			result *= owner.GetMultDamageAttack();
 			return (int)result;
 		}
 		
 		public virtual int ComputeFinalHeal()
 		{
-			return (int)((float)this.heal + GetHealAdd());
+			return (int)(this.heal + GetHealAdd());
 		}
 	}
 }

@@ -411,32 +411,32 @@ namespace LORVINEX
 
             GameObject go = (GameObject)n.data["gameobject"];
 
-            bool bFound = false;
+            bool isHit = false;
             foreach (GameObject g in hitProjectiles)
             {
                 if (g == go)
                 {
-                    bFound = true;
+                    isHit = true;
                     break;
                 }
             }
 
-            bool bFound2 = false;
+            bool isMiss = false;
             foreach (GameObject g in missProjectiles)
             {
                 if (g == go)
                 {
-                    bFound2 = true;
+                    isMiss = true;
                     break;
                 }
             }
 
             // Done notifications for projectiles from other attacks or earlier sets are ignored,
             // so they are not counted.
-            if (bFound == false && bFound2 == false) return;
+            if (isHit == false && isMiss == false) return;
 
             // Only hits cause an explosion and damage. Misses only count toward completion.
-            if (bFound == true)
+            if (isHit == true)
             {
                 Vector3 pos = (Vector3)n.data["position"];
                 CreateExplosion(pos);
@@ -454,11 +454,7 @@ namespace LORVINEX
         {
             // Counts the hits that were planned in the set, not projectiles that have already
             // landed.
-            int hits = spawnProjectiles.FindAll(obj =>
-            {
-                bool isRBoolean = true;
-                return obj.isHit == isRBoolean;
-            }).Count;
+            int hits = spawnProjectiles.FindAll(obj => obj.isHit).Count;
 
             return hits;
         }
