@@ -37,8 +37,7 @@ public class ASTell : AttackStep
 			{
 				// Lerp clamps the ratio to 0..1, so speed goes from 1x at the full delay to 3x as
 				// it runs out. At half the delay, speed is 2x.
-				float spd = Mathf.Lerp(3f, 1f, delay / dataAttack.info.tellDelay);
-				animator.speed = spd;
+				animator.speed = Mathf.Lerp(3f, 1f, delay / dataAttack.info.tellDelay);
 			}
 		}
 		else

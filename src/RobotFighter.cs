@@ -781,12 +781,12 @@ namespace LORVINEX
 			// Heal is scaled by a fixed 1, so GetMultHealth effects have no bearing on the amount
 			// healed here.
 			float multHealth		= 1f;
-			int adjHeal = (int)((float)heal*multHealth);
+			int adjHeal = (int)(heal*multHealth);
 
 			float multDamage		= GetMultDamage();		// effect gives extra damage		
 			// The cast truncates toward zero, e.g. 5 damage at 0.5 gives 2, and 1 damage at 0.5
 			// gives 0, which then shows no damage text.
-			int adjDamage = (int)((float)damage*multDamage);
+			int adjDamage = (int)(damage*multDamage);
 		
 			Util.Log("Damage=" + adjDamage + ", Heal=" + adjHeal);
 

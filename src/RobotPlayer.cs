@@ -165,7 +165,7 @@ public class RobotPlayer : RobotFighter {
 	private void AddAttack(InfoRobotAttack attack) {
 		if(attack==null) return;
 
-		attackList.Add(new RobotAttack(attack, (InfoRobotMultiplier)null));
+		attackList.Add(new RobotAttack(attack, null));
 
 		var goTarg = attack.targetSelf ? this.gameObject : goTarget;
 		attackList[attackList.Count-1].Setup(this.isPlayer, this.gameObject, goTarg, null);
