@@ -51,7 +51,7 @@ namespace LORVINEX
         {
             if (attackSet.ContainsKey(name))
             {
-                return attackSet[name] as InfoRobotAttack;
+                return attackSet[name];
             }
 
             return null;
@@ -76,7 +76,7 @@ namespace LORVINEX
         {
             if (eotSet.ContainsKey(name))
             {
-                return eotSet[name] as InfoEffectOverTime;
+                return eotSet[name];
             }
 
             return null;

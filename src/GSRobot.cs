@@ -86,8 +86,8 @@ namespace LORVINEX
 				GameMgr.Instance.SetDataRobotMode(robotMode);
 
 			// Make all Robot Kaijus invisible; they should be hidden in between fights.
-			RobotKaiju[] goSet = goBase.GetComponentsInChildren<RobotKaiju>();
-			foreach(RobotKaiju k in goSet)
+			RobotKaiju[] kaijuSet = goBase.GetComponentsInChildren<RobotKaiju>();
+			foreach(RobotKaiju k in kaijuSet)
 			{
 				if(k == null || k.gameObject == null)
 					continue;
@@ -581,7 +581,7 @@ namespace LORVINEX
 			// A short 0.1 s delay lets the destroyed components go before the HUD is torn down and
 			// the game state changes. The delay is not Reset here, so it relies on the Counter's
 			// state after SetLimit.
-			delay.SetLimit((float)0.1f);
+			delay.SetLimit(0.1f);
 		}
 
 		public void QuitUpdate()
@@ -601,7 +601,7 @@ namespace LORVINEX
 		public void StageRetryEnter()
 		{
 			QuitCleanUpComponents();
-			delay.SetLimit((float)0.1f);
+			delay.SetLimit(0.1f);
 		}
 
 		public void StageRetryUpdate()
@@ -682,7 +682,6 @@ namespace LORVINEX
 			if(!IsTutorial())
 			{
 				
-				int kaijuWins = GameMgr.GetUDM().GetInt(analName + "Wins", 0);
 				// Only non-tutorial losses count toward the per-kaiju wins key, which is named
 				// after the kaiju GameObject.
 				UserDataMgr.AddToPrefsInt(analName +"Wins", 1);
