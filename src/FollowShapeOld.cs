@@ -146,7 +146,7 @@ public class FollowShapeOld : ALTBehaviour
 			}
 		}
 		else {
-			Vector2 position = (Vector2)(Input.mousePosition);
+			Vector2 position = Input.mousePosition;
 			
 			if (Input.GetMouseButtonDown(0)) {
 				TouchPressed(position);
@@ -196,7 +196,7 @@ public class FollowShapeOld : ALTBehaviour
 
 		pos = ScreenToWorld(pos);
 		
-		Vector2 sub = pos - (Vector2)(touches[touches.Count-1]);
+		Vector2 sub = pos - touches[touches.Count-1];
 		// Record a point only after it is at least 1 world unit from the last one, so each segment
 		// is long enough for an angle test.
 		if (sub.sqrMagnitude >= 1) {
@@ -243,7 +243,7 @@ public class FollowShapeOld : ALTBehaviour
 		if (directionOnly) {
 			int index = 1;
 
-			Vector2 dirPoints = (Vector2)(points[index] - points[index-1]);
+			Vector2 dirPoints = points[index] - points[index-1];
 			float magPoints = dirPoints.magnitude * sizePercent;
 			float distTouched = 0f;
 			
@@ -263,7 +263,7 @@ public class FollowShapeOld : ALTBehaviour
 						index ++;
 
 						if (index < points.Length) {
-							dirPoints = (Vector2)(points[index] - points[index-1]);
+							dirPoints = points[index] - points[index-1];
 						}
 					}
 				}

@@ -98,7 +98,7 @@ public class TargetCircle : LORVINEX.ALTBehaviour
         }
         else
         {
-            Vector2 mousePos = (Vector2)Input.mousePosition;
+            Vector2 mousePos = Input.mousePosition;
 
             if(Input.GetMouseButtonDown(0))
             {
@@ -131,7 +131,7 @@ public class TargetCircle : LORVINEX.ALTBehaviour
 
         // The radius is half the width, taken from the left edge of the renderer bounds. Example:
         // centre x 3 and min x 2.5 give a radius of 0.5.
-        Vector2 center = (Vector2)renderer.bounds.min;
+        Vector2 center = renderer.bounds.min;
         float radius = Mathf.Abs(this.transform.position.x - center.x);
         Vector2 sub = pos - (Vector2)this.transform.position;
 

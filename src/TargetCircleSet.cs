@@ -358,7 +358,7 @@ public class TargetCircleSet : LORVINEX.ALTBehaviour
                 sum += f;
             }
 
-            float total = (float)sum/((float)scoreSet.Count);
+            float total = sum/scoreSet.Count;
 
             NotifyMgr nm = GetNotifyMgr();
             if(nm != null)

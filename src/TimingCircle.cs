@@ -112,7 +112,7 @@ public class TimingCircle : LORVINEX.ALTBehaviour
 
         else
         {
-            Vector2 mousePos = (Vector2)Input.mousePosition;
+            Vector2 mousePos = Input.mousePosition;
             if(Input.GetMouseButtonDown(0))
             {
                 TouchPressed(mousePos);
@@ -147,7 +147,7 @@ public class TimingCircle : LORVINEX.ALTBehaviour
             return;
         }
 
-        Vector2 center = (Vector2)renderer.bounds.min;
+        Vector2 center = renderer.bounds.min;
         float radius = Mathf.Abs(inner.transform.position.x - center.x);
         Vector2 sub = pos - (Vector2)inner.transform.position;
 
