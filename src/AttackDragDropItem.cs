@@ -88,10 +88,10 @@ public class AttackDragDropItem : UIDragDropItem
 
     widget.depth += delta;
 
-    foreach (Transform i in widget.transform)
+    foreach (Transform child in widget.transform)
     {
       // increment every single child. Regardless if this child is also activated
-      AddDepthToUIWidget(i.GetComponent<UIWidget>(), delta);
+      AddDepthToUIWidget(child.GetComponent<UIWidget>(), delta);
     }
   }
 
@@ -126,18 +126,18 @@ public class AttackDragDropItem : UIDragDropItem
     AttackDragDropContainer adrc = null;
 
     // The first container with a matching color wins. If none matches, the drop is ignored.
-    foreach (AttackDragDropContainer i in adrcList)
+    foreach (AttackDragDropContainer container in adrcList)
     {
-      Util.Log("Container " + i.name + " color=" + i.color.ToString());
-      if (i == null)
+      Util.Log("Container " + container.name + " color=" + container.color.ToString());
+      if (container == null)
         continue;
 
-      if (i.color != info.color)
+      if (container.color != info.color)
         continue;
 
       Util.Log("Found a suitable container");
 
-      adrc = i;
+      adrc = container;
 
       break;
     }

@@ -57,11 +57,11 @@ namespace LORVINEX
 			// first Update are ignored.
 			if (fillSprite != null && uiSprite == null)
 			{
-				uiSprite = (UISprite)fillSprite.GetComponent(typeof(UISprite));
+				uiSprite = fillSprite.GetComponent<UISprite>();
 			}
 			if (uiButton == null)
 			{
-				uiButton = (UIButton)gameObject.GetComponent(typeof(UIButton));
+				uiButton = gameObject.GetComponent<UIButton>();
 			}
 		}
 
@@ -94,7 +94,7 @@ namespace LORVINEX
 			}
 			if (n.data.ContainsKey("isattacking"))
 			{
-				isAttacking = (((int)n.data["isattacking"] != 0) ? true : false);
+				isAttacking = (int)n.data["isattacking"] != 0;
 			}
 			// Every button receives every cooldown notification, so it acts only on the one
 			// matching its own id and team.

@@ -450,7 +450,7 @@ public class UINemesisPracticeHUD : UIBase
             NGUITools.SetActive(notifGoal.gameObject, false);
             NGUITools.SetActive(notifGeneric.gameObject, false);
             
-            String GoalText = (String)notifList[0];
+            String GoalText = notifList[0];
             UIWidget parent = null;
             // Check if notification message is a goal message
             if (GoalText.IndexOf(GOAL_TAG) == 0) {

@@ -257,14 +257,14 @@ public class UIRobotLoadout : UIBase {
 		// Cards are shown grouped by color, so the first owned, visible card becomes the default
 		// selection.
 		var sorted = from t in attacks orderby t.color select t;
-		foreach (InfoRobotAttack i in sorted)
+		foreach (InfoRobotAttack attack in sorted)
 		{
 			// player does not own so do not display
-			if (!i.IsOwnedByPlayer()) {
+			if (!attack.IsOwnedByPlayer()) {
 				continue;
 			}
 			// for debug only
-			if (i.hideInLoadout) {
+			if (attack.hideInLoadout) {
 				continue;
 			}
 
@@ -276,7 +276,7 @@ public class UIRobotLoadout : UIBase {
 			// copy attack info
 			AttackDragDropItem item = go.GetComponent<AttackDragDropItem>();
 			if (item != null) {
-				item.info = i;
+				item.info = attack;
 			}
 
 			GameObject icon = Util.Find(go, "CardSlotIcon");
@@ -287,7 +287,7 @@ public class UIRobotLoadout : UIBase {
 				if (sprIcon == null) {
 					continue;
 				}
-				sprIcon.spriteName = i.icon;
+				sprIcon.spriteName = attack.icon;
 			}
 
 			GameObject colors = Util.Find(go, "CardSlotColor");
@@ -301,13 +301,13 @@ public class UIRobotLoadout : UIBase {
 				}
 
 				// enable the specified color only
-				GameObject find = Util.Find(colors, i.GetColorString());
+				GameObject find = Util.Find(colors, attack.GetColorString());
 				NGUITools.SetActive(find, true);
 			}
 			
 			// on the first run, select the first item
 			if (activeAttack == null) {
-				activeAttack = i;
+				activeAttack = attack;
 			}	
 		}
 
