@@ -999,13 +999,13 @@ namespace LORVINEX
 			}
 			else
 			{
-				GameObject goTarget = null;
+				GameObject attackTarget = null;
 				if ( n.data.ContainsKey( "target" ))
 				{
-					goTarget = (GameObject)n.data["target"];
+					attackTarget = (GameObject)n.data["target"];
 				}
 				
-				if ( goTarget == gameObject )
+				if ( attackTarget == gameObject )
 				{
 					// Marks this robot as the current target and zeroes the damage tally for the
 					// new attack.
@@ -1046,13 +1046,13 @@ namespace LORVINEX
 			}
 			else
 			{
-				GameObject goTarget= null;
+				GameObject attackTarget= null;
 				if ( n.data.ContainsKey( "target" ))
 				{
-					goTarget = (GameObject)n.data["target"];
+					attackTarget = (GameObject)n.data["target"];
 				}
 				
-				if (goTarget == gameObject )
+				if (attackTarget == gameObject )
 				{
 					List<InfoEffectOverTime> lstRemoved = new List<InfoEffectOverTime>();
 					// Hit-removable effects such as shields are removed only if this robot took
