@@ -50,8 +50,6 @@ namespace LORVINEX
 
 			if (destroyOnEnd)
 			{
-				// Activation comes first to ensure the object can be destroyed if it started
-				// inactive.
 				gameObject.SetActive(true); // to ensure we can be destroyed if we start inactive.
 				Destroy(gameObject, 0.1f);
 			}

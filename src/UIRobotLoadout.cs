@@ -212,8 +212,8 @@ public class UIRobotLoadout : UIBase {
 
 		if (containers != null) {
 			foreach (AttackDragDropContainer container in containers) {
-				// A single empty slot, or containers not yet gathered leaving none checked only
-				// when null, decides the button state.
+				// A single empty slot disables Play; before the containers are gathered nothing
+				// is checked and Play stays enabled.
 				if (container.info != null) {
 					continue;
 				}
